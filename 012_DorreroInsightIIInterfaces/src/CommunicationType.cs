@@ -1,0 +1,18 @@
+namespace Dorrero.InsightII.Interfaces
+{
+    /// <summary>
+    /// Device communication port.
+    /// </summary>
+    public enum CommunicationType
+    {
+        /// <summary>
+        /// Bluetooth connection.
+        /// </summary>
+        Bluetooth,
+
+        /// <summary>
+        /// IrDa port connection
+        /// </summary>
+        IrDA
+    }
+}

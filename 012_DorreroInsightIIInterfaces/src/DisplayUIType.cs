@@ -1,0 +1,13 @@
+namespace Dorrero.InsightII.Interfaces
+{
+    /// <summary>
+    /// The UI to display
+    /// </summary>
+    public enum DisplayUIType
+    {
+        /// <summary>
+        /// Valve Stroke Diagram
+        /// </summary>
+        ValveStrokeDiagram
+    }
+}

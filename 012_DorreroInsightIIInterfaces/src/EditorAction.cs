@@ -1,0 +1,18 @@
+namespace Dorrero.InsightII.Interfaces
+{
+    /// <summary>
+    /// Editor action edit verb type
+    /// </summary>
+    public enum EditorAction
+    {
+        /// <summary>
+        /// User can enable editor
+        /// </summary>
+        Enable,
+        
+        /// <summary>
+        /// User can disable editor
+        /// </summary>
+        Disable
+    }
+}

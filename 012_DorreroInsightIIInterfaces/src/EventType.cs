@@ -1,0 +1,18 @@
+namespace Dorrero.InsightII.Interfaces
+{
+    /// <summary>
+    /// Type of event being logged.
+    /// </summary>
+    public enum EventType
+    {
+        /// <summary>
+        /// Digital event.
+        /// </summary>
+        Digital,
+
+        /// <summary>
+        /// Analog event.
+        /// </summary>
+        Analog
+    }
+}

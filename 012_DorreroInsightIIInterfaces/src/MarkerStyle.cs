@@ -1,0 +1,15 @@
+namespace Dorrero.InsightII.Interfaces
+{
+    /// <summary>
+    /// None comes first, so a default value means no marker.
+    /// </summary>
+    public enum MarkerStyle
+    {
+        None,
+        Square,
+        Circle,
+        Diamond,
+        Triangle,
+        Cross
+    }
+}

@@ -1,0 +1,16 @@
+namespace Dorrero.InsightII.Interfaces
+{
+    /// <summary>
+    /// Level_1 is zero, so a default value means the first level.
+    /// </summary>
+    public enum NodeLevel
+    {
+        Level_1,
+
+        Level_2,
+
+        Level_3,
+
+        Level_4,
+    }
+}

@@ -1,0 +1,29 @@
+namespace Dorrero.InsightII.Interfaces
+{
+    /// <summary>
+    /// Form type enumerated values for optionally supported data editors
+    /// </summary>
+    public enum ParamEditorType
+    {
+        /// <summary>
+        /// Order sets each editor's number, so add new editors at the end.
+        /// </summary>
+        TextBox,
+        
+        ComboBox,
+        
+        CheckBox,
+        
+        RadioGroup,
+        
+        Slider,
+        
+        SliderWithTextBox,
+        
+        SliderWithReadOnlyTextBox,
+        
+        NumericTextBox,
+
+        StaticText
+    }
+}
