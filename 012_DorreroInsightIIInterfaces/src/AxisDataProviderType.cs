@@ -13,6 +13,18 @@ namespace Dorrero.InsightII.Interfaces
         /// <summary>
         /// 'inc'     use the incremental values normally local to the actuator board
         /// </summary>
-        Incremental
+        Incremental,
+
+        /// <summary>
+        /// Axis range computed from the data
+        /// </summary>
+        Automatic,
+        /// <summary>
+        /// Axis range given by the definition
+        /// </summary>
+        Manual,
+
+        // Spelling used by callers.
+        Field = FieldBased
     }
 }

@@ -20,6 +20,13 @@ namespace Dorrero.InsightII.Interfaces
         /// <summary>
         /// Smooth line graph.
         /// </summary>
-        SpLine
+        SpLine,
+
+        // Spellings used by callers.
+        BarChart = Bar,
+        LineChart = Line,
+        PointChart = Point,
+        SpLineChart = SpLine,
+        LineSp = SpLine
     }
 }

@@ -18,6 +18,32 @@ namespace Dorrero.InsightII.Interfaces
         Timeout = 3,
 
         /// <summary>Failed to communicate with hardware.</summary>
-        CommunicationFailed = 4
+        CommunicationFailed = 4,
+
+        // Spellings used by callers.
+        SUCCESS = Success,
+        PASSED = Success,
+        CommandSucceeded = Success,
+        UnkownError = Error,
+        UnknownError = Error,
+        INSIGHT_ERROR = Error,
+        FAILED_UNKNOWN = Error,
+        Failed = Error,
+        Failure = Error,
+        BusyError = Busy,
+        DeviceBusy = Busy,
+        INSIGHT_BUSY = Busy,
+        FAILED_DEVICE_BUSY = Busy,
+        TimeOutError = Timeout,
+        ChannelTimeout = Timeout,
+        TIMEOUT_OCCURRED = Timeout,
+        FAILED_COM_PORT_TIMEOUT = Timeout,
+        CommunicationTimeout = Timeout,
+        Fail = CommunicationFailed,
+        CommunicationError = CommunicationFailed,
+        COMM_CHANNEL_ERROR = CommunicationFailed,
+        WritesDisabled = CommunicationFailed,
+        FAILED_WRITING = CommunicationFailed,
+        NoCommunication = CommunicationFailed
     }
 }

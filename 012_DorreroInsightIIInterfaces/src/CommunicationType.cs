@@ -13,6 +13,11 @@ namespace Dorrero.InsightII.Interfaces
         /// <summary>
         /// IrDa port connection
         /// </summary>
-        IrDA
+        IrDA,
+
+        /// <summary>
+        /// No communication type chosen yet
+        /// </summary>
+        NotConfigured
     }
 }

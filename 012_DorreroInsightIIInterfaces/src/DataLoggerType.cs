@@ -24,7 +24,18 @@ namespace Dorrero.InsightII.Interfaces
         /// <summary>
         /// Miscellaneous data logger
         /// </summary>
-        MiscData
+        MiscData,
+
+        // Spellings used by callers.
+        EVENT_LOG = Event,
+        EventLog = Event,
+        SETTINGS_LOG = Settings,
+        Config = Settings,
+        BLUETOOTH_LOG = Bluetooth,
+        BlueToothLog = Bluetooth,
+        GENERIC_LOG = Generic,
+        GenericDataLogViewer = Generic,
+        MISC_MAINTENANCE_LOG = MiscData
     }
 
 }

@@ -8,6 +8,11 @@ namespace Dorrero.InsightII.Interfaces
         /// <summary>
         /// Valve Stroke Diagram
         /// </summary>
-        ValveStrokeDiagram
+        ValveStrokeDiagram,
+
+        /// <summary>
+        /// Interrupter closing/opening speed diagram
+        /// </summary>
+        Interrupter
     }
 }

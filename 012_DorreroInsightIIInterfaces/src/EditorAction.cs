@@ -13,6 +13,15 @@ namespace Dorrero.InsightII.Interfaces
         /// <summary>
         /// User can disable editor
         /// </summary>
-        Disable
+        Disable,
+
+        /// <summary>
+        /// Show the target
+        /// </summary>
+        Show,
+        /// <summary>
+        /// Hide the target
+        /// </summary>
+        Hide
     }
 }

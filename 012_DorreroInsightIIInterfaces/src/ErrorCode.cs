@@ -41,6 +41,9 @@ namespace Dorrero.InsightII.Interfaces
         /// codes.
         /// </summary>
         BOOTLOADER_NAK = 0xFE,
-        UNKNOWN_ERROR = 0xFF
+        UNKNOWN_ERROR = 0xFF,
+
+        // Spelling used by callers.
+        NO_ERROR = OK_ERR_CODE
     }
 }

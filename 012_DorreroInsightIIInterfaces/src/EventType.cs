@@ -13,6 +13,11 @@ namespace Dorrero.InsightII.Interfaces
         /// <summary>
         /// Analog event.
         /// </summary>
-        Analog
+        Analog,
+
+        /// <summary>
+        /// Not an event
+        /// </summary>
+        None
     }
 }

@@ -64,5 +64,46 @@ namespace Dorrero.InsightII.Interfaces
         /// apart.
         /// </summary>
         RetryCheckingKnobPosition,
+
+        /// <summary>
+        /// The knob is not in the position the upload needs
+        /// </summary>
+        KnobPositionError,
+
+        /// <summary>
+        /// The boot code of the device does not match the firmware
+        /// </summary>
+        BootCodeMismatch,
+
+        /// <summary>
+        /// A data packet read back differs from the one written
+        /// </summary>
+        DataPacketReadMismatch,
+
+        /// <summary>
+        /// The packet size read back differs from the one written
+        /// </summary>
+        DataPacketReadSizeMismatch,
+
+        /// <summary>
+        /// The user must be warned before entering the bootloader
+        /// </summary>
+        RequestForBootloaderWarning,
+
+        // Spellings used by callers (the firmware manager names each state by the step it runs).
+        ENTER_BOOTLOADER = CheckingKnobPosition,
+        CONFIRM_BOOTLOADER = EnteringBootloader,
+        CONNECT = Reconnecting,
+        DOWNLOAD_FIRMWARE = ConfirmBootloaderMode,
+        UPLOAD = WriteFileSize,
+        READ_MAX_PACKET_SIZE = ReadMaxPacketSize,
+        DOWNLOAD_COMMAND = IssueDownloadCommand,
+        UPLOAD_FIRMWARE = UploadingFirmware,
+        COMPLETED = UpdateComplete,
+        Completed = UpdateComplete,
+        UpgradFWSuccess = UpdateComplete,
+        ERROR = UpdateFailed,
+        UpdateFWFailed = UpdateFailed,
+        ReconnectToDevice = Reconnecting
     }
 }

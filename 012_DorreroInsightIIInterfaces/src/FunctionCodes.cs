@@ -44,5 +44,26 @@ namespace Dorrero.InsightII.Interfaces
         /// 0x0F sits apart from the file codes.
         /// </summary>
         WRITE_FIRMWARE = 0x0F,
+
+        // Spellings used by CP chat. The odd/even codes of one transfer share a name pair.
+        ReadValue = READ_VALUE,
+        WriteValue = WRITE_VALUE,
+        ReadIndex = READ_INDEX,
+        WriteIndex = WRITE_INDEX,
+        ReadBlock = READ_BLOCK,
+        ReadObject = READ_OBJECT_ODD,
+        ReadObjectInfo = READ_OBJECT_EVEN,
+        ReadFile = READ_FILE_ODD,
+        ReadFileInfo = READ_FILE_EVEN,
+
+        /// <summary>
+        /// Logger information request; CP chat sends no command for it
+        /// </summary>
+        ReadLoggerInfo = 0x1D,
+
+        /// <summary>
+        /// Log file request; CP chat sends no command for it
+        /// </summary>
+        ReadLogFile = 0x1E
     }
 }

@@ -35,6 +35,21 @@ namespace Dorrero.InsightII.Interfaces
         /// <summary>
         /// if the unit is none, there is no conversion.
         /// </summary>
-        None
+        None,
+
+        // Spellings used by callers.
+        Psi = PoundPerSqInch,
+        In = CM_Inch,
+        Degf = DegreeFahrenheit,
+        Lbs = Pound,
+        Gph = GallonPerHour,
+        Gpm = GallonPerMin,
+        Ft = Foot,
+        Inps = MET_InchPerSec,
+        Inch = MM_Inch,
+        InpS = MM_InchPerSec,
+        Lbf = PoundForce,
+        InLbf = InchPoundForce,
+        Undefined = None
     }
 }

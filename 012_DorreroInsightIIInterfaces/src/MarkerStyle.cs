@@ -10,6 +10,10 @@ namespace Dorrero.InsightII.Interfaces
         Circle,
         Diamond,
         Triangle,
-        Cross
+        Cross,
+
+        // Spellings used by callers.
+        MARKER_NONE = None,
+        Point = Circle
     }
 }

@@ -53,6 +53,20 @@ namespace Dorrero.InsightII.Interfaces
         /// <summary>
         /// if the unit is none, the no conversion required
         /// </summary>
-        None
+        None,
+
+        // Spellings used by callers (ADF unit suffix names).
+        Mm = Millimetre,
+        Cm = Centimetre,
+        M = Meter,
+        Degc = DegreeCelsius,
+        Nm = NewtonMeter,
+        N = Newton,
+        Kg = Kilogram,
+        Lph = LitrePerHour,
+        Lpm = LitrePerMinute,
+        Mmps = MillimetrePerSecond,
+        Mps = MeterPerSecond,
+        NONE = None
     }
 }

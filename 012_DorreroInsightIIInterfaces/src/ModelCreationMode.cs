@@ -7,6 +7,28 @@ namespace Dorrero.InsightII.Interfaces
     {
         Offline,
         Online,
-        BST
+        BST,
+
+        /// <summary>
+        /// Built from a CSV file
+        /// </summary>
+        CREATED_FROM_CSV,
+
+        /// <summary>
+        /// Data-log query by asset name
+        /// </summary>
+        ByAssetName,
+
+        /// <summary>
+        /// No model
+        /// </summary>
+        Unknown,
+
+        // Spellings used by callers. FactoryDefault: the actuator-backed mode in which action
+        // buttons run and dynamic indexes are polled.
+        ONLINE_NEW = Online,
+        ONLINE_EXISTING = BST,
+        FactoryDefault = Online,
+        CreateBST = BST
     }
 }

@@ -35,6 +35,16 @@ namespace Dorrero.InsightII.Interfaces
         /// <summary>
         /// if the Neutral unit is none, no conversion occurs.
         /// </summary>
-        None
+        None,
+
+        // Spellings used by callers (ADF unit suffix names).
+        Voltage = Volts,
+        MilliVoltage = MilliVolt,
+        Ampere = Amperes,
+        MilliAmp = MilliAmpere,
+        Deg = Degrees,
+        Sec = Seconds,
+        MSecs = Milliseconds,
+        NONE = None
     }
 }

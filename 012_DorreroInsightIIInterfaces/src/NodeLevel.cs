@@ -12,5 +12,11 @@ namespace Dorrero.InsightII.Interfaces
         Level_3,
 
         Level_4,
+
+        // Spellings used by callers.
+        Level1 = Level_1,
+        Level2 = Level_2,
+        Level3 = Level_3,
+        Level4 = Level_4
     }
 }

@@ -24,6 +24,14 @@ namespace Dorrero.InsightII.Interfaces
         
         NumericTextBox,
 
-        StaticText
+        StaticText,
+
+        // Spellings used by callers (ADF editor names).
+        STRING_EDITOR = TextBox,
+        HEX_STRING_EDITOR = TextBox,
+        COMBOBOX_EDITOR = ComboBox,
+        CHOICE_EDITOR = RadioGroup,
+        CHECKBOX_EDITOR = CheckBox,
+        AnalogText = StaticText
     }
 }

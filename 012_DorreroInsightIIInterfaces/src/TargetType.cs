@@ -14,6 +14,11 @@ namespace Dorrero.InsightII.Interfaces
         /// <summary>
         /// Parameter Group
         /// </summary>
-        ParameterGroup
+        ParameterGroup,
+
+        // Spellings used by callers.
+        PARAM = Parameter,
+        GROUP = ParameterGroup,
+        Group = ParameterGroup
     }
 }

@@ -15,6 +15,10 @@ namespace Dorrero.InsightII.Interfaces
         /// <summary>
         /// Imperial Unit System.
         /// </summary>
-        Imperial
+        Imperial,
+
+        // Spellings used by callers.
+        SI = Metric,
+        IMPERIAL = Imperial
     }
 }
