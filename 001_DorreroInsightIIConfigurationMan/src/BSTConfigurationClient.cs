@@ -635,7 +635,7 @@ namespace Dorrero.InsightII.ConfigurationManager
                     {
                         byte[] rawFileData = rawConfiguration[fileID];
                         // 2. Finally write the ACF file to the smart actuator board.
-                        Commands.WriteFile writeFileCmd = new Commands.WriteFile(CustomBitConverter.GetBytes(fileID), reqstIdBytes, rawFileData.Length, rawFileData);
+                        WriteFile writeFileCmd = new WriteFile(CustomBitConverter.GetBytes(fileID), reqstIdBytes, rawFileData.Length, rawFileData);
                         writeFileCmd.OnCmdCompleteEventHandler += new OnCmdComplete(Command_OnCmdCompleteEventHandler);
                         // Each file is written in its own command, in dictionary order. A failure
                         // stops the loop, leaving earlier files already written.
@@ -699,7 +699,7 @@ namespace Dorrero.InsightII.ConfigurationManager
                     byte[] rawFileData = rawConfiguration[fileID];
 
                     // 2. Finally write the ACF file to the smart actuator board.
-                    Commands.WriteFile writeFileCmd = new Commands.WriteFile(CustomBitConverter.GetBytes(fileID), reqstIdBytes, rawFileData.Length, rawFileData);
+                    WriteFile writeFileCmd = new WriteFile(CustomBitConverter.GetBytes(fileID), reqstIdBytes, rawFileData.Length, rawFileData);
                     writeFileCmd.OnCmdCompleteEventHandler += new OnCmdComplete(Command_OnCmdCompleteEventHandler);
                     commManager.CommunicationClient.ExecuteCommand(writeFileCmd);
 
@@ -762,7 +762,7 @@ namespace Dorrero.InsightII.ConfigurationManager
                     // ###### END: Implementation to upload the device Calibration also.
 
                     // 2. Finally write the ACF file to the smart actuator board.
-                    Commands.WriteFile writeFileCmd = new Commands.WriteFile(CustomBitConverter.GetBytes(fileID), reqstIdBytes, rawFileData.Length, rawFileData);
+                    WriteFile writeFileCmd = new WriteFile(CustomBitConverter.GetBytes(fileID), reqstIdBytes, rawFileData.Length, rawFileData);
                     writeFileCmd.OnCmdCompleteEventHandler += new OnCmdComplete(Command_OnCmdCompleteEventHandler);
                     commManager.CommunicationClient.ExecuteCommand(writeFileCmd);
                 }
@@ -836,7 +836,7 @@ namespace Dorrero.InsightII.ConfigurationManager
                         // ###### END: Implementation to upload the device Calibration also.
 
                         // 2. Finally write the ACF file to the smart actuator board.
-                        Commands.WriteFile writeFileCmd = new Commands.WriteFile(CustomBitConverter.GetBytes(fileID), reqstIdBytes, rawFileData.Length, rawFileData);
+                        WriteFile writeFileCmd = new WriteFile(CustomBitConverter.GetBytes(fileID), reqstIdBytes, rawFileData.Length, rawFileData);
                         writeFileCmd.OnCmdCompleteEventHandler += new OnCmdComplete(Command_OnCmdCompleteEventHandler);
                         commManager.CommunicationClient.ExecuteCommand(writeFileCmd);
                     }

@@ -87,7 +87,7 @@ namespace Dorrero.InsightII.ConfigurationManager
             for (int indexCounter = 0; indexCounter < BSTHeaderCount; indexCounter++)
             {
                 //read the data in the virtual file
-                ReadObject readBSTFileHeaderObject = new ReadObject(BSTConstants.BST_HEADER_INFO, (byte)GlobalConstants.REQUESTER_ID, 0);
+                ReadObject readBSTFileHeaderObject = new ReadObject(BSTConstants.BST_HEADER_INFO, GlobalConstants.REQUESTER_ID, 0);
                 readBSTFileHeaderObject.OnCmdCompleteEventHandler += new Interfaces.OnCmdComplete(command_OnCmdCompleteEventHandler);
                 bluetoothCommunicationClient.ExecuteCommand(readBSTFileHeaderObject);
 

@@ -332,7 +332,7 @@ namespace Dorrero.InsightII.ConfigurationManager
                     blockID = fileData[startIndex];
                     _dataLogBlockProvider[blockID] = fileData.Skip(startIndex).Take(131).ToArray();
                     startIndex = startIndex + 131;
-                } while (blockID != 0xF0 || startIndex < fileData.Length);
+                } while (blockID != 0xF0 && startIndex < fileData.Length);
             }
             catch (Exception ex)
             {

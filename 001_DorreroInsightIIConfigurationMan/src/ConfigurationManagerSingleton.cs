@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.IO;
-using Dorrero.InsightII.Security;
 using Dorrero.InsightII.CommunicationManager.MessageHandler;
 using Dorrero.InsightII.CommunicationManager;
 using System.Collections.ObjectModel;
@@ -72,7 +71,7 @@ namespace Dorrero.InsightII.ConfigurationManager
                     adfPath));
             }
 
-            string missionFile = string.Format(@"{0}\{1}", adfPath, "Missions.emsf");
+            string missionFile = Path.Combine(adfPath, "Missions.emsf");
 
             /// If mission file not exist show error
             if (!File.Exists(missionFile))

@@ -484,11 +484,9 @@ namespace Dorrero.InsightII.ConfigurationManager
 
                 Header header = ACFDataProvider.GetHeaderData(_acfFileName);
 
-                // Only DeviceType is copied into the result; the line below assigns the header to
-                // itself and does not set the result.
                 ConfigurationHeader configHeader = new ConfigurationHeader();
                 configHeader.DeviceType = header.DeviceTypeCode;
-                header.SwVersion = header.SwVersion;
+                configHeader.SwVersion = header.SwVersion;
                 return configHeader;
             }
             catch (SchemaValidationFailedException ex)

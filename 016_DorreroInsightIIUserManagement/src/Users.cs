@@ -207,10 +207,14 @@ namespace Dorrero.InsightII.UserManagement
     {
       IUserInfo userInfo = _thisUsers[user.ID];
 
-      // validate old password
+      // validate old password; a wrong one updates nothing
       if (user.ValidatePassword(oldPwd))
       {
         userInfo = _thisProvider.UpdateUser(userInfo, newName, description, userInfo.HashPassword, CreateSaltedPasswordHash(newPwd));
+      }
+      else
+      {
+        userInfo = null;
       }
 
       if (userInfo != null)

@@ -243,10 +243,11 @@ namespace Dorrero.InsightII.UserManagement
             _thisUserDigest = ReadUserDigestInformation();
           }
 
+          // an empty digest gives an empty collection, so users can still be created
+          allUserInfo = new Dictionary<string, IUserInfo>();
           UserDigestUser[] users = _thisUserDigest.user;
           if (users != null && users.Length > 0)
           {
-            allUserInfo = new Dictionary<string, IUserInfo>();
             foreach (var user in users)
             {
               IUserInfo userInfo = new UserInfo(user.id, user.name, user.description, user.password);
@@ -295,24 +296,22 @@ namespace Dorrero.InsightII.UserManagement
           {
             UserDigestUser user = GetUserByName(users, userInfo.Name);
 
-            if (user != null)
+            // an unknown user or a stored hash other than oldPwd changes nothing
+            if (user != null && (oldPwd == null || changePwd == null || oldPwd == user.password))
             {
               user.name = newName;
               user.description = newDes;
 
               if (oldPwd != null && changePwd != null)
               {
-                if (oldPwd == user.password)
-                {
-                  user.password = changePwd;
-                }
+                user.password = changePwd;
               }
+
+              // store back the user digest information
+              RunSerializer(typeof(UserDigest), _thisProviderPath, _thisUserDigest);
+
+              updatedUser = new UserInfo(userInfo.ID, newName, newDes, changePwd ?? userInfo.HashPassword);
             }
-
-            // store back the user digest information
-            RunSerializer(typeof(UserDigest), _thisProviderPath, _thisUserDigest);
-
-            updatedUser = new UserInfo(userInfo.ID, newName, newDes, changePwd ?? userInfo.HashPassword);
           }
         }
 
@@ -651,7 +650,7 @@ namespace Dorrero.InsightII.UserManagement
         StringBuilder scrapedChars = new StringBuilder(content.Length);
         foreach (char c in content)
         {
-          if (c < 127 && c > 1)
+          if (c > 1)
           {
             scrapedChars.Append(c);
           }

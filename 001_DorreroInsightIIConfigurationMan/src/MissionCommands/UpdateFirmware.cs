@@ -111,7 +111,7 @@ namespace Dorrero.InsightII.ConfigurationManager.MissionCommands
             // count. The count is in characters, not bytes.
             bw.Write((Byte)_swVersion.Length);
             if (_swVersion.Length > 0)
-                bw.Write(_swVersion);
+                bw.Write(Encoding.ASCII.GetBytes(_swVersion));
 
 
             _missionCommand = ms.ToArray();
