@@ -81,10 +81,10 @@ namespace Dorrero.InsightII.SubscriptionManager
 
         public void Start()
         {
-            _manualResetEvent.Set();            
-            // The cache is created here. Cycles are gated by the event, so none can use the cache
-            // before Start has run.
+            // The cache is created here, before the event lets cycles run, so none can use the
+            // cache before Start has run.
             _objectID_IndexID_Data = new Dictionary<UInt16, Dictionary<Byte, Byte[]>>();
+            _manualResetEvent.Set();            
         }
 
         private void PollData()
