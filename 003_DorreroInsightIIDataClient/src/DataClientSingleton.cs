@@ -278,9 +278,9 @@ namespace Dorrero.InsightII.DataClient
                     // An exact software version match is preferred. Otherwise the highest loaded
                     // version of that device is used. For example, header version 7 with ADFs for
                     // 3 and 5 loaded uses version 5.
-                    if (this._mapDeviceCodeToDeviceVersionMetaData[configHeader.DeviceType].ContainsKey(configHeader.SwVersion))
+                    if (this._mapDeviceCodeToDeviceVersionMetaData[configHeader.DeviceType].ContainsKey((int)configHeader.SwVersion))
                     {
-                        adfMeta = this._mapDeviceCodeToDeviceVersionMetaData[configHeader.DeviceType][configHeader.SwVersion];
+                        adfMeta = this._mapDeviceCodeToDeviceVersionMetaData[configHeader.DeviceType][(int)configHeader.SwVersion];
                     }
                     else
                     {
@@ -298,9 +298,9 @@ namespace Dorrero.InsightII.DataClient
                     configModel.ConfigurationClient = configClient;
                     configModel.GetDataModel().DataSource = configProvider;
 
-                    // The toggle runs only for the metric setting, so displayed values follow the
-                    // application unit system.
-                    if (GlobalConstants.CURRENT_APPLICATION_UNIT_SYSTEM == UnitSystem.Metric)
+                    // A model is built with SI display values; in Imperial they are converted, so
+                    // displayed values follow the application unit system.
+                    if (GlobalConstants.CURRENT_APPLICATION_UNIT_SYSTEM == UnitSystem.Imperial)
                     {
                         configModel.ToggleDisplayValueForUnitSystem();
                     }
@@ -427,9 +427,9 @@ namespace Dorrero.InsightII.DataClient
                                                                     configHeader.DeviceType), configHeader.DeviceType.ToString());
                         }
 
-                        if (this._mapDeviceCodeToDeviceVersionMetaData[configHeader.DeviceType].ContainsKey(configHeader.SwVersion))
+                        if (this._mapDeviceCodeToDeviceVersionMetaData[configHeader.DeviceType].ContainsKey((int)configHeader.SwVersion))
                         {
-                            adfMeta = this._mapDeviceCodeToDeviceVersionMetaData[configHeader.DeviceType][configHeader.SwVersion];
+                            adfMeta = this._mapDeviceCodeToDeviceVersionMetaData[configHeader.DeviceType][(int)configHeader.SwVersion];
                         }
                         else
                         {
@@ -508,9 +508,9 @@ namespace Dorrero.InsightII.DataClient
                     }
 
                     ADFMetaData adfMeta = null;
-                    if (this._mapDeviceCodeToDeviceVersionMetaData[configHeader.DeviceType].ContainsKey(configHeader.SwVersion))
+                    if (this._mapDeviceCodeToDeviceVersionMetaData[configHeader.DeviceType].ContainsKey((int)configHeader.SwVersion))
                     {
-                        adfMeta = this._mapDeviceCodeToDeviceVersionMetaData[configHeader.DeviceType][configHeader.SwVersion];
+                        adfMeta = this._mapDeviceCodeToDeviceVersionMetaData[configHeader.DeviceType][(int)configHeader.SwVersion];
                     }
                     else
                     {
@@ -526,7 +526,7 @@ namespace Dorrero.InsightII.DataClient
                     configModel.ConfigurationClient = configClient;
                     configModel.GetDataModel().DataSource = configProvider;
 
-                    if (GlobalConstants.CURRENT_APPLICATION_UNIT_SYSTEM == UnitSystem.Metric)
+                    if (GlobalConstants.CURRENT_APPLICATION_UNIT_SYSTEM == UnitSystem.Imperial)
                     {
                         configModel.ToggleDisplayValueForUnitSystem();
                     }
@@ -648,7 +648,7 @@ namespace Dorrero.InsightII.DataClient
                     configModel.ConfigurationClient = configClient;
                     configModel.GetDataModel().DataSource = configProvider;
 
-                    if (GlobalConstants.CURRENT_APPLICATION_UNIT_SYSTEM == UnitSystem.Metric)
+                    if (GlobalConstants.CURRENT_APPLICATION_UNIT_SYSTEM == UnitSystem.Imperial)
                     {
                         configModel.ToggleDisplayValueForUnitSystem();
                     }
@@ -768,12 +768,6 @@ namespace Dorrero.InsightII.DataClient
 
                 try
                 {
-                    // The data provider and its file stream are read before the
-                    // IsConfigurationPresent check, so a model with no provider fails even when
-                    // the node would be skipped.
-                    ConfigDataProvider configDataProvider = configModel.GetConfigDataProvider();
-                    Stream configFileStream = configDataProvider.Files;
-
                     LogWriter.Write(LogWriter.Level.Medium, "IN: DataClient -> UpdateConfigModel(...)");
 
                     // Nodes without configuration data return early, and UpdateConfiguration is
@@ -940,10 +934,8 @@ namespace Dorrero.InsightII.DataClient
             adfDoc.Load(adfFileName);
 
             XmlNode nodeDeviceInfo = adfDoc.SelectSingleNode("Actuator//DeviceInfo");
-            // The version and hash are read by attribute position, the third and fourth attributes
-            // of the root element, so reordering attributes in an ADF changes what is read here.
-            String adfVersion = adfDoc.SelectSingleNode("Actuator").Attributes[2].InnerText;
-            string adfHash = adfDoc.SelectSingleNode("Actuator").Attributes[3].InnerText;
+            // The ADF names its default configuration file, which lies in the ADF store.
+            string defaultACFName = Path.Combine(GlobalConstants.ADF_STORE_PATH, adfDoc.SelectSingleNode("Actuator").Attributes["DefaultACFName"].InnerText);
 
             // Logo and sub category are optional and default to empty and null. The image path,
             // device type, codes and version are required; a missing node throws
@@ -972,7 +964,7 @@ namespace Dorrero.InsightII.DataClient
             Byte bootTypeCode = Convert.ToByte(nodeDeviceInfo.SelectSingleNode("DeviceTypeDesc//DeviceBootTypeCode").InnerText);
             Int32 swVersion = Convert.ToInt32(nodeDeviceInfo.SelectSingleNode("DeviceTypeDesc//SwVersion").InnerText);
 
-            ADFMetaData adfMetaData = new ADFMetaData(deviceType, deviceSubType, deviceTypeCode, bootTypeCode, swVersion, productLogoPath, productImagePath, adfFileName, adfHash, adfVersion);
+            ADFMetaData adfMetaData = new ADFMetaData(deviceType, deviceSubType, deviceTypeCode, bootTypeCode, swVersion, productLogoPath, productImagePath, adfFileName, defaultACFName, null);
             return adfMetaData;
         }
 
@@ -1006,9 +998,9 @@ namespace Dorrero.InsightII.DataClient
             }
 
             ADFMetaData adfMeta = null;
-            if (this._mapDeviceCodeToDeviceVersionMetaData[configHeader.DeviceType].ContainsKey(configHeader.SwVersion))
+            if (this._mapDeviceCodeToDeviceVersionMetaData[configHeader.DeviceType].ContainsKey((int)configHeader.SwVersion))
             {
-                adfMeta = this._mapDeviceCodeToDeviceVersionMetaData[configHeader.DeviceType][configHeader.SwVersion];
+                adfMeta = this._mapDeviceCodeToDeviceVersionMetaData[configHeader.DeviceType][(int)configHeader.SwVersion];
             }
             else
             {

@@ -2419,6 +2419,7 @@ namespace Dorrero.InsightII.DataClient.Models
                {
                   LogWriter.Write( LogWriter.Level.WARNING, "Enum data type constraint cannot be clubbed with data types defined in Unit system." );
                   metricUnitType = MetricUnit.NONE;
+                  isMappedToUnitSystem = null;
                }
                // Enum values are exact raw values, so scaling and decimal places are cleared.
                if( scalingFactor != null || noOfPlaces != null )
@@ -2456,8 +2457,7 @@ namespace Dorrero.InsightII.DataClient.Models
                   {
                      throw new InvalidParameterDefinitionException( "When clubbing enum constraint with boolean values exactly 2 enum entries are expected." );
                   }
-                  else if( ( finalEnumConstraintCollection[0].LiteralValue == 0 || finalEnumConstraintCollection[1].LiteralValue == 1 ) &&
-                           ( finalEnumConstraintCollection[0].LiteralValue == 1 || finalEnumConstraintCollection[1].LiteralValue == 0 ) )
+                  else if( !( finalEnumConstraintCollection[0].LiteralValue == 0 && finalEnumConstraintCollection[1].LiteralValue == 1 ) )
                   {
                      throw new InvalidParameterDefinitionException( "When clubbing enum constraint with boolean values exactly 2 enum entries are expected. The first literal value needs to be '0' and the second needs to be '1'." );
                   }

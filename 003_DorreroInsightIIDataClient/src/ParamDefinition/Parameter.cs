@@ -8,7 +8,6 @@ using Dorrero.Resources;
 using Dorrero.InsightII.Interfaces;
 using Dorrero.InsightII.Utilities;
 using Dorrero.InsightII.DataClient.UnitConversions;
-using Dorrero.InsightII.DataClient.TypeConversions;
 using Dorrero.InsightII.DataClient.Exceptions;
 using System.Runtime.Serialization;
 #endregion

@@ -27,9 +27,12 @@ namespace Dorrero.InsightII.DataClient.UnitConversions
         /// </summary>
         static public ImperialUnit GetImperialUnit(MetricUnit metricUnit)
         {
-            ImperialUnit imperialUnit = ImperialUnit.Undefined;
+            ImperialUnit imperialUnit;
 
-            _metricUnitToImperialUnitMap.TryGetValue(metricUnit, out imperialUnit);
+            if (!_metricUnitToImperialUnitMap.TryGetValue(metricUnit, out imperialUnit))
+            {
+                imperialUnit = ImperialUnit.Undefined;
+            }
 
             return imperialUnit;
         }
@@ -131,9 +134,7 @@ namespace Dorrero.InsightII.DataClient.UnitConversions
             _imperialUnitToMetricUnitMap[ImperialUnit.Degf] = MetricUnit.Degc;
             _imperialUnitToMetricUnitMap[ImperialUnit.Lbs] = MetricUnit.Kg;
             _imperialUnitToMetricUnitMap[ImperialUnit.Gph] = MetricUnit.Lph;
-            // Gpm maps back to Lph, not Lpm. Both use the same 0.26417205 factor, so
-            // GetImperialConverter(Gpm) still returns the same factor.
-            _imperialUnitToMetricUnitMap[ImperialUnit.Gpm] = MetricUnit.Lph;
+            _imperialUnitToMetricUnitMap[ImperialUnit.Gpm] = MetricUnit.Lpm;
             _imperialUnitToMetricUnitMap[ImperialUnit.Ft] = MetricUnit.M;
             _imperialUnitToMetricUnitMap[ImperialUnit.Inps] = MetricUnit.Mps; 
             _imperialUnitToMetricUnitMap[ImperialUnit.Inch] = MetricUnit.Mm;

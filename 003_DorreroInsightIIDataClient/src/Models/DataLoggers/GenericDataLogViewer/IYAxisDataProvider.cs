@@ -1,0 +1,12 @@
+using Dorrero.InsightII.Interfaces;
+
+namespace Dorrero.InsightII.DataClient.Models.DataLoggers.GenericDataLogViewer
+{
+    /// <summary>
+    /// Implementations return a constant, which identifies the concrete provider class.
+    /// </summary>
+    public interface IYAxisDataProvider
+    {
+        AxisDataProviderType DataProviderType { get; }
+    }
+}
