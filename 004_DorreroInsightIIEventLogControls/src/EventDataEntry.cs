@@ -64,9 +64,9 @@ namespace Dorrero.InsightII.EventLogControls
             _fieldID3 = -1;
             _fieldID3_eventData = UInt64.MinValue;
             
-            // Only the first two entries in enumeration order are stored, and later ones are
-            // ignored. _fieldID3 always stays -1 here. Keys above 32767 turn negative in the Int16
-            // cast and are then dropped by FieldID_eventData.
+            // Only the first three entries in enumeration order are stored, and later ones are
+            // ignored. Keys above 32767 turn negative in the Int16 cast and are then dropped by
+            // FieldID_eventData.
             if (fieldID_eventData.Count > 0)
             {
                 Int16 foreachCounter = 0;
@@ -81,6 +81,10 @@ namespace Dorrero.InsightII.EventLogControls
                         case 1:
                             _fieldID2 = (Int16)i.Key;
                             _fieldID2_eventData = i.Value;
+                            break;
+                        case 2:
+                            _fieldID3 = (Int16)i.Key;
+                            _fieldID3_eventData = i.Value;
                             break;
                         default:
                             break;

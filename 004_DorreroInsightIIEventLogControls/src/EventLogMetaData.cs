@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Dorrero.InsightII.DataClient.Interfaces;
 using Dorrero.InsightII.DataClient.Models.DataLoggers.EventlogViewer;
 
 namespace Dorrero.InsightII.EventLogControls

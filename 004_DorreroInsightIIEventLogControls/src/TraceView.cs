@@ -174,9 +174,8 @@ namespace Dorrero.InsightII.EventLogControls
             UpdateView(true);
             AddVerticalStripLine();
             // Checking the first item raises ItemChecked, which adds that analog series and plots
-            // it. UpdateView has to run first so the value lists are already filled. This needs at
-            // least one analog event.
-            chkListAnalogTraces.Items[0].Checked = true;
+            // it. UpdateView has to run first so the value lists are already filled.
+            if (chkListAnalogTraces.Items.Count > 0) chkListAnalogTraces.Items[0].Checked = true;
 
             width = chkListAnalogTraces.Columns[0].Width * 2;
             chkListAnalogTraces.Columns[0].Width = width;
@@ -259,12 +258,12 @@ namespace Dorrero.InsightII.EventLogControls
 			// Unhooked while the default rows are filled, so setting each combo value does not run
 			// the change handler before any data exists.
 			dataGridView1.CellValueChanged -= dataGridView1_CellValueChanged;
-            // Needs at least eight defined digital events, one for each row's swatch and default
-            // name.
+            // With fewer than eight defined digital events the remaining rows stay empty.
             for (int index = 0; index < 8; index++)
             {
-                ((DataGridViewImageCell)dataGridView1.Rows[index].Cells[0]).Value = digitalImageList.Images[index];                
                 ((DataGridViewComboBoxCell)dataGridView1.Rows[index].Cells[1]).DataSource = listofTraceName;
+                if (index >= listofTraceName.Count) continue;
+                ((DataGridViewImageCell)dataGridView1.Rows[index].Cells[0]).Value = digitalImageList.Images[index];                
 				((DataGridViewComboBoxCell)dataGridView1.Rows[index].Cells[1]).Value = listofTraceName[index];
                 ((DataGridViewComboBoxCell)dataGridView1.Rows[index].Cells[1]).ToolTipText = listofTraceName[index];
                 
@@ -369,9 +368,8 @@ namespace Dorrero.InsightII.EventLogControls
                 lyAxisCollection.Add(_mapEventSnapShotAnalogFieldValueCollection[plotTraceWrapper.SeriesIndex]);
                                 
                 Dorrero.InsightII.Interfaces.ChartType chartType = _controller.GetEventLogConstants().AnalogEventDefinitionMap[plotTraceWrapper.SeriesIndex].Chart.Type;
-                // Every series collected so far gets the style of the current trace's chart
-                // definition.
-                for(int index = 0; index < availableSeries.Count(); index++)
+                // The series just collected gets the style of its own trace's chart definition.
+                for(int index = availableSeries.Count() - 1; index < availableSeries.Count(); index++)
                 {
                     if (chartType == Dorrero.InsightII.Interfaces.ChartType.Line)
                     {
@@ -673,7 +671,7 @@ namespace Dorrero.InsightII.EventLogControls
                 legendItem.Name = digitalTraceName;
                 legendItem.Color = digitalDataSeries.Color;
 
-                var dataPoints = _digitalLowerLevelSeriesMap[digitalTraceName].Points;
+                var dataPoints = _digitalLowerLevelSeriesMap[digitalTrace.Value.DisplayName].Points;
                 dataPoints.DataBindXY(new DateTime[] { _xAxisCoordinateList[0], _xAxisCoordinateList[_xAxisCoordinateList.Count - 1] }, new int[] { initialYAxisLocation - 1, initialYAxisLocation - 1 });
                 initialYAxisLocation -= 2;
 
@@ -785,7 +783,7 @@ namespace Dorrero.InsightII.EventLogControls
 
             // The checked index is both the key into _analogDataSeriesMap and the key into the
             // constants' AnalogEventDefinitionMap.
-            ListView.CheckedIndexCollection checkedList = chkListAnalogTraces.CheckedIndices;
+            System.Windows.Forms.ListView.CheckedIndexCollection checkedList = chkListAnalogTraces.CheckedIndices;
             foreach (int index in checkedList)
             {
                 _analogPlots.Add(index, _availableAnalogTraces[index]);
@@ -1108,11 +1106,11 @@ namespace Dorrero.InsightII.EventLogControls
             }
         }
 
-        public ListView GetUpdatedAnalogTracesList(out Size size , out Point location)
+        public System.Windows.Forms.ListView GetUpdatedAnalogTracesList(out Size size , out Point location)
         {
             cloneChkListAnalogTraces.Items.Clear();
 
-            ListView.CheckedListViewItemCollection checkedItems = chkListAnalogTraces.CheckedItems;
+            System.Windows.Forms.ListView.CheckedListViewItemCollection checkedItems = chkListAnalogTraces.CheckedItems;
             cloneChkListAnalogTraces.SmallImageList = analogImageList;
 
             foreach (object itemColl in checkedItems)

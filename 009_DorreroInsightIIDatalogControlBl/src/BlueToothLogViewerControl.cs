@@ -34,10 +34,14 @@ namespace Dorrero.InsightII.DatalogControl.BlueToothLogViewerControl
         private const ushort BT_CONNECTION_LOG_8 = 43;
         private const ushort BT_CONNECTION_LOG_9 = 44;
 
+        /// <summary>
+        /// Byte offsets of the fields of one connection-log record: tick (4 bytes), MAC address (6
+        /// bytes), privilege level (1 byte, a LoginLevel), then the device name in ASCII.
+        /// </summary>
         private const ushort TICK_TIME_FIELDID = 0;
-        private const ushort BT_FRIENDLY_NAME_FIELDID = 0;
-        private const ushort BT_MAC_ADDRESS_FIELDID = 0;
-        private const ushort CONNECTION_MODE_FIELDID = 0;
+        private const ushort BT_MAC_ADDRESS_FIELDID = 4;
+        private const ushort CONNECTION_MODE_FIELDID = 10;
+        private const ushort BT_FRIENDLY_NAME_FIELDID = 11;
 
         private const string TIME_COL_NAME = "Time";
         private const string BT_FRIENDLY_NAME_COL_NAME = "Bluetooth Device Name";
@@ -332,11 +336,12 @@ namespace Dorrero.InsightII.DatalogControl.BlueToothLogViewerControl
                         // To ensure that we read only 1 field.
                         if ((items != null) && (items.Count == 1))
                         {
-                            dateCardWasPersonalized.Add(new DateTime());
-                            friendlyNames.Add(string.Empty);
                             byte[] value = items[0];
-                            macAdresses.Add(CustomBitConverter.ToUInt32(value, 0).ToString());
-                            person.Add(string.Empty);
+                            dateCardWasPersonalized.Add(CalculateTicks(CustomBitConverter.ToUInt32(value, TICK_TIME_FIELDID)));
+                            friendlyNames.Add(Encoding.ASCII.GetString(value, BT_FRIENDLY_NAME_FIELDID,
+                                value.Length - BT_FRIENDLY_NAME_FIELDID).TrimEnd('\0', ' '));
+                            macAdresses.Add(BitConverter.ToString(value, BT_MAC_ADDRESS_FIELDID, 6).Replace('-', ':'));
+                            person.Add(EnumDescConverter.GetEnumDescription((LoginLevel)value[CONNECTION_MODE_FIELDID]));
                         }
                         else
                         {

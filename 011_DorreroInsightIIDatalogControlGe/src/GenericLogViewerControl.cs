@@ -418,7 +418,7 @@ namespace Dorrero.InsightII.DatalogControl.GenericLogViewerControl
                 chartControl.ChartAreas[0].AxisY2.ScrollBar.IsPositionedInside = true;
                 chartControl.ChartAreas[0].CursorY.IsUserEnabled = true;
                 chartControl.ChartAreas[0].CursorY.IsUserSelectionEnabled = true;
-                chartControl.ChartAreas[0].AxisY.IntervalAutoMode = IntervalAutoMode.VariableCount;
+                chartControl.ChartAreas[0].AxisY2.IntervalAutoMode = IntervalAutoMode.VariableCount;
                 chartControl.ChartAreas[0].AxisY2.ScaleView.Zoomable = true;
                 chartControl.ChartAreas[0].AxisY2.ScrollBar.IsPositionedInside = true;
                 FillYAxisData(dataGraph.YAxisInstance2, AxisType.Secondary, dataGraph.Chart, ref chartControl);
@@ -1098,8 +1098,8 @@ namespace Dorrero.InsightII.DatalogControl.GenericLogViewerControl
         }
 
         /// <summary>
-        /// The check state comes from the last clicked chart, but the cursor axis is always set on
-        /// chart 1. Nothing happens until a chart has been clicked.
+        /// Sets the cursor axis of the last clicked chart. Nothing happens until a chart has been
+        /// clicked.
         /// </summary>
         private void SetZoomableAxis()
         {
@@ -1107,7 +1107,7 @@ namespace Dorrero.InsightII.DatalogControl.GenericLogViewerControl
             {
                 if (_currSelectedChart != null)
                 {
-                    foreach (var area in _chartControl1.ChartAreas)
+                    foreach (var area in _currSelectedChart.ChartAreas)
                     {
                         area.CursorY.AxisType = AxisType.Primary;
                     }
@@ -1117,7 +1117,7 @@ namespace Dorrero.InsightII.DatalogControl.GenericLogViewerControl
             {
                 if (_currSelectedChart != null)
                 {
-                    foreach (var area in _chartControl1.ChartAreas)
+                    foreach (var area in _currSelectedChart.ChartAreas)
                     {
                         area.CursorY.AxisType = AxisType.Secondary;
                     }

@@ -24,11 +24,15 @@ namespace Dorrero.InsightII.Interfaces
         /// </summary>
         Unknown,
 
+        /// <summary>
+        /// Created from a bulk setup file: asset IDs come from the client without ADF info.
+        /// </summary>
+        CreateBST,
+
         // Spellings used by callers. FactoryDefault: the actuator-backed mode in which action
         // buttons run and dynamic indexes are polled.
         ONLINE_NEW = Online,
         ONLINE_EXISTING = BST,
-        FactoryDefault = Online,
-        CreateBST = BST
+        FactoryDefault = Online
     }
 }

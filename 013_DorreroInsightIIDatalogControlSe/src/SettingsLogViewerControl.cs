@@ -9,10 +9,8 @@ using System.Drawing.Printing;
 
 using Dorrero.InsightII.Interfaces;
 
-using Dorrero.InsightII.DataClient.Controllers;
 using Dorrero.InsightII.DataClient.Models;
 using Dorrero.InsightII.DataClient.Models.DataLoggers;
-using Dorrero.InsightII.DataClient.Models.DataLoggers.BaseDataLog;
 using Dorrero.InsightII.DataClient.Models.DataLoggers.SettingsLogViewer;
 
 
@@ -200,9 +198,12 @@ namespace Dorrero.InsightII.DatalogControl.SettingsLogViewerControl
                     {
                         // Dev Note: This stops the control from crashing if a setting is being logged but we don't
                         // have a corresponding field so don't attempt to add it.
+                        // Every logged change of the index gets its own row with its own values.
                         intIndexLocation = IndexIDs.IndexOf(intIndexID);
-                        if (intIndexLocation > -1)
+                        while (intIndexLocation > -1)
                         {
+                            strPreSetOldValue = string.Empty;
+                            strPreSetNewValue = string.Empty;
                             byte[] preOldvalue = lstOldPreValues[intIndexLocation];
                             byte[] preNewvalue = lstNewPreValues[intIndexLocation];
 
@@ -269,17 +270,18 @@ namespace Dorrero.InsightII.DatalogControl.SettingsLogViewerControl
                                         break;
                                 }
                             }
-                        }
 
-                        DataRow row = _SettingDataTable.NewRow();
-                        row[PARAMETER_COL_NAME] = entry.EntryDisplayName;
-                        // Ticks is read at the same position as the index ID, so the tick, index,
-                        // old-value and new-value field lists must stay parallel, one position per
-                        // logged change.
-                        row[TIME_COL_NAME] = CalculateTicks(CustomBitConverter.ToUInt32(Ticks[intIndexLocation], 0));
-                        row[OLD_VALUE_COL_NAME] = strPreSetOldValue;
-                        row[NEW_VALUE_COL_NAME] = strPreSetNewValue;
-                        _SettingDataTable.Rows.Add(row);                        
+                            DataRow row = _SettingDataTable.NewRow();
+                            row[PARAMETER_COL_NAME] = entry.EntryDisplayName;
+                            // Ticks is read at the same position as the index ID, so the tick, index,
+                            // old-value and new-value field lists must stay parallel, one position per
+                            // logged change.
+                            row[TIME_COL_NAME] = CalculateTicks(CustomBitConverter.ToUInt32(Ticks[intIndexLocation], 0));
+                            row[OLD_VALUE_COL_NAME] = strPreSetOldValue;
+                            row[NEW_VALUE_COL_NAME] = strPreSetNewValue;
+                            _SettingDataTable.Rows.Add(row);
+                            intIndexLocation = IndexIDs.IndexOf(intIndexID, intIndexLocation + 1);
+                        }
                     }
                     else
                     {

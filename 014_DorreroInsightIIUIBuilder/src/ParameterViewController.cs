@@ -221,7 +221,7 @@ namespace Dorrero.InsightII.UIBuilder
                 Identifier = level1Node.ConfigNodeID.GetHashCode() ^ nodeLevel.GetHashCode() ^ configNodeID.GetHashCode();
 
                 // The diagram form is created only when the node defines an extra display.
-                if (_configurationNode.IsExtraDisplayPresent)
+                if (_configurationNode != null && _configurationNode.IsExtraDisplayPresent)
                 {
                     if (UIBuilderConstants.SYNC_INVOKER != null && UIBuilderConstants.SYNC_INVOKER.InvokeRequired)
                         UIBuilderConstants.SYNC_INVOKER.Invoke(new MethodInvoker(() => { CreateExtraDisplayForm(out _extraDisplayForm); }), null);
@@ -909,8 +909,8 @@ namespace Dorrero.InsightII.UIBuilder
                         return;
                     }
 
-                    if (!_parameterView.vGridParameterView.Visible)
-                        _parameterView.vGridParameterView.Visible = true;
+                    if (!_parameterView.Visible)
+                        _parameterView.Visible = true;
 
                     foreach (KeyValuePair<string, ParameterGroupRowPermission> groupPermission in _mapGroupIDToParameterGroupRowPermission)
                     {

@@ -7,6 +7,11 @@ using Dorrero.InsightII.Interfaces;
 using System.Windows.Forms;
 using Dorrero.InsightII.Utilities;
 using Dorrero.InsightII.DataClient.Models.DataLoggers;
+using Dorrero.InsightII.BaseDataLogControls;
+using Dorrero.InsightII.EventLogControls;
+using Dorrero.InsightII.DatalogControl.BlueToothLogViewerControl;
+using Dorrero.InsightII.DatalogControl.GenericLogViewerControl;
+using Dorrero.InsightII.DatalogControl.SettingsLogViewerControl;
 
 namespace Dorrero.InsightII.UIBuilder
 {
@@ -133,6 +138,82 @@ namespace Dorrero.InsightII.UIBuilder
             }
         }
 
+        /// <summary>
+        /// Method to return the data log view of a data logger: an event, settings, Bluetooth or
+        /// generic log viewer, chosen by the logger type and built once per root node, section and
+        /// data logger.
+        /// </summary>
+        /// <param name="rootNodeID">Parent node ID.</param>
+        /// <param name="dataLogSectionID">Data log section ID as defined in the UI model.</param>
+        /// <param name="dataLoggerBaseModel">Data logger model, its field data provider set.</param>
+        /// <param name="configurationModel">Configuration model holding the data logger.</param>
+        /// <returns>The data log control.</returns>
+        public Control GetDataLogView(string rootNodeID, string dataLogSectionID,
+            DataLoggerBaseModel dataLoggerBaseModel, ConfigurationModel configurationModel)
+        {
+            lock (_syncRoot)
+            {
+                LogWriter.Write(LogWriter.Level.Verbose, "Enter : UIBuilder -> GetDataLogView");
+
+                if (dataLoggerBaseModel == null)
+                {
+                    throw new ArgumentNullException("dataLoggerBaseModel", "Data logger model cannot be null.");
+                }
+
+                if (configurationModel == null)
+                {
+                    throw new ArgumentNullException("configurationModel", "Configuration model cannot be null.");
+                }
+
+                try
+                {
+                    string dataLoggerID = dataLoggerBaseModel.DataLogEntry.DataLoggerID;
+                    if (_dataLogControlCache.ContainsKey(rootNodeID)
+                        && _dataLogControlCache[rootNodeID].ContainsKey(dataLogSectionID)
+                        && _dataLogControlCache[rootNodeID][dataLogSectionID].ContainsKey(dataLoggerID))
+                    {
+                        return _dataLogControlCache[rootNodeID][dataLogSectionID][dataLoggerID];
+                    }
+
+                    // Controls must be created on the thread that owns the UI.
+                    DataLogControl dataLogControl = null;
+                    if (UIBuilderConstants.SYNC_INVOKER != null && UIBuilderConstants.SYNC_INVOKER.InvokeRequired)
+                        UIBuilderConstants.SYNC_INVOKER.Invoke(new MethodInvoker(() => { dataLogControl = CreateDataLogControl(dataLoggerBaseModel); }), null);
+                    else
+                        dataLogControl = CreateDataLogControl(dataLoggerBaseModel);
+
+                    if (!_dataLogControlCache.ContainsKey(rootNodeID))
+                    {
+                        _dataLogControlCache[rootNodeID] = new Dictionary<string, Dictionary<string, Control>>();
+                    }
+                    if (!_dataLogControlCache[rootNodeID].ContainsKey(dataLogSectionID))
+                    {
+                        _dataLogControlCache[rootNodeID][dataLogSectionID] = new Dictionary<string, Control>();
+                    }
+                    _dataLogControlCache[rootNodeID][dataLogSectionID][dataLoggerID] = dataLogControl;
+
+                    return dataLogControl;
+                }
+                catch (DataLogProviderCreationFailedException)
+                {
+                    throw;
+                }
+                catch (DataLogPlotNotPossibleException)
+                {
+                    throw;
+                }
+                catch (Exception err)
+                {
+                    LogWriter.Write(err);
+                    throw new Exception("Error while retrieving data log control.", err);
+                }
+                finally
+                {
+                    LogWriter.Write(LogWriter.Level.Verbose, "Exit : UIBuilder -> GetDataLogView");
+                }
+            }
+        }
+
         public void ClearControlCache(string rootNodeName)
         {
             // The lock is reentrant on the same thread, so taking it again in the overload cannot
@@ -207,5 +288,38 @@ namespace Dorrero.InsightII.UIBuilder
         }
 
         #endregion Public Methods
+
+        #region Private Methods
+
+        /// <summary>
+        /// Creates the viewer for the logger type and builds its view.
+        /// </summary>
+        private static DataLogControl CreateDataLogControl(DataLoggerBaseModel dataLoggerBaseModel)
+        {
+            DataLogControl dataLogControl;
+            switch (dataLoggerBaseModel.DataLogEntry.LogType)
+            {
+                case DataLoggerType.Event:
+                    dataLogControl = new EventLogHost((EventDataLoggerBaseModel)dataLoggerBaseModel);
+                    break;
+                case DataLoggerType.Settings:
+                    dataLogControl = new SettingsLogViewerControl((SettingsDataLoggerBaseModel)dataLoggerBaseModel);
+                    break;
+                case DataLoggerType.Bluetooth:
+                    dataLogControl = new BlueToothLogViewerControl((BluetoothDataLoggerBaseModel)dataLoggerBaseModel);
+                    break;
+                case DataLoggerType.Generic:
+                    dataLogControl = new GenericLogViewerControl((GenericDataLoggerBaseModel)dataLoggerBaseModel);
+                    break;
+                default:
+                    throw new NotSupportedException(string.Format("No data log view exists for data logger type {0}.",
+                        dataLoggerBaseModel.DataLogEntry.LogType));
+            }
+
+            dataLogControl.ConstructView();
+            return dataLogControl;
+        }
+
+        #endregion Private Methods
     }
 }

@@ -375,10 +375,10 @@ namespace Dorrero.InsightII.PresentationLayer.UIController
                     // This instance is not used, because the returned hierarchy comes from
                     // CreateConfigurationHierarchy.
                     ConfigurationHierarchy configHierarchy = new ConfigurationHierarchy();
-                    // The hierarchy is built from the ADF's default ACF, and nothing is stored in
-                    // the offline dictionary. creationFileName appears only in the error message,
-                    // so offline getters will not find this model under that name.
+                    // The hierarchy is built from the ADF's default ACF and the model is stored
+                    // under creationFileName, where the offline getters look for it.
                     ConfigurationModel configurationModel = DataClientSingleton.Instance.GetOfflineConfigModel(adfMetaData.DefaultACFName);
+                    _offlineConfigurationModels[creationFileName] = configurationModel;
                     return CreateConfigurationHierarchy(configurationModel);
                 }
                 catch (UnknownActuatorTypeException G_Ex)

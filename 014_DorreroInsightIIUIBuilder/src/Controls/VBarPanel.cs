@@ -151,12 +151,11 @@ namespace Dorrero.InsightII.UIBuilder.Controls
                 {
                     // Closing contact is from min to max, so handle it normally            
 
-                    float percentRangeCompleteClosing = ((float)Math.Abs(this.interrupterObject.ClosingValue) / 
+                    float percentRangeCompleteClosing = ((float)Math.Abs(this.interrupterObject.ClosingValue - this.interrupterObject.ClosingRangeMin) / 
                         (float)Math.Abs(this.interrupterObject.ClosingRangeMax - this.interrupterObject.ClosingRangeMin)) * 100f;
-                    // The bar height is the value's share of the range times the height. Example:
-                    // value 25, range 0 to 100, height 200 gives 50 pixels. The value is taken as
-                    // its absolute value and is not offset by the minimum, and min equal to max
-                    // divides by zero.
+                    // The bar height is the value's share of the range, measured from the minimum,
+                    // times the height. Example: value 60, range 20 to 100, height 200 gives 100
+                    // pixels. Min equal to max divides by zero.
                     float calculatedLengthOfMemBarClosing = (((float)this.Height * percentRangeCompleteClosing) / 100f);
 
                     // Set the brush for the bar split
@@ -238,7 +237,7 @@ namespace Dorrero.InsightII.UIBuilder.Controls
                 else
                 {
                     // Opening contact is from min to max, so handle it normally
-                    float percentRangeCompleteOpening = ((float)Math.Abs(this.interrupterObject.OpeningValue) /
+                    float percentRangeCompleteOpening = ((float)Math.Abs(this.interrupterObject.OpeningValue - this.interrupterObject.OpeningRangeMin) /
                         (float)Math.Abs(this.interrupterObject.OpeningRangeMax - this.interrupterObject.OpeningRangeMin)) * 100f;
                     // Same share-of-range scaling as the closing bar. Example: value 30, range 0
                     // to 60, height 100 gives 50 pixels.

@@ -2,8 +2,6 @@ using System;
 using DevExpress.XtraVerticalGrid.Rows;
 using Dorrero.InsightII.DataClient.ParamDefinition;
 using System.Windows.Forms;
-using Dorrero.InsightII.Interfaces.DataObjects;
-using Visibility = Dorrero.InsightII.DataClient.Visibility;
 using Dorrero.InsightII.DataClient;
 using Dorrero.Resources;
 using Dorrero.InsightII.Resources;

@@ -5,8 +5,6 @@ using DevExpress.XtraVerticalGrid.Rows;
 using DevExpress.XtraEditors.Repository;
 using Dorrero.InsightII.DataClient.ParamDefinition;
 using System.Windows.Forms;
-using Dorrero.InsightII.Interfaces.DataObjects;
-using Visibility = Dorrero.InsightII.DataClient.Visibility;
 
 namespace Dorrero.InsightII.UIBuilder.EditorWrappers
 {

@@ -53,8 +53,8 @@ namespace Dorrero.InsightII.UIBuilder.ExtraDisplayObjects
             // null value converts to false.
             _isStartOpen = Convert.ToBoolean(_interrupterDirectionIndicatorParameter.Value);
             // When a factor is returned, value and range are divided by it so the slider works in
-            // whole steps; e.g. a value of 2.5 with factor 0.5 gives 5, and a range 0..10 gives
-            // 0..20.
+            // whole steps; e.g. a value of 20 with factor 4 gives 5, and a range 0..40 gives
+            // 0..10.
             if (IntegerParameterUtility.GetIntegerRangeForSlider(_closingPositionParameter, out minValue, out maxValue, out factorValue))
             {
                 _closingValue = Convert.ToInt32(Convert.ToSingle(_closingPositionParameter.Value) / factorValue.Value);

@@ -32,13 +32,14 @@ namespace Dorrero.InsightII.UIBuilder.Utilities
             minValue = Convert.ToInt64(numericConstraint.MinValue);
             maxValue = Convert.ToInt64(numericConstraint.MaxValue);
 
-            // Ranges reaching within one of int.MaxValue are flagged for the scaled slider with
-            // factor 0.5. Only the upper bound is checked, so very negative minimums are not
+            // Ranges reaching within one of int.MaxValue are flagged for the scaled slider.
+            // Callers divide by the factor; 4 brings any 32-bit range, even rounded to float,
+            // inside int. Only the upper bound is checked, so very negative minimums are not
             // flagged.
             if (minValue >= int.MaxValue - 1 || maxValue >= int.MaxValue - 1)
             {
                 needsExponentialSlider = true;
-                scalingFactorIfNeeded = 0.5f;
+                scalingFactorIfNeeded = 4f;
             }
 
             // The outputs are the unscaled bounds; applying the factor is left to the caller.
@@ -63,13 +64,12 @@ namespace Dorrero.InsightII.UIBuilder.Utilities
             minValue = Convert.ToInt64(numericConstraint.MinValue);
             maxValue = Convert.ToInt64(numericConstraint.MaxValue);
 
-            // Same test as GetIntegerRangeForSlider: a bound of 2147483646 or more sets the factor
-            // 0.5.
+            // Same test and factor as GetIntegerRangeForSlider.
             if (minValue >= int.MaxValue - 1 || maxValue >= int.MaxValue - 1)
             {
                 needsExponentialSlider = true;
                 //Just use a global for now as taking the scalling factor out of the designer doesn;t make sense if everything else is being pumped in as coded.
-                scalingFactorIfNeeded = 0.5f;
+                scalingFactorIfNeeded = 4f;
             }
             else
             {
