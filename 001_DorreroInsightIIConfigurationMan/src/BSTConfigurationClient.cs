@@ -471,8 +471,6 @@ namespace Dorrero.InsightII.ConfigurationManager
 
             //Padding byte
             byteDatatype = binaryStreamBSTData.ReadByte();
-            //Read reserved data. 
-            byteDatatype = binaryStreamBSTData.ReadByte();
 
             //Read BST Record Data Length
             byteDatatype = binaryStreamBSTData.ReadByte();

@@ -90,12 +90,12 @@ namespace Dorrero.InsightII.UIBuilder
                         && _parameterViewCache[rootNodeID].ContainsKey(nodeLevel)
                         && _parameterViewCache[rootNodeID][nodeLevel].ContainsKey(configNodeID))
                     {
-                        // A cached view built under a different actuator login level is dropped
-                        // and rebuilt, so the permissions it shows match the current level. The
-                        // dropped view is not disposed here.
+                        // A cached view built under a different actuator login level is disposed
+                        // and rebuilt, so the permissions it shows match the current level.
                         if (_parameterViewCache[rootNodeID][nodeLevel][configNodeID].CurrentViewLoginLevel
                             != GlobalConstants.CURRENT_ACTUATOR_LOGIN_LEVEL)
                         {
+                            _parameterViewCache[rootNodeID][nodeLevel][configNodeID].Dispose();
                             _parameterViewCache[rootNodeID][nodeLevel].Remove(configNodeID);
                         }
                         else

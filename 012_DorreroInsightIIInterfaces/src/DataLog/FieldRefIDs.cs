@@ -8,7 +8,7 @@ namespace Dorrero.InsightII.Interfaces.DataLog
         /// <summary>
         /// Actuator tick of each event record
         /// </summary>
-        ActuatorTick = 0,
+        ActuatorTick = 2,
 
         /// <summary>
         /// Digital (bit) fields of each event record

@@ -2,7 +2,8 @@
 // the BST file store and the mission file. Object 0x0700: index 1 number of files, 2/3 read selects the
 // first/next file and gives its ID, 4 write selects a file by ID, 6 write erases a file by ID (FFFE the
 // mission file), 7 write Format_Flash (1) erases all. 0x0702 is the header and 0x0704 the data of the
-// selected file (a header write adds a file, its ID taken from the header), 0x0706 the mission file.
+// selected file (a header write adds a file, its ID taken from the header), 0x0706 the mission file
+// (read as its length u32, then the bytes written).
 using System.Collections.Generic;
 using System.Linq;
 using Dorrero.InsightII.Interfaces;
@@ -136,7 +137,7 @@ namespace Stubs.Bluetooth
             data = null;
             if (objectID == MISSION_OBJECT && kind == FunctionCodes.READ_FILE_ODD)
             {
-                data = (byte[])_missionFile.Clone();
+                data = CustomBitConverter.GetBytes((uint)_missionFile.Length).Concat(_missionFile).ToArray();
                 return ErrorCode.OK_ERR_CODE;
             }
             if (objectID != HEADER_OBJECT && objectID != DATA_OBJECT)
@@ -176,7 +177,7 @@ namespace Stubs.Bluetooth
             return ErrorCode.OK_ERR_CODE;
         }
 
-        /// <summary>Seed lines: <c>bstfile ID header HEX</c>, <c>bstfile ID data HEX</c>, <c>mission HEX</c>.</summary>
+        /// <summary>Seed lines: <c>bstfile ID header HEX</c>, <c>bstfile ID data HEX</c> (lines of one file add to it), <c>mission HEX</c>.</summary>
         protected override void ApplySeed(string directive, string[] args)
         {
             if (directive == "bstfile")
@@ -190,11 +191,11 @@ namespace Stubs.Bluetooth
                 }
                 if (args[1] == "header")
                 {
-                    file.Header = ParseHex(args.Skip(2));
+                    file.Header = file.Header.Concat(ParseHex(args.Skip(2))).ToArray();
                 }
                 else
                 {
-                    file.Data = ParseHex(args.Skip(2));
+                    file.Data = file.Data.Concat(ParseHex(args.Skip(2))).ToArray();
                 }
             }
             else if (directive == "mission")

@@ -134,7 +134,8 @@ namespace Stubs.Bluetooth
         /// <c>block OBJ BLOCK HEX</c>, <c>file ID hex HEX</c>, <c>file ID objects OBJ...</c>,
         /// <c>login OBJ SEEDIDX LOGINIDX=PASSWORDIDX...</c>, <c>buffer OBJ IDX</c>,
         /// <c>firmware FILEID PACKETSIZE BOOTCODE [VERSIONOBJ VERSIONIDX]</c>. IDs are hex; HEX is hex
-        /// byte tokens, <c>XX*N</c> repeating a token N times; '#' starts a comment.
+        /// byte tokens, <c>XX*N</c> repeating a token N times; '#' starts a comment. Hex lines of one
+        /// file add to it.
         /// </summary>
         public void LoadSeed(string path)
         {
@@ -681,7 +682,9 @@ namespace Stubs.Bluetooth
                     }
                     else
                     {
-                        _rawFiles[Hex16(args[0])] = ParseHex(args.Skip(2));
+                        byte[] earlier;
+                        _rawFiles.TryGetValue(Hex16(args[0]), out earlier);
+                        _rawFiles[Hex16(args[0])] = (earlier ?? new byte[0]).Concat(ParseHex(args.Skip(2))).ToArray();
                     }
                     break;
                 case "login":

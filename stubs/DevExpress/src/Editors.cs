@@ -54,7 +54,7 @@ namespace DevExpress.XtraEditors
     /// Base of the editors. A value typed or picked by the user raises EditValueChanged here and on
     /// the repository item; a value set by the grid (SetValueSilently) raises nothing.
     /// </summary>
-    public class BaseEdit : ControlBase
+    public class BaseEdit : ControlBase, ISupportInitialize
     {
         private RepositoryItem _properties;
         private RepositoryItem _source;
@@ -70,6 +70,10 @@ namespace DevExpress.XtraEditors
         internal event EventHandler Posted;
 
         public virtual string EditorTypeName { get { return "BaseEdit"; } }
+
+        public void BeginInit() { }
+
+        public void EndInit() { }
 
         [DesignerSerializationVisibility(DesignerSerializationVisibility.Content)]
         public RepositoryItem Properties

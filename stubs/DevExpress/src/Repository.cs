@@ -18,7 +18,7 @@ namespace DevExpress.XtraEditors.Repository
     /// Settings and events of an editor kind. A grid row shows it through an editor control holding
     /// a copy (made by CreateRepositoryItem); events raised on the copy reach this item's handlers.
     /// </summary>
-    public class RepositoryItem : Component
+    public class RepositoryItem : Component, ISupportInitialize
     {
         private readonly AppearanceObject _appearance = new AppearanceObject();
         private readonly UserLookAndFeel _lookAndFeel = new UserLookAndFeel();
@@ -28,6 +28,10 @@ namespace DevExpress.XtraEditors.Repository
 
         public event EventHandler EditValueChanged;
         public event EventHandler Click;
+
+        public void BeginInit() { }
+
+        public void EndInit() { }
         public event CancelEventHandler Validating;
         internal event EventHandler Changed;
 

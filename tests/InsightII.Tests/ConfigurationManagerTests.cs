@@ -1,0 +1,140 @@
+using System;
+using System.Collections.ObjectModel;
+using System.IO;
+using System.Linq;
+using Dorrero.InsightII.CommunicationManager.Commands;
+using Dorrero.InsightII.ConfigurationManager;
+using Dorrero.InsightII.Interfaces;
+using Dorrero.InsightII.Schema.ADFSchema;
+using Dorrero.InsightII.Utilities;
+using Xunit;
+
+namespace InsightII.Tests
+{
+    /// <summary>
+    /// The configuration manager (001): ADF store, missions, offline ACF, online actuator, BST files and missions.
+    /// </summary>
+    [Collection("Devices")]
+    public class ConfigurationManagerTests
+    {
+        private readonly ConfigurationManagerSingleton _manager = ConfigurationManagerSingleton.Instance;
+
+        public ConfigurationManagerTests()
+        {
+            Assert.NotNull(TestRig.AdfStore);
+        }
+
+        [Fact]
+        public void AdfStoreListsTheShippedAdfAndReportsTheBrokenOne()
+        {
+            ReadOnlyCollection<InvalidAdfNotification> invalid;
+            string adf = _manager.GetADFsList(out invalid).Single();
+            Assert.Equal(3, ADFDataProvider.GetADFData(adf).DeviceInfo.DeviceTypeDesc.DeviceTypeCode);
+            Assert.Equal("Broken.eadf", Path.GetFileName(invalid.Single().FileName));
+        }
+
+        [Fact]
+        public void MissionsLoadFromTheStore()
+        {
+            _manager.PopulateDefinedMissions();
+            Assert.Equal(new ushort[] { 1, 2, 3, 4, 5 }, DefinedMissions.Instance.Missions.Select(m => m.OperationID));
+            MissionOperation writeConfig = DefinedMissions.Instance.GetMissionOperation(3);
+            Assert.Equal(MissionFatality.FATAL, writeConfig.Fatality);
+            Assert.Equal(4, writeConfig.Commands.Count);
+        }
+
+        [Fact]
+        public void OfflineIndexChangeIsSavedAndReopens()
+        {
+            string acf = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".acf");
+            File.Copy(Path.Combine(TestRig.AdfStore, "IQ3_Default.icf"), acf);
+            try
+            {
+                IConfigurationClient client = _manager.GetOfflineConfigurationsClient(acf);
+                Assert.Equal(new byte[] { 0x50 }, client.Configurations[0x0101][0x0301][1].Value);
+                client.UpdateConfiguration(Indexes(new IndexMetaData(TestRig.ID(0x0101), TestRig.ID(0x0301), 1, new byte[] { 0x5A })));
+
+                ConfigDataProvider reopened = _manager.GetOfflineConfigurationsClient(acf).Configurations;
+                Assert.Equal(3, reopened.DeviceType);
+                Assert.Equal(new byte[] { 0x5A }, reopened[0x0101][0x0301][1].Value);
+                Assert.Equal(new byte[] { 0x3C }, reopened[0x0101][0x0301][6].Value);
+            }
+            finally
+            {
+                File.Delete(acf);
+            }
+        }
+
+        [Fact]
+        public void OfflineAcfThatIsNotValidIsRefused()
+        {
+            string acf = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".acf");
+            File.WriteAllText(acf, "<ActuatorConfigurationData><File>");
+            try
+            {
+                Assert.Throws<ConfigProviderCreationFailedException>(() => _manager.GetOfflineConfigurationsClient(acf).Configurations);
+            }
+            finally
+            {
+                File.Delete(acf);
+            }
+        }
+
+        [Fact]
+        public void OnlineClientReadsEditsAndLogsTheActuator()
+        {
+            TestRig.Connect("IQ3");
+            IConfigurationClient client = _manager.GetOnlineConfigurationsClient();
+            ConfigDataProvider configuration = client.Configurations;
+            Assert.Equal(3, configuration.DeviceType);
+            Assert.Equal(100u, configuration.SWVersion);
+            Assert.Equal(new byte[] { 0x50 }, configuration[0x0101][0x0301][1].Value);
+            Assert.Equal(new ushort[] { 1 }, client.GetAvaliableAssetIDs());
+
+            client.UpdateConfiguration(Indexes(new IndexMetaData(TestRig.ID(0x0101), TestRig.ID(0x0301), 2, new byte[] { 0x46 })));
+            Assert.Equal(new byte[] { 0x46 }, client.GetRawDynamicIndexData(0x0301, 2, 1));
+            client.executeActionCommand(TestRig.ID(0x0303), 1, 1, new byte[] { 1 });
+            Assert.Equal(new byte[] { 1 }, client.GetRawDynamicIndexData(0x0303, 1, 1));
+
+            DataLoggerDataProvider log = client.GetDataLoggerConfig(0x00D1, 1);
+            Assert.Equal(4, log.GetFieldData(1, 2).Count);
+            Assert.Equal(5678u, CustomBitConverter.ToUInt32(log.GetFieldData(6, 2)[0], 0));
+            Assert.Throws<DataLoggerFieldNotFoundException>(() => log.GetFieldData(1, 0));
+        }
+
+        [Fact]
+        public void OnlineActuatorWithoutAnAdfIsRefused()
+        {
+            TestRig.Connect("IQ3");
+            TestRig.Run(new WriteIndex(GlobalConstants.ACTUATOR_CONNECTION_OBJECT_ID, OnlineConfigurationClient.DEVICE_TYPE_INDEX, 1, new byte[] { 9 }));
+            Assert.Throws<ConfigProviderCreationFailedException>(() => _manager.GetOnlineConfigurationsClient().Configurations);
+        }
+
+        [Fact]
+        public void BstListsItsFilesAndAMissionAddedReadsBack()
+        {
+            TestRig.Connect("BST");
+            BSTFileInfo package = _manager.GetBSTConfigurationList().Single().FileInfoList.Single();
+            Assert.Equal("00012345", package.DeviceSerialNumber);
+            Assert.Equal(new[] { BSTFileType.CONFIG, BSTFileType.DATALOG }, package.BSTFiles.Select(f => f._bstFileType).ToArray());
+            IConfigurationClient client = _manager.GetBSTFileConfigClient(package);
+            Assert.Equal(3, client.Configurations.DeviceType);
+            Assert.Equal(new byte[] { 0x50 }, client.Configurations[0x0101][0x0301][1].Value);
+
+            _manager.PopulateDefinedMissions();
+            Assert.Empty(_manager.GetBSTMissionOperationList());
+            BSTConfigurationHandlerSingleton.Instance.AddOperation(1, new byte[] { 3 }, null, null, "00012345", "secret", false);
+            MissionOperation added = _manager.GetBSTMissionOperationList().Single();
+            Assert.Equal(1, added.OperationID);
+            Assert.Equal("00012345", added.SerialNumber);
+            Assert.Equal(new byte[] { 3 }, added.ActuatorTypes);
+            Assert.Throws<BSTOperationAlreadyDefinedException>(() =>
+                BSTConfigurationHandlerSingleton.Instance.AddOperation(1, new byte[] { 3 }, null, null, "00012345", "secret", false));
+        }
+
+        private static ReadOnlyCollection<IndexMetaData> Indexes(params IndexMetaData[] indexes)
+        {
+            return new ReadOnlyCollection<IndexMetaData>(indexes);
+        }
+    }
+}
