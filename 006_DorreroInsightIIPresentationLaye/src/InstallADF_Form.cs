@@ -33,7 +33,7 @@ namespace Dorrero.InsightII.PresentationLayer.InsightIIApp
 
             string ADFStore = string.Empty;
 
-            ADFStore = ConfigurationManager.AppSettings["INSIGHT2_ADF_STORE"];
+            ADFStore = System.Configuration.ConfigurationManager.AppSettings["INSIGHT2_ADF_STORE"];
 
             _adfFilePath = Directory.GetParent(Directory.GetParent(System.Reflection.Assembly.GetExecutingAssembly().Location).FullName).FullName;
 
@@ -232,7 +232,7 @@ namespace Dorrero.InsightII.PresentationLayer.InsightIIApp
             {
                 string ADFStore = string.Empty;
 
-                ADFStore = ConfigurationManager.AppSettings["INSIGHT2_ADF_STORE"];
+                ADFStore = System.Configuration.ConfigurationManager.AppSettings["INSIGHT2_ADF_STORE"];
                 string dirname = _adfFilePath + "\\" + ADFStore;
                 if (Directory.Exists(dirname))
                 {

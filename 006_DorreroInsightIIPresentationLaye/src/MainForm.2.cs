@@ -8,30 +8,22 @@ using Dorrero.InsightII.DataClient;
 using Dorrero.InsightII.PresentationLayer.UIController;
 using Dorrero.InsightII.ConfigurationManager;
 using Dorrero.InsightII.Resources;
-using Actuator = Dorrero.InsightII.Interfaces.Actuator;
 using System.Drawing;
 using MissionOperation = Dorrero.InsightII.ConfigurationManager.MissionOperation;
 using Dorrero.InsightII.Utilities;
 using DevExpress.XtraEditors;
 using System.Linq;
-using Dorrero.InsightII.PresentationLayer.UIBuilder;
 using System.Threading;
 using Microsoft.Win32;
 using Dorrero.Resources;
-using Dorrero.InsightII.Subscribe;
-using Dorrero.InsightII.DataClient.Subscription;
-using Dorrero.DataLog;
 using Dorrero.InsightII.SubscriptionManager;
-using ICSharpCode.SharpZipLib.Checksums;
 using System.Security;
 using System.Security.Principal;
 using System.Security.AccessControl;
-using Dorrero.InsightII.Utilities.ProgressWorker;
 using System.Xml.Schema;
 using System.Collections.ObjectModel;
 using ICSharpCode.SharpZipLib.Core;
 using ICSharpCode.SharpZipLib.Zip;
-using FTBChatClient;
 
 namespace Dorrero.InsightII.PresentationLayer.InsightIIApp
 {

@@ -9,7 +9,6 @@ namespace Dorrero.InsightII.PresentationLayer.InsightIIApp
     using System.Windows.Forms;
     using DevExpress.XtraEditors;
     using InsightIIResources = Dorrero.InsightII.Resources;
-    using Dorrero.InsightII.CPChat.PresentationLayer;
     using Dorrero.InsightII.Interfaces;
     using Dorrero.InsightII.PresentationLayer.UIController;
     using Dorrero.InsightII.Resources;
@@ -19,6 +18,7 @@ namespace Dorrero.InsightII.PresentationLayer.InsightIIApp
     using CommonResources = Dorrero.Resources;
     using Dorrero.InsightII.CommunicationManager.Bluetooth;
     using Dorrero.InsightII.SubscriptionManager;
+    using Dorrero.InsightII.FirmwareManager;
 
     public partial class MainForm : XtraForm
     {   

@@ -10,18 +10,12 @@ using DevExpress.XtraEditors;
 using global::System.Drawing;
 using global::System.Runtime.InteropServices;
 using global::System.Threading;
-using Dorrero.InsightII.DataLayer;
-using Dorrero.InsightII.LocalUpdates;
 using global::System.Windows.Forms;
 using global::ICSharpCode.SharpZipLib.Zip;
 using Dorrero.InsightII.CommunicationManager;
 using Dorrero.InsightII.CPChat;
-using Dorrero.InsightII.DataClient.DataContracts;
 using Dorrero.InsightII.DataClient.Models;
-using Dorrero.InsightII.GUIComponents;
 using Dorrero.InsightII.Interfaces;
-using Dorrero.InsightII.Presentation.Runtime;
-using Dorrero.InsightII.PresentationLayer.UIBuilder.Runtime;
 using Dorrero.InsightII.PresentationLayer.UIController;
 using Dorrero.InsightII.Resources;
 using Dorrero.InsightII.Utilities;
@@ -78,7 +72,7 @@ namespace Dorrero.InsightII.PresentationLayer.InsightIIApp
                     _currentlyOpenedOnlineActuatorConfigurations[onlineActuator.SerialNo] = onlineActuatorConfigTree;
 
                     List<TreeNode> list = new System.Collections.Generic.List<TreeNode>();
-                    TreeNode onlineConfigNode = TreeNodeUtil.GetOnlineConfigurationNode(onlineActuator, onlineActuatorConfigTree, ((BlueToothDevice)onlineActuator).SerialNo, out list);
+                    TreeNode onlineConfigNode = TreeNodeUtil.GetOnlineConfigurationNode(onlineActuator, onlineActuatorConfigTree, onlineActuator.SerialNo, out list);
 
                     // Layout is suspended while the node is updated so the tree redraws once.
                     modeTreeView.SuspendLayout();
@@ -588,7 +582,7 @@ namespace Dorrero.InsightII.PresentationLayer.InsightIIApp
                 // connected.
                 EnableDisableMenu(GlobalConstants.CURRENT_USER_LOGIN_LEVEL);
 
-                Dorrero.InsightII.Utilities.SettingsManager.Settings appSetting = Dorrero.InsightII.Utilities.SettingsManager.GetSettings();
+                SettingsManager.Settings appSetting = SettingsManager.GetSettings();
 
                 // Each pair of menu items is mutually exclusive and is driven by one boolean
                 // setting.

@@ -11,34 +11,18 @@ using DevExpress.XtraEditors;
 using DevExpress.XtraVerticalGrid;
 using DevExpress.XtraVerticalGrid.Rows;
 using DevExpress.XtraVerticalGrid.Events;
-using Dorrero.InsightII.ACF.Validation;
 using Dorrero.InsightII.Resources;
-using Dorrero.InsightII.UtilitySoftware;
 using Dorrero.InsightII.Utilities;
-using Dorrero.InsightII.Datalogger;
 using Dorrero.InsightII.BaseDataLogControls;
-using Dorrero.InsightII.Reporting;
-using Dorrero.InsightII.InfoMessage;
-using Dorrero.InsightII.ACF.Serialization;
-using Dorrero.InsightII.WebSubscription.Service;
 using Dorrero.InsightII.UserManagement;
-using Dorrero.InsightII.UserManagement.Data;
-using Dorrero.InsightII.EventArgList;
-using Dorrero.InsightII.WebSubscription;
-using Dorrero.InsightII.Resources.PopupLists;
 using Dorrero.InsightII.Interfaces;
 using Dorrero.InsightII.DataClient;
 using Dorrero.InsightII.PresentationLayer.UIController;
 using Dorrero.InsightII.CommunicationManager;
-using Dorrero.InsightII.PresentationLayer.Filters;
 using Dorrero.Resources;
-using Dorrero.InsightII.InsightIIApp;
 using Dorrero.InsightII.FirmwareManager;
-using Dorrero.InsightII.PresentationLayer.UIBuilder;
-using Dorrero.InsightII.PresentationLayer.Interfaces;
 using Dorrero.InsightII.PresentationLayer.InsightIIApp;
 using ICSharpCode.SharpZipLib.Zip;
-using Dorrero.InsightII.OfflineArchive;
 
 
 namespace Dorrero.InsightII.PresentationLayer.InsightIIApp

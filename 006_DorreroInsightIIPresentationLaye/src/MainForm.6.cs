@@ -25,9 +25,7 @@ using Dorrero.InsightII.DataClient.Models;
 using Dorrero.InsightII.Interfaces;
 using Dorrero.InsightII.CommunicationManager.Bluetooth;
 using Dorrero.InsightII.SubscriptionManager;
-using Dorrero.InsightII.BaseDataLog;
 using Dorrero.InsightII.FirmwareManager;
-using Dorrero.InsightII.PresentationLayer.UIBuilder;
 using Dorrero.Resources;
 using System.Globalization;
 
@@ -410,7 +408,7 @@ namespace Dorrero.InsightII.PresentationLayer.InsightIIApp
                                 return;
                             }
 
-                            if (uploadConfigOption.UploadConfigDataOption == UploadConfigurationDataOption.ConfigOnly)
+                            if (uploadConfigOption.UploadConfigDataOption == UploadConfigurationDataOption.ConfigurationOnly)
                             {
                                 // Read-only object indices from the online model are passed in so
                                 // those objects are left as they are on the device.
@@ -508,7 +506,7 @@ namespace Dorrero.InsightII.PresentationLayer.InsightIIApp
                             {
                                 return;
                             }
-                            if (uploadConfigOption.UploadConfigDataOption == UploadConfigurationDataOption.ConfigOnly)
+                            if (uploadConfigOption.UploadConfigDataOption == UploadConfigurationDataOption.ConfigurationOnly)
                             {
                                 configUploadRoute.ConfigurationModel.ConfigurationClient.UploadConfiguration(offlineConfiguration.ConfigurationModel.GetConfigDataProvider(), readOnlyObjectIDs, new ReadOnlyCollection<ushort>(selectedAssetIDs), onlineConfiguration.ConfigurationModel.ADFInfo);
                                 MessageBox.Show(string.Format(CommonAppResources.UPLOAD_CONFIG_SUCCESS, _currentlyConnectedBTDevice.Name.Trim()), CommonAppResources.UPLOAD_CONFIG_TITLE);

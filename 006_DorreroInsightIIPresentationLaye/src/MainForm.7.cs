@@ -7,20 +7,15 @@ using System.Windows.Forms;
 using DevExpress.XtraEditors;
 using ICSharpCode.SharpZipLib.Zip;
 
-using Dorrero.InsightII.BST.BLEComs;
 using Dorrero.Resources;
 using Dorrero.InsightII.PresentationLayer.UIController;
 using Dorrero.InsightII.Resources;
 using Dorrero.InsightII.Utilities;
 using Dorrero.InsightII.Interfaces;
 using Dorrero.InsightII.DataClient;
-using Dorrero.InsightII.PresentationLayer.DiagnosticsSettings.Interfaces;
-using Dorrero.InsightII.PresentationLayer.InsightIIUserManage.LoginOutInfo;
-using Dorrero.InsightII.PresentationLayer.CustomMissions.Data;
 using Dorrero.InsightII.ConfigurationManager;
 using Dorrero.InsightII.CommunicationManager.ProtocolLayer;
 using Dorrero.InsightII.SubscriptionManager;
-using Dorrero.InsightII.PresentationLayer.Chats;
 using System.Linq;
 
 namespace Dorrero.InsightII.PresentationLayer.InsightIIApp
@@ -85,7 +80,7 @@ namespace Dorrero.InsightII.PresentationLayer.InsightIIApp
                 MissionOperation missionOperation = (modeTreeView.SelectedNode.Tag as MissionOperationIdentifier).BSTMissionOperation;
                 // Deleting is allowed only when the login level is at or above the permission
                 // stored with the mission.
-                if (GlobalConstants.CURRENT_USER_LOGIN_LEVEL >= missionOperation.Permission)
+                if (GlobalConstants.CURRENT_USER_LOGIN_LEVEL >= (LoginLevel)missionOperation.Permission)
                 {
                     string dataToWrite = string.Empty;
                     if (missionOperation.ActuatorTypes != null)
@@ -235,7 +230,7 @@ namespace Dorrero.InsightII.PresentationLayer.InsightIIApp
                 // it never turns them off.
                 if (
                     (modeTreeView.SelectedNode.Tag is ConfigNodeIdentifier 
-                        && (modeTreeView.SelectedNode.Tag as ConfigNodeIdentifier).RootConfigNodeType == RootConfigNodeType.OfflineConfig 
+                        && (modeTreeView.SelectedNode.Tag as ConfigNodeIdentifier).RootConfigNodeType == ConfigurationType.Offline 
                         && modeTreeView.SelectedNode.Level - _offlineActuatorHeadNode.Level - 2 == 0) 
                     || 
                     (modeTreeView.SelectedNode.Tag is OnlineActuatorConfigNodeIdentifier 

@@ -4,26 +4,17 @@ using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
 using Dorrero.InsightII.Interfaces;
-using Dorrero.InsightII.PresentationLayer.CPChat;
 using Dorrero.InsightII.PresentationLayer.UIController;
 using Dorrero.InsightII.Resources;
-using Dorrero.InsightII.RuleSet;
 using Dorrero.InsightII.Utilities;
 using Dorrero.Resources;
 using System.Threading;
 using System.IO;
 using ICSharpCode.SharpZipLib.Zip;
-using Dorrero.InsightII.ProductInfo;
 using DevExpress.XtraEditors;
 using Dorrero.InsightII.FirmwareManager;
 using Dorrero.InsightII.SubscriptionManager;
-using Dorrero.InsightII.ACFSchema;
-using Dorrero.InsightII.Configuration;
 using Dorrero.InsightII.UIBuilder;
-using Dorrero.InsightII.DataLogProvider;
-using Dorrero.InsightII.DataLogControls;
-using Dorrero.InsightII.Plot;
-using ConfigurationManager = Dorrero.InsightII.Configuration.ConfigurationManager;
 
 namespace Dorrero.InsightII.PresentationLayer.InsightIIApp
 {

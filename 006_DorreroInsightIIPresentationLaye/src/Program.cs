@@ -9,7 +9,6 @@ using System.Threading;
 using Dorrero.InsightII.Utilities;
 using System.IO;
 using Dorrero.Resources;
-using Dorrero.Communication;
 using Dorrero.InsightII.PresentationLayer.InsightIIApp.SplashScreen;
 #endregion
 
