@@ -144,6 +144,8 @@ namespace Dorrero.InsightII.PresentationLayer.InsightIIApp
         private void InitializeComponent()
         {
             TableLayoutPanel table = DialogLayout.Create(this, AppResources.INSIGHT_II, true);
+            // At start-up there is no window yet to centre on.
+            StartPosition = FormStartPosition.CenterScreen;
             cmbUsers = new ComboBox();
             cmbUsers.DropDownStyle = ComboBoxStyle.DropDownList;
             txtPassword = new TextBox();

@@ -1,0 +1,211 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using DevExpress.XtraVerticalGrid;
+using DevExpress.XtraVerticalGrid.Rows;
+using Dorrero.InsightII.DataClient;
+using Dorrero.InsightII.DataClient.ConfigurationBlocks;
+using Dorrero.InsightII.DataClient.Models;
+using Dorrero.InsightII.DataClient.ParamDefinition;
+using Dorrero.InsightII.Interfaces;
+using Dorrero.InsightII.PresentationLayer.UIController;
+using Dorrero.InsightII.Utilities;
+using Xunit;
+
+namespace InsightII.Tests
+{
+    /// <summary>
+    /// Offline configuration files through the UI controller as MainForm opens them: the data
+    /// client's model (003) and the parameter view built for it (014).
+    /// </summary>
+    [Collection("Devices")]
+    public class OfflineConfigurationTests : IDisposable
+    {
+        private readonly UIControllerSingleton _ui = UIControllerSingleton.Instance;
+        private readonly string _acf = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".acf");
+        private readonly string _saved;
+
+        public OfflineConfigurationTests()
+        {
+            _saved = _acf + ".saved.acf";
+            File.Copy(Path.Combine(TestRig.AdfStore, "IQ3_Default.icf"), _acf);
+            // MainForm loads the ADF store at start; configurations are matched against it.
+            _ui.GetUniqueActuatorTypes();
+        }
+
+        public void Dispose()
+        {
+            _ui.ClearOfflineConfigurations(_acf);
+            _ui.ClearOfflineConfigurations(_saved);
+            GlobalConstants.CURRENT_USER_LOGIN_LEVEL = LoginLevel.Viewer;
+            GlobalConstants.CURRENT_APPLICATION_UNIT_SYSTEM = UnitSystem.Metric;
+            File.Delete(_acf);
+            File.Delete(_saved);
+        }
+
+        [Fact]
+        public void OfflineModelKeepsAdfRangesAndSavesAsEdited()
+        {
+            ConfigData viewerHead = _ui.OpenOfflineConfigurations(_acf).ConfigHeadData;
+            Assert.Equal("NODE_BASIC_SETTINGS", viewerHead.SubConfigData.Single().NodeID);
+            Assert.Empty(viewerHead.SubConfigData[0].SubConfigData);
+
+            GlobalConstants.CURRENT_USER_LOGIN_LEVEL = LoginLevel.ServiceEngineer;
+            ConfigurationHierarchy hierarchy = _ui.OpenOfflineConfigurations(_acf);
+            ConfigData advanced = hierarchy.ConfigHeadData.SubConfigData.Single().SubConfigData.Single();
+            Assert.Equal("NODE_ADVANCED", advanced.NodeID);
+            Assert.Equal("NODE_LIVE_VIEW", advanced.SubConfigData.Single().NodeID);
+
+            ConfigurationModel model = hierarchy.ConfigurationModel;
+            Parameter closeTorque = Basic(model).ParameterGroupsView.GetParameter("PRM_CLOSE_TORQUE");
+            closeTorque.Value = 120;
+            Assert.Equal(80, Convert.ToInt32(closeTorque.Value));
+            Assert.False(closeTorque.IsDirty);
+            closeTorque.Value = 60;
+            Assert.Equal(60, Convert.ToInt32(closeTorque.Value));
+            Assert.True(closeTorque.IsDirty);
+
+            DataClientSingleton.Instance.UpdateConfigModel(model, Basic(model));
+            Assert.True(_ui.SaveAsConfiguration(_saved, hierarchy));
+            Assert.Equal(Values(model), Values(_ui.OpenOfflineConfigurations(_saved).ConfigurationModel));
+
+            Parameter temperature = Advanced(model).ParameterGroupsView.GetParameter("PRM_TEMPERATURE_LIMIT");
+            SetUnits(model, UnitSystem.Imperial);
+            Assert.Equal(140f, Convert.ToSingle(temperature.Value));
+            Assert.Equal("°F", temperature.GetPrefixString());
+            SetUnits(model, UnitSystem.Metric);
+            Assert.Equal(60f, Convert.ToSingle(temperature.Value));
+            Assert.Equal("°C", temperature.GetPrefixString());
+        }
+
+        [Fact]
+        public void ImperialEntryIsCheckedAgainstConvertedLimitsAndStoredInSI()
+        {
+            GlobalConstants.CURRENT_USER_LOGIN_LEVEL = LoginLevel.ServiceEngineer;
+            ConfigurationModel model = _ui.OpenOfflineConfigurations(_acf).ConfigurationModel;
+            Parameter temperature = Advanced(model).ParameterGroupsView.GetParameter("PRM_TEMPERATURE_LIMIT");
+            SetUnits(model, UnitSystem.Imperial);
+
+            // The ADF allows -40..85 degC, that is -40..185 degF.
+            temperature.Value = 190;
+            Assert.False(temperature.IsDirty);
+            temperature.Value = 150;
+            Assert.True(temperature.IsDirty);
+            Assert.Equal(150f, Convert.ToSingle(temperature.Value));
+            Assert.Equal(new byte[] { 66 }, temperature.IndexReference.GetByteArray());
+        }
+
+        [Fact]
+        public void ConfigurationOfADeviceWithoutAnAdfIsRefused()
+        {
+            File.WriteAllText(_acf, File.ReadAllText(_acf).Replace("<DeviceTypeCode>3</DeviceTypeCode>", "<DeviceTypeCode>9</DeviceTypeCode>"));
+            Assert.Throws<UnknownActuatorTypeException>(() => _ui.OpenOfflineConfigurations(_acf));
+        }
+
+        [Fact]
+        public void ParameterViewFollowsTheLoginLevelAndTracksEdits()
+        {
+            _ui.OpenOfflineConfigurations(_acf);
+            Control control = _ui.GetOfflineConfigControl(_acf, NodeLevel.Level2, "NODE_BASIC_SETTINGS");
+            IParameterDataView view = _ui.CurrentView;
+            VGridControl grid = ViewRig.Grid(control);
+            BaseRow openTorque = ViewRig.Row(grid, "PRM_OPEN_TORQUE");
+            Assert.True(openTorque.Properties.ReadOnly);
+            Assert.False(ViewRig.Row(grid, "GRP_INTERLOCKS").Visible);
+
+            view.SetViewLoginLevel(LoginLevel.User);
+            Assert.False(openTorque.Properties.ReadOnly);
+            Assert.True(ViewRig.Row(grid, "GRP_INTERLOCKS").Visible);
+
+            ViewRig.Edit(grid, openTorque, 60);
+            Assert.True(view.IsViewDirty());
+            view.Reset();
+            Assert.False(view.IsViewDirty());
+            Assert.Equal(80, openTorque.Properties.Value);
+
+            ViewRig.Edit(grid, openTorque, 65);
+            view.Save();
+            Assert.False(view.IsViewDirty());
+            _ui.ClearOfflineConfigurations(_acf);
+            Assert.True(control.IsDisposed);
+            ConfigurationModel reopened = _ui.OpenOfflineConfigurations(_acf).ConfigurationModel;
+            Assert.Equal((byte)65, Basic(reopened).ParameterGroupsView.GetParameter("PRM_OPEN_TORQUE").Value);
+        }
+
+        [Fact]
+        public void EditorRelationLocksTheTargetWhileThePrimaryIsUnchecked()
+        {
+            GlobalConstants.CURRENT_USER_LOGIN_LEVEL = LoginLevel.User;
+            _ui.OpenOfflineConfigurations(_acf);
+            VGridControl grid = ViewRig.Grid(_ui.GetOfflineConfigControl(_acf, NodeLevel.Level2, "NODE_BASIC_SETTINGS"));
+            BaseRow esd = ViewRig.Row(grid, "PRM_ESD_ENABLE");
+            BaseRow actionOnLoss = ViewRig.Row(grid, "PRM_ACTION_ON_LOSS");
+            Assert.True(actionOnLoss.Properties.ReadOnly);
+            ViewRig.Edit(grid, esd, true);
+            Assert.False(actionOnLoss.Properties.ReadOnly);
+            ViewRig.Edit(grid, esd, false);
+            Assert.True(actionOnLoss.Properties.ReadOnly);
+        }
+
+        /// <summary>As MainForm's unit setting: the application unit system, then each open model.</summary>
+        private static void SetUnits(ConfigurationModel model, UnitSystem units)
+        {
+            GlobalConstants.CURRENT_APPLICATION_UNIT_SYSTEM = units;
+            model.ToggleDisplayValueForUnitSystem();
+        }
+
+        private static ConfigurationNode Basic(ConfigurationModel model)
+        {
+            return model.GetUIModel().GetConfigurationNode().ConfigLevel2NodeCollection[0].ConfigNode;
+        }
+
+        private static ConfigurationNode Advanced(ConfigurationModel model)
+        {
+            return model.GetUIModel().GetConfigurationNode().ConfigLevel2NodeCollection[0].ConfigLevel3NodeCollection[0].ConfigNode;
+        }
+
+        /// <summary>"ID=value" of every parameter of the model, levels 1 to 4.</summary>
+        private static string[] Values(ConfigurationModel model)
+        {
+            ConfigurationLevel1Node level1 = model.GetUIModel().GetConfigurationNode();
+            List<ConfigurationNode> nodes = new List<ConfigurationNode> { level1.ConfigNode };
+            foreach (ConfigurationLevel2Node level2 in level1.ConfigLevel2NodeCollection)
+            {
+                nodes.Add(level2.ConfigNode);
+                foreach (ConfigurationLevel3Node level3 in level2.ConfigLevel3NodeCollection)
+                {
+                    nodes.Add(level3.ConfigNode);
+                    nodes.AddRange(level3.ConfigLevel4NodeCollection.Select(level4 => level4.ConfigNode));
+                }
+            }
+            return nodes.Where(n => n.IsConfigurationPresent).SelectMany(n => n.ParameterGroupsView).SelectMany(g => g)
+                .Select(p => p.ParameterID + "=" + p.Value).ToArray();
+        }
+    }
+
+    /// <summary>
+    /// The parameter grid of a view as a user meets it.
+    /// </summary>
+    internal static class ViewRig
+    {
+        public static VGridControl Grid(Control view)
+        {
+            return view.Controls.OfType<VGridControl>().Single();
+        }
+
+        /// <summary>A group (category) row or a parameter row, by name.</summary>
+        public static BaseRow Row(VGridControl grid, string name)
+        {
+            return grid.Rows.Concat(grid.Rows.SelectMany(r => r.ChildRows)).Single(r => r.Name == name);
+        }
+
+        /// <summary>A user's entry: the row's cell editor takes the value.</summary>
+        public static void Edit(VGridControl grid, BaseRow row, object value)
+        {
+            grid.FocusedRow = row;
+            grid.ActiveEditor.EditValue = value;
+        }
+    }
+}
