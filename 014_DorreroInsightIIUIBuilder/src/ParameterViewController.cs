@@ -358,15 +358,7 @@ namespace Dorrero.InsightII.UIBuilder
 
                 // Initial relation states are applied only after every group is built, because a
                 // target parameter or group may come later than its primary parameter.
-                // Convert.ToBoolean turns a null value into false, so an unset primary counts as
-                // unchecked.
-                foreach(ParamEditorRelation editorRelation in _mapParamEditorRelations.Values)
-                {
-                    // The primary parameter must have a row; otherwise the indexer throws and view
-                    // creation fails with the wrapped exception below.
-                    BaseEditRowWrapper primaryParamEditor = _mapParameterIDToBaseEditor[editorRelation.PrimaryParameterReference];
-                    ProcessEditorRelation(Convert.ToBoolean(primaryParamEditor.ParameterReference.Value), editorRelation);
-                }
+                ApplyEditorRelations();
 
                 // Hides the whole view when the login level may not see this node.
                 _parameterView.Visible = PermissionUtil.IsVisibleElement(_configurationViewVisibilityLoginLevel, CurrentViewLoginLevel);
@@ -430,6 +422,29 @@ namespace Dorrero.InsightII.UIBuilder
             }
         }
         
+        /// <summary>
+        /// Applies every relation from its primary parameter's current value. Convert.ToBoolean
+        /// turns a null value into false, so an unset primary counts as unchecked.
+        /// </summary>
+        private void ApplyEditorRelations()
+        {
+            foreach(ParamEditorRelation editorRelation in _mapParamEditorRelations.Values)
+            {
+                // The primary parameter must have a row; otherwise the indexer throws and view
+                // creation fails with the wrapped exception.
+                BaseEditRowWrapper primaryParamEditor = _mapParameterIDToBaseEditor[editorRelation.PrimaryParameterReference];
+                ProcessEditorRelation(Convert.ToBoolean(primaryParamEditor.ParameterReference.Value), editorRelation);
+            }
+        }
+
+        /// <summary>
+        /// Whether the login level or a read-only view locks the row, before any relation.
+        /// </summary>
+        private bool IsLockedByPermission(BaseEditRowWrapper wrapper)
+        {
+            return !PermissionUtil.IsEditElement(wrapper.ParameterReference.EditLoginLevel, CurrentViewLoginLevel) || _isViewReadOnly;
+        }
+
         private void ProcessEditorRelation(bool isEditorChecked, ParamEditorRelation editorRelation)
         {
             LogWriter.Write(LogWriter.Level.DataFlow, "Enter : ParameterViewController -> ProcessEditorRelation");
@@ -438,7 +453,7 @@ namespace Dorrero.InsightII.UIBuilder
             // PrimaryParameterValue. With PrimaryParameterValue true and action Disable, checked
             // gives normalOutcome false, so the target becomes read-only; unchecked makes it
             // editable again. With action Enable, the same checked state makes the target
-            // editable.
+            // editable. A row the login level or a read-only view locks stays locked.
             bool normalOutcome =  editorRelation.PrimaryParameterValue == isEditorChecked ? false : true;
 
             switch(editorRelation.EditorTargetType)
@@ -450,10 +465,10 @@ namespace Dorrero.InsightII.UIBuilder
                     switch(editorRelation.ActionOnTargetSection)
                     {
                         case EditorAction.Disable:
-                            editRowWrapper.IsReadOnly =  !normalOutcome;
+                            editRowWrapper.IsReadOnly =  !normalOutcome || IsLockedByPermission(editRowWrapper);
                             break;
                         case EditorAction.Enable:
-                            editRowWrapper.IsReadOnly = normalOutcome;
+                            editRowWrapper.IsReadOnly = normalOutcome || IsLockedByPermission(editRowWrapper);
                             break;
                     }
                     break;
@@ -466,9 +481,9 @@ namespace Dorrero.InsightII.UIBuilder
                     foreach(BaseEditRowWrapper groupParamWrapper in editRowWrappers)
                     {
                         if (internalOutcome)
-                            groupParamWrapper.IsReadOnly = normalOutcome;
+                            groupParamWrapper.IsReadOnly = normalOutcome || IsLockedByPermission(groupParamWrapper);
                         else
-                            groupParamWrapper.IsReadOnly = !normalOutcome;
+                            groupParamWrapper.IsReadOnly = !normalOutcome || IsLockedByPermission(groupParamWrapper);
                     }
                     break;
             }
@@ -769,6 +784,7 @@ namespace Dorrero.InsightII.UIBuilder
                                 parameterRecord.Value.Reset();
                         }
                     }
+                    ApplyEditorRelations();
                     _listDirtyRows.Clear();
                     if (_parameterView != null)
                     {
@@ -875,9 +891,9 @@ namespace Dorrero.InsightII.UIBuilder
                 foreach (KeyValuePair<string, List<BaseEditRowWrapper>> groupRecord in _mapGroupIDToBaseEditors)
                 {
                     foreach (BaseEditRowWrapper wrapper in groupRecord.Value)
-                        wrapper.IsReadOnly = !PermissionUtil.IsEditElement(wrapper.ParameterReference.EditLoginLevel, CurrentViewLoginLevel) ||
-                                             _isViewReadOnly;
+                        wrapper.IsReadOnly = IsLockedByPermission(wrapper);
                 }
+                ApplyEditorRelations();
                 if (_parameterView != null)
                     _parameterView.vGridParameterView.Refresh();
             }
@@ -927,11 +943,12 @@ namespace Dorrero.InsightII.UIBuilder
                             foreach (BaseEditRowWrapper wrapper in editorWrappers)
                             {
 
-                                wrapper.IsReadOnly = !PermissionUtil.IsEditElement(wrapper.ParameterReference.EditLoginLevel, CurrentViewLoginLevel);
+                                wrapper.IsReadOnly = IsLockedByPermission(wrapper);
                                 wrapper.IsVisible = PermissionUtil.IsVisibleElement(wrapper.ParameterReference.ViewLoginLevel, CurrentViewLoginLevel);
                             }
                         }
                     }
+                    ApplyEditorRelations();
                     if (_parameterView != null)
                         _parameterView.vGridParameterView.Refresh();
                 }

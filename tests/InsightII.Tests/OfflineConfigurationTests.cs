@@ -72,12 +72,16 @@ namespace InsightII.Tests
             Assert.Equal(Values(model), Values(_ui.OpenOfflineConfigurations(_saved).ConfigurationModel));
 
             Parameter temperature = Advanced(model).ParameterGroupsView.GetParameter("PRM_TEMPERATURE_LIMIT");
+            Parameter stroke = Basic(model).ParameterGroupsView.GetParameter("PRM_STROKE_LENGTH");
             SetUnits(model, UnitSystem.Imperial);
             Assert.Equal(140f, Convert.ToSingle(temperature.Value));
             Assert.Equal("°F", temperature.GetPrefixString());
+            Assert.Equal(3.9f, Convert.ToSingle(stroke.Value));
             SetUnits(model, UnitSystem.Metric);
             Assert.Equal(60f, Convert.ToSingle(temperature.Value));
             Assert.Equal("°C", temperature.GetPrefixString());
+            // Back in metric the stored 100 mm is shown, not the rounded 3.9 in converted back.
+            Assert.Equal(100f, Convert.ToSingle(stroke.Value));
         }
 
         [Fact]
@@ -93,8 +97,11 @@ namespace InsightII.Tests
             Assert.False(temperature.IsDirty);
             temperature.Value = 150;
             Assert.True(temperature.IsDirty);
-            Assert.Equal(150f, Convert.ToSingle(temperature.Value));
+            // The display shows what the 1-byte index stored: 66 degC, that is 150.8 degF.
+            Assert.Equal(150.8, Convert.ToDouble(temperature.Value), 3);
             Assert.Equal(new byte[] { 66 }, temperature.IndexReference.GetByteArray());
+            SetUnits(model, UnitSystem.Metric);
+            Assert.Equal(66f, Convert.ToSingle(temperature.Value));
         }
 
         [Fact]
@@ -137,14 +144,25 @@ namespace InsightII.Tests
         [Fact]
         public void EditorRelationLocksTheTargetWhileThePrimaryIsUnchecked()
         {
-            GlobalConstants.CURRENT_USER_LOGIN_LEVEL = LoginLevel.User;
             _ui.OpenOfflineConfigurations(_acf);
             VGridControl grid = ViewRig.Grid(_ui.GetOfflineConfigControl(_acf, NodeLevel.Level2, "NODE_BASIC_SETTINGS"));
+            IParameterDataView view = _ui.CurrentView;
             BaseRow esd = ViewRig.Row(grid, "PRM_ESD_ENABLE");
             BaseRow actionOnLoss = ViewRig.Row(grid, "PRM_ACTION_ON_LOSS");
+            // Opened at Viewer: the login change keeps the relation's lock.
+            view.SetViewLoginLevel(LoginLevel.User);
             Assert.True(actionOnLoss.Properties.ReadOnly);
             ViewRig.Edit(grid, esd, true);
             Assert.False(actionOnLoss.Properties.ReadOnly);
+            // The relation does not unlock a row the login level locks.
+            view.SetViewLoginLevel(LoginLevel.Viewer);
+            Assert.True(actionOnLoss.Properties.ReadOnly);
+            view.SetViewLoginLevel(LoginLevel.User);
+            Assert.False(actionOnLoss.Properties.ReadOnly);
+            view.Reset();
+            Assert.Equal(false, esd.Properties.Value);
+            Assert.True(actionOnLoss.Properties.ReadOnly);
+            ViewRig.Edit(grid, esd, true);
             ViewRig.Edit(grid, esd, false);
             Assert.True(actionOnLoss.Properties.ReadOnly);
         }

@@ -406,9 +406,9 @@ namespace Dorrero.InsightII.DataClient.ParamDefinition
 
         /// <summary>
         /// Call this after the application unit system changes. When the system is now Imperial,
-        /// the held value is treated as SI and converted; otherwise it is converted back. Nothing
-        /// changes and no event fires unless a conversion applies, that is, when the value is
-        /// non-null, numeric, and mapped to a metric unit.
+        /// the held value is treated as SI and converted; otherwise it is read again from the
+        /// index. Nothing changes and no event fires unless a conversion applies, that is, when
+        /// the value is non-null, numeric, and mapped to a metric unit.
         /// </summary>
         public void ToggleDisplayValueForUnitSystem()
         {
@@ -417,7 +417,8 @@ namespace Dorrero.InsightII.DataClient.ParamDefinition
                 this, _paramValue, GlobalConstants.CURRENT_APPLICATION_UNIT_SYSTEM == UnitSystem.Imperial, out toggled);
             if (toggled)
             {
-                _paramValue = toggledValue;
+                _paramValue = GlobalConstants.CURRENT_APPLICATION_UNIT_SYSTEM == UnitSystem.Imperial
+                    ? toggledValue : DoScalingOperationsIfNeeded(IndexReference.Value);
                 IUnitConverter metricConverter = UnitSystemTable.GetMetricConverter(MetricUnitType);
                 // Constraint limits are toggled with the same converter so that later validation
                 // compares values in the same units.
@@ -446,12 +447,14 @@ namespace Dorrero.InsightII.DataClient.ParamDefinition
             {
                 return value;
             }
-            if (ScalingFactor == null)
+            // A fractional value, such as one converted from imperial, still becomes the index's
+            // integer type.
+            if (ScalingFactor == null && !(value is float))
             {
                 return value;
             }
             float retVal = Convert.ToSingle(value);
-            retVal /= (float)ScalingFactor;
+            retVal /= ScalingFactor ?? 1f;
             switch (IndexReference.IndexDataType)
             {
                 case DataTypeDefinition.SBYTE:
