@@ -121,6 +121,8 @@ namespace Dorrero.InsightII.PresentationLayer.InsightIIApp
         {
             ComponentResourceManager resources =
                 new ComponentResourceManager(typeof (ActuatorLoginFormNew));
+            // The build keeps one key of names differing only in case (Viewer, VIEWER).
+            resources.IgnoreCase = true;
             return resources.GetString(key);
         }
 

@@ -492,14 +492,12 @@ namespace Dorrero.InsightII.PresentationLayer.InsightIIApp
                     UIControllerSingleton.Instance.ClearOnlineConfigurations(entry.Key);
                 }
                 _currentlyOpenedOnlineActuatorConfigurations.Clear();
-                // _bstRootNode was already emptied above, so this loop finds no setting tool nodes
-                // to release.
-                foreach (TreeNode bstRoot in _bstRootNode.Nodes)
+                // Cached BST configurations are released by their root node IDs, "name~missionTime".
+                foreach (KeyValuePair<string, Dictionary<long, ConfigurationHierarchy>> bst in _currentlyOpenedBSTConfigurations)
                 {
-                    if ((bstRoot.Tag != null) && (bstRoot.Tag is BSTConfigFileIdentifier))
+                    foreach (long missionTime in bst.Value.Keys)
                     {
-                        BSTConfigFileIdentifier bstId = bstRoot.Tag as BSTConfigFileIdentifier;
-                        UIControllerSingleton.Instance.ClearBSTConfigurations(bstId.RootNodeID);
+                        UIControllerSingleton.Instance.ClearBSTConfigurations(bst.Key + "~" + missionTime);
                     }
                 }
                 _currentlyOpenedBSTConfigurations.Clear();

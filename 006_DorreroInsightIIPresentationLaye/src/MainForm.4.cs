@@ -472,8 +472,7 @@ namespace Dorrero.InsightII.PresentationLayer.InsightIIApp
                 onlineDeviceId = modeTreeView.SelectedNode.Tag as OnlineActuatorConfigNodeIdentifier;
             }
             var Btdevice = _availableBTDevices[onlineDeviceId.OnlineActuator.Name];
-            // This handler passes DORRERO_ENGINEER to ChangeLoginLevel.
-            ChangeLoginLevel(Btdevice, LoginLevel.DORRERO_ENGINEER);
+            ChangeLoginLevel(Btdevice, LoginLevel.SERVICE_ENGINEER);
         }
 
         /// <summary>

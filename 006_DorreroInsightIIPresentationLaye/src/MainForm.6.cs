@@ -181,6 +181,7 @@ namespace Dorrero.InsightII.PresentationLayer.InsightIIApp
                             return;
                         }
                         actuator.LastLoginLevel = actuatorLogInForm.ChosenLoginLevel;
+                        actuator.Password = actuatorLogInForm.LastEnteredPassword;
                     }
                     else
                     {
@@ -592,7 +593,7 @@ namespace Dorrero.InsightII.PresentationLayer.InsightIIApp
                     // The parent is selected before the node is removed so the selection never
                     // points at a removed node.
                     modeTreeView.SelectedNode = parentNode;
-                    modeTreeView.Nodes.Remove(offlineConfigNode);
+                    offlineConfigNode.Remove();
                 }
 
             }

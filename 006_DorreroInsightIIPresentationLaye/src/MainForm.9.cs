@@ -83,6 +83,15 @@ namespace Dorrero.InsightII.PresentationLayer.InsightIIApp
             SaveAsToolStripMenuItem_Click(sender, e);
         }
 
+        /// <summary>
+        /// Saves the retrieved BST configuration selected as an ACF and opens it offline.
+        /// </summary>
+        private void bstSaveAsToolStripItem_Click(object sender, EventArgs e)
+        {
+            _currActiveBSTFileConfigHierarchy = _currActiveConfigHierarchy;
+            SaveBSTConfigFileToAcf(modeTreeView.SelectedNode.Text.Trim());
+        }
+
         private void OpenFirmwareToolStripMenuItem_Click(object sender, EventArgs e)
         {
             if (fdlgFirmware.ShowDialog() == DialogResult.OK)

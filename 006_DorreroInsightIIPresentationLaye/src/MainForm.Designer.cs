@@ -1002,16 +1002,19 @@ namespace Dorrero.InsightII.PresentationLayer.InsightIIApp
             // 
             this.bstSaveAsToolStripItem.Name = "bstSaveAsToolStripItem";
             this.bstSaveAsToolStripItem.Text = "Save As...";
+            this.bstSaveAsToolStripItem.Click += new EventHandler(this.bstSaveAsToolStripItem_Click);
             // 
             // bstExportStripMenuItem9
             // 
             this.bstExportStripMenuItem9.Name = "bstExportStripMenuItem9";
             this.bstExportStripMenuItem9.Text = "Export Configuration...";
+            this.bstExportStripMenuItem9.Click += new EventHandler(this.ConfigurationToolStripMenuItem_Click);
             // 
             // bstExportDataStripMenuItem10
             // 
             this.bstExportDataStripMenuItem10.Name = "bstExportDataStripMenuItem10";
             this.bstExportDataStripMenuItem10.Text = "Export Configuration and Data Logs...";
+            this.bstExportDataStripMenuItem10.Click += new EventHandler(this.ConfigurationAndDataLogToolStripMenuItem_Click);
             // 
             // deleteToolStripMenuItem
             // 

@@ -492,8 +492,8 @@ namespace Dorrero.InsightII.PresentationLayer.InsightIIApp
         #region Menu Controller Events
 
         /// <summary>
-        /// rootNode is not used; the hierarchy is found from nodeIdentifier. For BST nodes,
-        /// currActiveConfigHierarchy stays null and is passed as null to SaveAsConfiguration.
+        /// rootNode is not used; the hierarchy is found from nodeIdentifier (for BST nodes by the
+        /// BST name and mission time of its root node ID, "name~missionTime").
         /// </summary>
         private void SaveConfigurationToFile(string rootNode, IAppNodeIdentifier nodeIdentifier)
         {
@@ -512,6 +512,14 @@ namespace Dorrero.InsightII.PresentationLayer.InsightIIApp
                         currActiveConfigHierarchy = _currentlyOpenedOnlineActuatorConfigurations[cfgNodeIdentifier.RootNodeID];
                         break;
                     case ConfigurationType.BST:
+                        string[] bstFileKey = cfgNodeIdentifier.RootNodeID.Split('~');
+                        currActiveConfigHierarchy = _currentlyOpenedBSTConfigurations[bstFileKey[0]][long.Parse(bstFileKey[1])];
+                        if (currActiveConfigHierarchy == null)
+                        {
+                            // IQ2 files hold no configuration; retrieving one saves it.
+                            MessageBox.Show(CommonAppResources.NO_CONFIG_SELECTED, AppResources.INSIGHT_II, MessageBoxButtons.OK, MessageBoxIcon.Information);
+                            return;
+                        }
                         break;
                 }
 

@@ -28,8 +28,7 @@ namespace InsightII.Tests
         public void AdfStoreListsTheShippedAdfAndReportsTheBrokenOne()
         {
             ReadOnlyCollection<InvalidAdfNotification> invalid;
-            string adf = _manager.GetADFsList(out invalid).Single();
-            Assert.Equal(3, ADFDataProvider.GetADFData(adf).DeviceInfo.DeviceTypeDesc.DeviceTypeCode);
+            Assert.Equal(new[] { 2, 3 }, _manager.GetADFsList(out invalid).Select(adf => (int)ADFDataProvider.GetADFData(adf).DeviceInfo.DeviceTypeDesc.DeviceTypeCode).OrderBy(code => code));
             Assert.Equal("Broken.eadf", Path.GetFileName(invalid.Single().FileName));
         }
 
@@ -114,7 +113,7 @@ namespace InsightII.Tests
         public void BstListsItsFilesAndAMissionAddedReadsBack()
         {
             TestRig.Connect("BST");
-            BSTFileInfo package = _manager.GetBSTConfigurationList().Single().FileInfoList.Single();
+            BSTFileInfo package = _manager.GetBSTConfigurationList().Single(m => m.DeviceType == 3).FileInfoList.Single();
             Assert.Equal("00012345", package.DeviceSerialNumber);
             Assert.Equal(new[] { BSTFileType.CONFIG, BSTFileType.DATALOG }, package.BSTFiles.Select(f => f._bstFileType).ToArray());
             IConfigurationClient client = _manager.GetBSTFileConfigClient(package);

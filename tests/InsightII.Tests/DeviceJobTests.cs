@@ -8,6 +8,7 @@ using DevExpress.XtraVerticalGrid.Rows;
 using Dorrero.InsightII.CommunicationManager.Bluetooth;
 using Dorrero.InsightII.CommunicationManager.Commands;
 using Dorrero.InsightII.FirmwareManager;
+using Dorrero.InsightII.DataClient;
 using Dorrero.InsightII.Interfaces;
 using Dorrero.InsightII.PresentationLayer.UIController;
 using Dorrero.InsightII.SubscriptionManager;
@@ -59,7 +60,8 @@ namespace InsightII.Tests
             _devices.SetAvailableDeviceTypes(_ui.GetUniqueActuatorTypes());
             BluetoothDeviceInfo actuator = _devices.DiscoverDorreroDevices().Single(d => d.DeviceName == "IQ3 00012345");
             Assert.True(_devices.ConnectDevice(actuator));
-            Assert.Equal(1, _devices.GetOnlineBTDeviceAssetID());
+            // The connect check reads the device's type code, which picks the ADF (and the mode).
+            Assert.False(DataClientSingleton.Instance.CheckDeviceModeWithAvailabelADFs(_devices.GetOnlineBTDeviceAssetID()));
             _devices.SetCommunicationBufferSize();
 
             Assert.True(_ui.LoginToActuator(LoginLevel.Engineer, "ENGINEER"));

@@ -13,7 +13,7 @@ namespace Dorrero.InsightII.CommunicationManager.Commands
         StackController_BufferSize = 4,
         MaintLevel_2 = 8,
 
-        ActuatorAssetID = 1,
+        ActuatorAssetID = 0,
 
         Thrust_Base = 1,
         ClosedThrustZeroOffset = 2,

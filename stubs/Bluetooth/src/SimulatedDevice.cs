@@ -485,6 +485,12 @@ namespace Stubs.Bluetooth
             {
                 return Login(index, data);
             }
+            if (objectID == _loginObject && index == 0 && data.Length == 4)
+            {
+                // The viewer level has no password: its login (to the heartbeat index) takes any answer.
+                LoginIndex = 0;
+                return ErrorCode.OK_ERR_CODE;
+            }
             if (!Objects.ContainsKey(objectID))
             {
                 return ErrorCode.UNSUPPORTED_OBJECT_ERR_CODE;

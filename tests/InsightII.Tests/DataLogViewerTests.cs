@@ -1,0 +1,152 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Reflection.Emit;
+using System.Windows.Forms;
+using System.Windows.Forms.DataVisualization.Charting;
+using Dorrero.InsightII.DataClient.Models;
+using Dorrero.InsightII.EventLogControls;
+using Dorrero.InsightII.Interfaces;
+using Dorrero.InsightII.PresentationLayer.InsightIIApp;
+using Dorrero.InsightII.PresentationLayer.UIController;
+using Xunit;
+
+namespace InsightII.Tests
+{
+    /// <summary>
+    /// Data-log viewers of the connected actuator as MainForm opens them from its tree (015, 014,
+    /// 004, 009, 011, 013) and the event log commands of its menu (ExportCSV).
+    /// </summary>
+    [Collection("Devices")]
+    public class DataLogViewerTests : IDisposable
+    {
+        private const string Section = "LOG_SECTION_MAIN";
+        private readonly UIControllerSingleton _ui = UIControllerSingleton.Instance;
+        private readonly string _root = "IQ3 " + Guid.NewGuid().ToString("N");
+        private readonly string _csv = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".csv");
+        private readonly ConfigurationHierarchy _hierarchy;
+
+        public DataLogViewerTests()
+        {
+            Assert.NotNull(TestRig.AdfStore);
+            RunAsProgram();
+            _ui.GetUniqueActuatorTypes();
+            UIControllerSingleton.DeviceManagement.SetCommunicationType(CommunicationType.Bluetooth);
+            TestRig.Connect("IQ3");
+            _hierarchy = _ui.OpenOnlineConfigurations(_root);
+        }
+
+        public void Dispose()
+        {
+            _ui.ClearOnlineConfigurations(_root);
+            File.Delete(_csv);
+        }
+
+        [Fact]
+        public void EachViewerOfTheAdfShowsTheActuatorsRecords()
+        {
+            DataLoggerSection section = _hierarchy.DataLoggerSections.Single();
+            Assert.Equal(Section, section.ID);
+            // The maintenance log (MiscData) has no viewer yet.
+            Dictionary<string, Control> viewers = section.GetDefinedDataLoggerModels()
+                .Where(m => m.DataLogEntry.LogType != DataLoggerType.MiscData).Select(m => m.DataLogEntry.DataLoggerID)
+                .ToDictionary(id => id, id => _ui.GetOnlineDataLogControl(_root, Section, id));
+            Assert.Equal(new[] { "EVT_LOG", "TORQUE_PROFILE_LOG", "SETTINGS_LOG", "BLUETOOTH_LOG" }, viewers.Keys);
+
+            EventLogHost events = Assert.IsType<EventLogHost>(viewers["EVT_LOG"]);
+            Assert.Equal(4, events.DataSourceMainLength);
+            Assert.Equal("4", Find<TextBox>(events).Single(t => t.Name == "txtCurrRecord").Text);
+            Assert.Equal(new[] { "2 Emergency shutdown Set", "3 Motor thermostat trip Set" }, ListRows(events));
+
+            Chart[] charts = Find<Chart>(viewers["TORQUE_PROFILE_LOG"]).ToArray();
+            Chart torque = charts.Single(c => c.Titles[0].Text == "Torque against position");
+            Assert.Equal(new[] { "Opening torque", "Closing torque" }, torque.Series.Select(s => s.Name));
+            Assert.Equal(new[] { "0:20", "1:35", "2:50", "3:45", "4:30" }, torque.Series[0].Points.Select(p => p.XValue + ":" + p.YValues[0]));
+            Series current = charts.Single(c => c.Titles[0].Text == "Current and temperature per start").Series["Peak current"];
+            Assert.Equal(new[] { 1.2, 1.35, 1.5, 1.42, 1.28 }, current.Points.Select(p => Math.Round(p.YValues[0], 3)));
+
+            DataTable settings = Table(viewers["SETTINGS_LOG"]);
+            Assert.Equal(3, settings.Rows.Count);
+            Assert.Equal(new object[] { "Close torque", "50", "60" }, settings.Rows[0].ItemArray.Skip(1));
+            Assert.Equal(new object[] { "Open torque", "50", "70" }, settings.Rows[1].ItemArray.Skip(1));
+
+            DataTable bluetooth = Table(viewers["BLUETOOTH_LOG"]);
+            Assert.Equal(new[] { "Service PC", "Operator PDA" }, bluetooth.Rows.Cast<DataRow>().Select(r => r["Bluetooth Device Name"]));
+            Assert.Equal("00:10:A0:11:22:33", bluetooth.Rows[0]["MAC Address"]);
+
+            Assert.Same(events, _ui.GetOnlineDataLogControl(_root, Section, "EVT_LOG"));
+            _ui.ClearOnlineConfigurations(_root);
+            Assert.All(viewers.Values, v => Assert.True(v.IsDisposed));
+        }
+
+        [Fact]
+        public void ChangedEventsModeListsEachSetAndClearOnce()
+        {
+            EventLogHost events = (EventLogHost)_ui.GetOnlineDataLogControl(_root, Section, "EVT_LOG");
+            ExportCSV.SetListviewFilterMode(false, events);
+            Assert.Equal(new[] { "2 Emergency shutdown Set", "3 Emergency shutdown Cleared", "3 Motor thermostat trip Set",
+                "4 Motor thermostat trip Cleared" }, ListRows(events));
+            ExportCSV.SetListviewFilterMode(true, events);
+            Assert.Equal(2, ListRows(events).Length);
+        }
+
+        [Fact]
+        public void ExportWritesOneLinePerRecordWithScaledValues()
+        {
+            Control events = _ui.GetOnlineDataLogControl(_root, Section, "EVT_LOG");
+            ExportCSV.ExportEventDataLogs(_hierarchy, _csv, events);
+            string[][] lines = File.ReadAllLines(_csv).Select(l => l.Split(',')).ToArray();
+            Assert.Equal("Record,Date,Time,Emergency shutdown,Motor thermostat trip,Torque (%),Temperature", string.Join(",", lines[0]));
+            Assert.Equal(new[] { "1,0,0,30,20", "2,1,0,80,50", "3,0,1,100,60", "4,0,0,40,45" },
+                lines.Skip(1).Select(l => string.Join(",", l.Take(1).Concat(l.Skip(3)))));
+            // Records are 10000 ticks (4 Hz) apart.
+            DateTime[] times = lines.Skip(1).Select(l => DateTime.ParseExact(l[1] + " " + l[2], "dd/MM/yyyy HH:mm:ss.fff", CultureInfo.InvariantCulture)).ToArray();
+            Assert.Equal(TimeSpan.FromSeconds(2500), times[3] - times[2]);
+        }
+
+        /// <summary>"record event state" of each row of the event list, as the grid shows it.</summary>
+        private static string[] ListRows(Control events)
+        {
+            DataGridView grid = Find<DataGridView>(events).Single(g => g.Name == "_eventGrid");
+            return grid.Rows.Cast<DataGridViewRow>().Select(r => r.Cells[0].Value + " " + r.Cells[3].Value + " " + r.Cells[4].Value).ToArray();
+        }
+
+        private static DataTable Table(Control viewer)
+        {
+            return (DataTable)Find<DataGridView>(viewer).Single().DataSource;
+        }
+
+        private static IEnumerable<T> Find<T>(Control control)
+        {
+            return control.Controls.Cast<Control>().SelectMany(c => c is T ? new[] { (T)(object)c } : Find<T>(c));
+        }
+
+        /// <summary>
+        /// The viewers take files beside the program (Assembly.GetEntryAssembly); xunit's domain has
+        /// none, so it runs an empty program from the test folder first.
+        /// </summary>
+        private static void RunAsProgram()
+        {
+            if (Assembly.GetEntryAssembly() != null)
+            {
+                return;
+            }
+            string folder = AppDomain.CurrentDomain.BaseDirectory;
+            AssemblyName name = new AssemblyName("InsightII.Tests.Program");
+            AssemblyBuilder assembly = AppDomain.CurrentDomain.DefineDynamicAssembly(name, AssemblyBuilderAccess.Save, folder);
+            TypeBuilder program = assembly.DefineDynamicModule(name.Name, name.Name + ".exe").DefineType("Program");
+            MethodBuilder main = program.DefineMethod("Main", MethodAttributes.Static | MethodAttributes.Public, typeof(void), Type.EmptyTypes);
+            main.GetILGenerator().Emit(OpCodes.Ret);
+            program.CreateType();
+            assembly.SetEntryPoint(main);
+            assembly.Save(name.Name + ".exe");
+            string path = Path.Combine(folder, name.Name + ".exe");
+            AppDomain.CurrentDomain.ExecuteAssembly(path);
+            File.Delete(path);
+        }
+    }
+}

@@ -1,0 +1,110 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using Dorrero.InsightII.CommunicationManager;
+using Dorrero.InsightII.Interfaces;
+using Dorrero.InsightII.PresentationLayer.InsightIIApp;
+using Dorrero.InsightII.PresentationLayer.UIController;
+using Dorrero.InsightII.UIBuilder;
+using Dorrero.InsightII.UserManagement;
+using Dorrero.InsightII.Utilities;
+using Dorrero.Resources;
+using Xunit;
+
+namespace InsightII.Tests
+{
+    /// <summary>
+    /// The program's start and its offline job (006): the main window as Program.Main builds it
+    /// after the login, opening a configuration file as a double-clicked .icf is opened.
+    /// </summary>
+    [Collection("Devices")]
+    public class ProgramStartTests : IDisposable
+    {
+        private readonly string _icf = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".icf");
+        private readonly string _unknown = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".icf");
+        private readonly CommunicationType _medium = CommunicationManagerSingleton.Instance.CommunicationMedium;
+        private readonly Timer _answer = new Timer { Interval = 50 };
+        private readonly List<string> _messages = new List<string>();
+        private readonly MainForm _form;
+
+        public ProgramStartTests()
+        {
+            File.Copy(Path.Combine(TestRig.AdfStore, "IQ3_Default.icf"), _icf);
+            _answer.Tick += delegate { AnswerMessageBoxes(); };
+            _answer.Start();
+            // What AppLoginForm has done when Program.Main builds the window.
+            UserManagementService.Instance.Initialize();
+            GlobalConstants.CURRENT_USER_LOGIN_LEVEL = LoginLevel.ServiceEngineer;
+            _form = new MainForm();
+        }
+
+        public void Dispose()
+        {
+            _form.Dispose();
+            _answer.Dispose();
+            UIBuilderConstants.OWNER_FORM = null;
+            UIBuilderConstants.SYNC_INVOKER = null;
+            CommunicationManagerSingleton.Instance.CommunicationMedium = _medium;
+            UIControllerSingleton.Instance.ClearOfflineConfigurations(_icf);
+            GlobalConstants.CURRENT_USER_LOGIN_LEVEL = LoginLevel.Viewer;
+            File.Delete(_icf);
+            File.Delete(_unknown);
+        }
+
+        [Fact]
+        public void StartWarnsOfTheBadAdfAndOpensTheIcfUnderItsActuatorType()
+        {
+            Assert.Contains("Broken.eadf", _messages.Single());
+
+            _form.FetchOfflineConfiguration(_icf);
+            _form.CurrentLoginLevel = LoginLevel.ServiceEngineer;
+            TreeNode file = Configurations().Nodes["IQ3"].Nodes.Cast<TreeNode>().Single();
+            Assert.Equal(_icf, file.Name);
+            Assert.Equal(Path.GetFileNameWithoutExtension(_icf), file.Text);
+            Assert.Equal("NODE_BASIC_SETTINGS", file.Nodes[0].Name);
+            Assert.Same(file, file.TreeView.SelectedNode);
+        }
+
+        [Fact]
+        public void FileAlreadyOpenOrForAnUnknownDeviceAddsNoNode()
+        {
+            _form.FetchOfflineConfiguration(_icf);
+            _messages.Clear();
+            _form.FetchOfflineConfiguration(_icf);
+            Assert.Equal(string.Format(CommonAppResources.FILE_NAME_ALREADY_OPEN, Path.GetFileName(_icf)), _messages.Single());
+
+            File.WriteAllText(_unknown, File.ReadAllText(_icf).Replace("<DeviceTypeCode>3</DeviceTypeCode>", "<DeviceTypeCode>9</DeviceTypeCode>"));
+            _form.FetchOfflineConfiguration(_unknown);
+            Assert.Equal(2, _messages.Count);
+            Assert.Single(Configurations().Nodes["IQ3"].Nodes);
+        }
+
+        /// <summary>The "Actuator Configurations" header under the tree's offline root.</summary>
+        private TreeNode Configurations()
+        {
+            return Find<TreeView>(_form).Single().Nodes[0].Nodes[0];
+        }
+
+        private static IEnumerable<T> Find<T>(Control control)
+        {
+            return control.Controls.Cast<Control>().SelectMany(c => c is T ? new[] { (T)(object)c } : Find<T>(c));
+        }
+
+        /// <summary>Keeps the text of each message box the window shows (Mono's MessageBoxForm) and closes it.</summary>
+        private void AnswerMessageBoxes()
+        {
+            foreach (Form form in Application.OpenForms.Cast<Form>().ToArray())
+            {
+                FieldInfo text = form.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance);
+                if (text != null && form.Visible)
+                {
+                    _messages.Add((string)text.GetValue(form));
+                    form.Close();
+                }
+            }
+        }
+    }
+}
