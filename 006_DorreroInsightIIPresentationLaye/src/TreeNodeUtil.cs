@@ -5,6 +5,7 @@ using Dorrero.InsightII.ConfigurationManager;
 using Dorrero.InsightII.DataClient.Models;
 using Dorrero.InsightII.DataClient.Models.DataLoggers;
 using Dorrero.InsightII.FirmwareManager;
+using Dorrero.InsightII.Interfaces;
 using Dorrero.InsightII.PresentationLayer.UIController;
 
 namespace Dorrero.InsightII.PresentationLayer.InsightIIApp
@@ -99,6 +100,12 @@ namespace Dorrero.InsightII.PresentationLayer.InsightIIApp
                     foreach (DataLoggerBaseModel dataLogger in section.GetDefinedDataLoggerModels())
                     {
                         DataLoggerEntry entry = dataLogger.DataLogEntry;
+                        // The misc/maintenance log is data for other views and has no viewer of its own.
+                        if (entry.LogType == DataLoggerType.MiscData)
+                        {
+                            continue;
+                        }
+
                         sectionNode.Nodes.Add(new TreeNode(entry.DataLoggerDisplayName)
                         {
                             Name = entry.DataLoggerID,
