@@ -10,13 +10,15 @@ namespace Dorrero.InsightII.ConfigurationManager
     }
 
     /// <summary>
-    /// What a mission operation lets the BST user do; the value is the byte in the mission file.
+    /// What a mission operation lets the BST user do. Each value is the lowest application login level
+    /// (LoginLevel: Viewer, User, Dorrero engineer) that may set up or delete the mission; the mission
+    /// file numbers them 1 to 3.
     /// </summary>
     public enum MissionExecutionPermission
     {
         READONLY = 1,
         MODIFY = 2,
-        DORRERO = 3
+        DORRERO = 0x10
     }
 
     /// <summary>

@@ -68,7 +68,8 @@ namespace Dorrero.InsightII.ConfigurationManager.MissionCommands
             byte[] passwordText = Encoding.ASCII.GetBytes(Password ?? string.Empty);
             Array.Copy(passwordText, password, Math.Min(PASSWORD_LENGTH, passwordText.Length));
             writer.Write(password);
-            writer.Write((byte)_permission);
+            // On the wire the permissions are numbered 1 to 3, as the mission file parser reads them.
+            writer.Write((byte)(_permission == MissionExecutionPermission.DORRERO ? 3 : (int)_permission));
 
             _missionCommand = memStream.ToArray();
             writer.Close();
