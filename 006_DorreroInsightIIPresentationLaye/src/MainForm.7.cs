@@ -218,6 +218,7 @@ namespace Dorrero.InsightII.PresentationLayer.InsightIIApp
             if (_currentlyConnectedBTDevice != null && _currentlyConnectedBTDevice is Actuator)
             {
                 tbReadConfiguration.Enabled = true;
+                changeActuatorPasswordToolStripMenuItem.Enabled = true;
             }
             else
             {
@@ -259,6 +260,7 @@ namespace Dorrero.InsightII.PresentationLayer.InsightIIApp
             // and never at Viewer level.
             switch (insightLogin)
             {
+                case LoginLevel.Dorrero:
                 case LoginLevel.Service:
                     openFirmwareToolStripMenuItem.Enabled = true;
                     openFirmwareContextMenu.Enabled = true;
@@ -291,8 +293,6 @@ namespace Dorrero.InsightII.PresentationLayer.InsightIIApp
                         zeroThrustToolStripMenuItem.Enabled = false;
                         sensorCalibrationToolStripMenuItem.Enabled = false;
                         tbSend.Enabled = false;
-                        // The actuator password item is only turned off here; no branch turns it
-                        // on.
                         changeActuatorPasswordToolStripMenuItem.Enabled = false;
                     }
                     break;
