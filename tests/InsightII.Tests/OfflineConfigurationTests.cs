@@ -1,3 +1,4 @@
+using DevExpress.XtraEditors.Repository;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -125,6 +126,11 @@ namespace InsightII.Tests
             view.SetViewLoginLevel(LoginLevel.User);
             Assert.False(openTorque.Properties.ReadOnly);
             Assert.True(ViewRig.Row(grid, "GRP_INTERLOCKS").Visible);
+            // Each row edits with the kind its ADF entry asks for.
+            Assert.IsType<RepositoryItemSpinEdit>(openTorque.Properties.RowEdit);
+            Assert.IsAssignableFrom<RepositoryItemCheckEdit>(ViewRig.Row(grid, "PRM_ESD_ENABLE").Properties.RowEdit);
+            Assert.IsType<RepositoryItemComboBox>(ViewRig.Row(grid, "PRM_ACTION_ON_LOSS").Properties.RowEdit);
+            Assert.IsAssignableFrom<RepositoryItemRadioGroup>(ViewRig.Row(grid, "PRM_REMOTE_LOCK").Properties.RowEdit);
 
             ViewRig.Edit(grid, openTorque, 60);
             Assert.True(view.IsViewDirty());
