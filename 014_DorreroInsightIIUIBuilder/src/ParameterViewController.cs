@@ -1049,16 +1049,9 @@ namespace Dorrero.InsightII.UIBuilder
                 if (_extraDisplayForm != null && !_extraDisplayForm.IsDisposed)
                     _extraDisplayForm.Dispose();
             
-                // The finalizer is suppressed once disposal has run.
-                GC.SuppressFinalize(this);
             }
         }
 
-        ~ParameterViewController()
-        {
-            // Runs on the finalizer thread when Dispose was never called.
-            this.Dispose();
-        }
         #endregion
     }
 }
