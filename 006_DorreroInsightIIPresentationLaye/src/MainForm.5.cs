@@ -18,6 +18,7 @@ using Dorrero.InsightII.UserManagement;
 using Dorrero.InsightII.Interfaces;
 using Dorrero.InsightII.DataClient;
 using Dorrero.InsightII.PresentationLayer.UIController;
+using Dorrero.InsightII.UIBuilder;
 using Dorrero.InsightII.CommunicationManager;
 using Dorrero.Resources;
 using Dorrero.InsightII.FirmwareManager;
@@ -617,14 +618,16 @@ namespace Dorrero.InsightII.PresentationLayer.InsightIIApp
 			{
 				if (UIControllerSingleton.Instance.CurrentView != null)
 				{
-					// A clean view is not saved again and the IDF is not rebuilt.
-					if (!UIControllerSingleton.Instance.CurrentView.IsViewDirty())
+					// Every page of the configuration with unsaved edits is saved; with none, the
+					// IDF is not rebuilt.
+					List<IParameterDataView> dirtyViews = UIBuilderSingleton.Instance.GetDirtyConfigControls(UIControllerSingleton.Instance.CurrentView.ID);
+					if (dirtyViews.Count == 0)
 					{
 						MessageBox.Show(CommonAppResources.NO_UNSAVED_CONFIG_PRESENT, AppResources.INSIGHT_II, MessageBoxButtons.OK, MessageBoxIcon.Information);
 						return;
 					}
 
-					UIControllerSingleton.Instance.CurrentView.Save();
+					dirtyViews.ForEach(view => view.Save());
 					this.SaveCurrentIdf();
 
 					MessageBox.Show(CommonAppResources.CONFIGURATION_SAVED, AppResources.INSIGHT_II, MessageBoxButtons.OK, MessageBoxIcon.Information);

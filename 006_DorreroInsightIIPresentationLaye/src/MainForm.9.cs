@@ -111,13 +111,31 @@ namespace Dorrero.InsightII.PresentationLayer.InsightIIApp
             {
                 MessageBox.Show(CommonAppResources.NO_CONFIG_SELECTED, Dorrero.InsightII.Resources.AppResources.INSIGHT_II, MessageBoxButtons.OK, MessageBoxIcon.Information);
             }
-            else if (_currentlyConnectedBTDevice is Actuator)
+            else if (_currentlyConnectedBTDevice is Actuator || _currentlyConnectedBTDevice is BST)
             {
-                UploadConfigurationOnActuator(_currentlyConnectedBTDevice as Actuator, configNode.RootNodeID);
-            }
-            else if (_currentlyConnectedBTDevice is BST)
-            {
-                UploadConfigurationOnBST(_currentlyConnectedBTDevice as BST, configNode.RootNodeID);
+                // Unsaved edits are saved or dropped first, as before a discovery, so that the upload
+                // carries what the screen shows; Cancel stops the upload.
+                List<Interfaces.IParameterDataView> dirtyViews = UIBuilderSingleton.Instance.GetDirtyConfigControls(configNode.RootNodeID);
+                DialogResult result = dirtyViews.Count == 0 ? DialogResult.None : MessageBox.Show(CommonAppResources.UNSAVED_MB_MSG,
+                    CommonAppResources.UNSAVED_MB_TITLE, MessageBoxButtons.YesNoCancel, MessageBoxIcon.Exclamation);
+                if (result == DialogResult.Cancel)
+                {
+                    return;
+                }
+                if (result == DialogResult.Yes)
+                {
+                    dirtyViews.ForEach(view => view.Save());
+                    SaveCurrentIdf();
+                }
+                else if (result == DialogResult.No)
+                {
+                    dirtyViews.ForEach(view => view.Reset());
+                }
+
+                if (_currentlyConnectedBTDevice is Actuator)
+                    UploadConfigurationOnActuator(_currentlyConnectedBTDevice as Actuator, configNode.RootNodeID);
+                else
+                    UploadConfigurationOnBST(_currentlyConnectedBTDevice as BST, configNode.RootNodeID);
             }
             else
             {

@@ -24,9 +24,9 @@ namespace Dorrero.InsightII.Interfaces
         InsightDate = 0x9,
 
         /// <summary>
-        /// Time value
+        /// Time value, entered and stored as hex bytes: the same type as HexString
         /// </summary>
-        InsightTime = 0xA,
+        InsightTime = HexString,
 
         // Spellings used by callers.
         BOOLEAN = Boolean,

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Collections.Generic;
 
 using Dorrero.InsightII.DataClient;
@@ -90,10 +91,12 @@ namespace Dorrero.InsightII.UIBuilder
                         && _parameterViewCache[rootNodeID].ContainsKey(nodeLevel)
                         && _parameterViewCache[rootNodeID][nodeLevel].ContainsKey(configNodeID))
                     {
-                        // A cached view built under a different actuator login level is disposed
-                        // and rebuilt, so the permissions it shows match the current level.
+                        // A cached view built under a different login level (the actuator's for an
+                        // online view, the user's otherwise) is disposed and rebuilt, so the
+                        // permissions it shows match the current level.
                         if (_parameterViewCache[rootNodeID][nodeLevel][configNodeID].CurrentViewLoginLevel
-                            != GlobalConstants.CURRENT_ACTUATOR_LOGIN_LEVEL)
+                            != (configurationModel.CreationMode == ModelCreationMode.Online
+                                ? GlobalConstants.CURRENT_ACTUATOR_LOGIN_LEVEL : GlobalConstants.CURRENT_USER_LOGIN_LEVEL))
                         {
                             _parameterViewCache[rootNodeID][nodeLevel][configNodeID].Dispose();
                             _parameterViewCache[rootNodeID][nodeLevel].Remove(configNodeID);
@@ -211,6 +214,28 @@ namespace Dorrero.InsightII.UIBuilder
                 {
                     LogWriter.Write(LogWriter.Level.Verbose, "Exit : UIBuilder -> GetDataLogView");
                 }
+            }
+        }
+
+        /// <summary>
+        /// Method to return the cached views of a root node that hold unsaved edits, so that the
+        /// edits left on several pages of one configuration are saved together.
+        /// </summary>
+        /// <param name="rootNodeName">Root node name.</param>
+        /// <returns>The dirty views; empty when there are none.</returns>
+        public List<IParameterDataView> GetDirtyConfigControls(string rootNodeName)
+        {
+            lock (_syncRoot)
+            {
+                List<IParameterDataView> dirtyViews = new List<IParameterDataView>();
+                if (_parameterViewCache.ContainsKey(rootNodeName))
+                {
+                    foreach (Dictionary<string, IParameterDataView> levelViews in _parameterViewCache[rootNodeName].Values)
+                    {
+                        dirtyViews.AddRange(levelViews.Values.Where(view => view.IsViewDirty()));
+                    }
+                }
+                return dirtyViews;
             }
         }
 

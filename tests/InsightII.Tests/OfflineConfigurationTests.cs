@@ -12,6 +12,7 @@ using Dorrero.InsightII.DataClient.Models;
 using Dorrero.InsightII.DataClient.ParamDefinition;
 using Dorrero.InsightII.Interfaces;
 using Dorrero.InsightII.PresentationLayer.UIController;
+using Dorrero.InsightII.UIBuilder;
 using Dorrero.InsightII.Utilities;
 using Xunit;
 
@@ -171,6 +172,34 @@ namespace InsightII.Tests
             ViewRig.Edit(grid, esd, true);
             ViewRig.Edit(grid, esd, false);
             Assert.True(actionOnLoss.Properties.ReadOnly);
+        }
+
+        [Fact]
+        public void EditsLeftOnSeveralPagesAreAllSavedByOneSave()
+        {
+            // As MainForm's tree selection: each page is shown at the application login level.
+            GlobalConstants.CURRENT_USER_LOGIN_LEVEL = LoginLevel.ServiceEngineer;
+            _ui.OpenOfflineConfigurations(_acf);
+            VGridControl basic = ViewRig.Grid(_ui.GetOfflineConfigControl(_acf, NodeLevel.Level2, "NODE_BASIC_SETTINGS"));
+            IParameterDataView basicView = _ui.CurrentView;
+            basicView.SetViewLoginLevel(GlobalConstants.CURRENT_USER_LOGIN_LEVEL);
+            ViewRig.Edit(basic, ViewRig.Row(basic, "PRM_OPEN_TORQUE"), 65);
+            VGridControl advanced = ViewRig.Grid(_ui.GetOfflineConfigControl(_acf, NodeLevel.Level3, "NODE_ADVANCED"));
+            _ui.CurrentView.SetViewLoginLevel(GlobalConstants.CURRENT_USER_LOGIN_LEVEL);
+            ViewRig.Edit(advanced, ViewRig.Row(advanced, "PRM_TEMPERATURE_LIMIT"), 70);
+
+            // Back on the first page, its edit is still there and still unsaved.
+            _ui.GetOfflineConfigControl(_acf, NodeLevel.Level2, "NODE_BASIC_SETTINGS");
+            Assert.Same(basicView, _ui.CurrentView);
+            Assert.True(basicView.IsViewDirty());
+            // As MainForm's Save: every page with unsaved edits.
+            UIBuilderSingleton.Instance.GetDirtyConfigControls(basicView.ID).ForEach(view => view.Save());
+            Assert.Empty(UIBuilderSingleton.Instance.GetDirtyConfigControls(basicView.ID));
+
+            _ui.ClearOfflineConfigurations(_acf);
+            ConfigurationModel reopened = _ui.OpenOfflineConfigurations(_acf).ConfigurationModel;
+            Assert.Equal((byte)65, Basic(reopened).ParameterGroupsView.GetParameter("PRM_OPEN_TORQUE").Value);
+            Assert.Equal(70, Convert.ToInt32(Advanced(reopened).ParameterGroupsView.GetParameter("PRM_TEMPERATURE_LIMIT").Value));
         }
 
         /// <summary>As MainForm's unit setting: the application unit system, then each open model.</summary>

@@ -119,8 +119,9 @@ namespace Dorrero.InsightII.UIBuilder.EditorWrappers
                 // read as "1234".
                 sb.Replace("-", "");
                 string partialTranslateString = sb.ToString();
-                // Pads with NUL characters up to the index length before decoding.
-                while (partialTranslateString.Length < _parameter.IndexReference.Length)
+                // Pads with NUL characters up to two hex digits per byte of the index before
+                // decoding, so a shorter entry is refused.
+                while (partialTranslateString.Length < _parameter.IndexReference.Length * 2)
                 {
                     partialTranslateString += "\0";
                 }
