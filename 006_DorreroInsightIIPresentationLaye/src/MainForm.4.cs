@@ -384,6 +384,7 @@ namespace Dorrero.InsightII.PresentationLayer.InsightIIApp
                             //Validation success. Update the menu options.
                             this.CheckPrivilegeLevel(loginLevel);
                             (btDevice as Actuator).LastLoginLevel = loginLevel;
+                            actuator.Password = login.LastEnteredPassword;
 
                             // Status bar item 0 shows the connected device name and item 1 shows
                             // the login level.
@@ -730,6 +731,7 @@ namespace Dorrero.InsightII.PresentationLayer.InsightIIApp
 
             if (appLoginForm.ShowDialog() == DialogResult.OK)
             {
+                CurrentLoginLevel = appLoginForm.ChosenLoginLevel;
                 this.EnableDisableMenu(GlobalConstants.CURRENT_USER_LOGIN_LEVEL);
                 if (UIControllerSingleton.Instance.CurrentView != null)
                 {
@@ -762,8 +764,8 @@ namespace Dorrero.InsightII.PresentationLayer.InsightIIApp
                 }
                 else
                 {
-                    // The message shows CurrentLoginLevel, which is a separate property from
-                    // GlobalConstants.CURRENT_USER_LOGIN_LEVEL.
+                    // The message shows CurrentLoginLevel, the application login level the
+                    // window keeps from the start-up login and each privilege change.
                     MessageBox.Show(string.Format(CommonAppResources.CP_CHAT_NOT_ACCESSIBLE, CurrentLoginLevel), Dorrero.InsightII.Resources.AppResources.INSIGHT_II, MessageBoxButtons.OK, MessageBoxIcon.Hand);
                 }
             }

@@ -86,7 +86,7 @@ namespace Dorrero.InsightII.PresentationLayer.InsightIIApp.SplashScreen
         public void ShowSplashScreen()
         {
             LogWriter.Write(LogWriter.Level.WrkFlw, "IN: SplashForm -> ShowSplashScreen");
-            Thread splashThread = new Thread(() => Application.Run(this));
+            Thread splashThread = new Thread(() => ShowDialog());
             splashThread.Name = "Splash_Thread";
             splashThread.IsBackground = true;
             splashThread.SetApartmentState(ApartmentState.STA);

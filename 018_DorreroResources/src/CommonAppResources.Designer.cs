@@ -57,7 +57,7 @@ namespace Dorrero.Resources {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Login to the actuator failed. {0}.
+        ///   Looks up a localized string similar to Login to the actuator failed..
         /// </summary>
         public static string ACTUAOR_LOGIN_FAILED {
             get {
@@ -291,7 +291,7 @@ namespace Dorrero.Resources {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Could not create the configuration: {0}.
+        ///   Looks up a localized string similar to The configuration could not be created..
         /// </summary>
         public static string CONFIG_CREATION_FAILED {
             get {
@@ -687,7 +687,7 @@ namespace Dorrero.Resources {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to File {0} was not found..
+        ///   Looks up a localized string similar to The file was not found..
         /// </summary>
         public static string FILE_NOT_FOUND {
             get {
