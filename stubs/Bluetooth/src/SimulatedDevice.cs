@@ -1,10 +1,12 @@
 // Stand-in for a Dorrero actuator reached over Bluetooth SPP (and the base of the simulated BST).
-// It keeps objects and indexes, blocks, files, login passwords and firmware in memory, seeded from a
-// text file (see data/Actuator.seed), and answers every frame of the communication layer from that
-// state: [0x02][sequence][length u16][CP packet][CRC_Modbus u16], CP request [object u16][function][operands],
-// CP response [object u16][function][MsgStatus][ErrorCode][data]; all numbers big-endian.
+// It keeps objects and indexes (a tick counter among them that runs on), blocks, files, login passwords
+// and firmware in memory, seeded from a text file (see data/Actuator.seed), and answers every frame of
+// the communication layer from that state: [0x02][sequence][length u16][CP packet][CRC_Modbus u16],
+// CP request [object u16][function][operands], CP response [object u16][function][MsgStatus][ErrorCode]
+// [data]; all numbers big-endian.
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.Globalization;
 using System.IO;
 using System.Linq;
@@ -33,12 +35,19 @@ namespace Stubs.Bluetooth
         private readonly Dictionary<int, byte[]> _blocks = new Dictionary<int, byte[]>();
         private readonly Dictionary<ushort, byte[]> _rawFiles = new Dictionary<ushort, byte[]>();
         private readonly Dictionary<ushort, ushort[]> _configFiles = new Dictionary<ushort, ushort[]>();
+        private readonly Dictionary<ushort, SortedDictionary<int, byte[]>> _calibrationFiles = new Dictionary<ushort, SortedDictionary<int, byte[]>>();
         private readonly Dictionary<byte, byte> _loginPasswords = new Dictionary<byte, byte>();
         private readonly Random _random = new Random();
         private ushort _loginObject;
         private byte _seedIndex;
         private ushort _bufferObject;
         private byte _bufferIndex;
+
+        private ushort _clockObject;
+        private byte _clockIndex;
+        private int _clockRate;
+        private uint _clockStart;
+        private readonly Stopwatch _clock = new Stopwatch();
 
         private bool _hasFirmware;
         private ushort _firmwareFileID;
@@ -116,6 +125,11 @@ namespace Stubs.Bluetooth
                     Objects[objectID] = new SortedDictionary<byte, byte[]>();
                 }
                 Objects[objectID][index] = (byte[])value.Clone();
+                if (_clockRate > 0 && objectID == _clockObject && index == _clockIndex)
+                {
+                    _clockStart = CustomBitConverter.ToUInt32(value, 0);
+                    _clock.Restart();
+                }
             }
         }
 
@@ -133,7 +147,8 @@ namespace Stubs.Bluetooth
         /// Reads the seed file. Lines: <c>index OBJ IDX TYPE VALUE</c> (TYPE u8, u16, u32, hex or asciiN),
         /// <c>block OBJ BLOCK HEX</c>, <c>file ID hex HEX</c>, <c>file ID objects OBJ...</c>,
         /// <c>login OBJ SEEDIDX LOGINIDX=PASSWORDIDX...</c>, <c>buffer OBJ IDX</c>,
-        /// <c>firmware FILEID PACKETSIZE BOOTCODE [VERSIONOBJ VERSIONIDX]</c>. IDs are hex; HEX is hex
+        /// <c>firmware FILEID PACKETSIZE BOOTCODE [VERSIONOBJ VERSIONIDX]</c>, <c>clock OBJ IDX RATE</c> (the u32
+        /// index counts on from its value at RATE per second), <c>file ID calibration CONFIGFILEID</c>. IDs are hex; HEX is hex
         /// byte tokens, <c>XX*N</c> repeating a token N times; '#' starts a comment. Hex lines of one
         /// file add to it.
         /// </summary>
@@ -257,6 +272,11 @@ namespace Stubs.Bluetooth
         /// </summary>
         protected byte[] Handle(byte[] request)
         {
+            if (_clockRate > 0)
+            {
+                // The tick counter has run on since it was set, at its rate.
+                Objects[_clockObject][_clockIndex] = CustomBitConverter.GetBytes(unchecked(_clockStart + (uint)(_clock.Elapsed.TotalSeconds * _clockRate)));
+            }
             ushort objectID = request.Length >= 2 ? CustomBitConverter.ToUInt16(request, 0) : (ushort)0xFFFF;
             byte code = request.Length >= 3 ? request[2] : (byte)0xFF;
             byte[] op = request.Skip(3).ToArray();
@@ -536,8 +556,8 @@ namespace Stubs.Bluetooth
             }
             else if (kind == FunctionCodes.READ_FILE_ODD && _configFiles.ContainsKey(objectID))
             {
-                byte[] body = _configFiles[objectID].Where(Objects.ContainsKey).SelectMany(o => Objects[o].SelectMany(
-                    i => CustomBitConverter.GetBytes(o).Concat(new[] { i.Key, (byte)i.Value.Length }).Concat(i.Value))).ToArray();
+                byte[] body = FileEntries(objectID).SelectMany(e => CustomBitConverter.GetBytes((ushort)(e.Key >> 8))
+                    .Concat(new[] { (byte)e.Key, (byte)e.Value.Length }).Concat(e.Value)).ToArray();
                 data = CustomBitConverter.GetBytes((uint)body.Length).Concat(body).ToArray();
             }
             else
@@ -549,7 +569,8 @@ namespace Stubs.Bluetooth
         }
 
         /// <summary>
-        /// Stores a whole object (WRITE_OBJECT, as ReadItem lays it out) or file (WRITE_FILE).
+        /// Stores a whole object (WRITE_OBJECT, as ReadItem lays it out) or file (WRITE_FILE); a calibration
+        /// file's values go to its objects and its own copy.
         /// </summary>
         protected virtual ErrorCode WriteItem(FunctionCodes kind, ushort objectID, byte[] selector, byte[] data)
         {
@@ -559,6 +580,8 @@ namespace Stubs.Bluetooth
                 return ErrorCode.OK_ERR_CODE;
             }
             bool configFile = kind == FunctionCodes.WRITE_FILE && _configFiles.ContainsKey(objectID);
+            SortedDictionary<int, byte[]> calibration;
+            _calibrationFiles.TryGetValue(objectID, out calibration);
             if (!configFile && (kind != FunctionCodes.WRITE_OBJECT || !Objects.ContainsKey(objectID)))
             {
                 return ErrorCode.UNSUPPORTED_OBJECT_ERR_CODE;
@@ -579,8 +602,26 @@ namespace Stubs.Bluetooth
                 {
                     return error;
                 }
+                if (configFile && calibration != null && calibration.ContainsKey((target << 8) | index))
+                {
+                    calibration[(target << 8) | index] = value;
+                }
             }
             return ErrorCode.OK_ERR_CODE;
+        }
+
+        /// <summary>
+        /// Entries ((object &lt;&lt; 8) | index, value) of a configuration file: its calibration copy, else the current values of its objects.
+        /// </summary>
+        private IEnumerable<KeyValuePair<int, byte[]>> FileEntries(ushort fileID)
+        {
+            SortedDictionary<int, byte[]> calibration;
+            if (_calibrationFiles.TryGetValue(fileID, out calibration))
+            {
+                return calibration;
+            }
+            return _configFiles[fileID].Where(Objects.ContainsKey)
+                .SelectMany(o => Objects[o].Select(i => new KeyValuePair<int, byte[]>((o << 8) | i.Key, i.Value)));
         }
 
         private ErrorCode FirmwareControl(byte index, byte[] data)
@@ -686,6 +727,11 @@ namespace Stubs.Bluetooth
                     {
                         _configFiles[Hex16(args[0])] = args.Skip(2).Select(Hex16).ToArray();
                     }
+                    else if (args[1] == "calibration")
+                    {
+                        _configFiles[Hex16(args[0])] = _configFiles[Hex16(args[2])];
+                        _calibrationFiles[Hex16(args[0])] = new SortedDictionary<int, byte[]>(FileEntries(Hex16(args[2])).ToDictionary(e => e.Key, e => e.Value));
+                    }
                     else
                     {
                         byte[] earlier;
@@ -704,6 +750,12 @@ namespace Stubs.Bluetooth
                 case "buffer":
                     _bufferObject = Hex16(args[0]);
                     _bufferIndex = (byte)Hex16(args[1]);
+                    break;
+                case "clock":
+                    _clockObject = Hex16(args[0]);
+                    _clockIndex = (byte)Hex16(args[1]);
+                    _clockRate = int.Parse(args[2], CultureInfo.InvariantCulture);
+                    SetIndex(_clockObject, _clockIndex, GetIndex(_clockObject, _clockIndex));
                     break;
                 case "firmware":
                     _hasFirmware = true;
