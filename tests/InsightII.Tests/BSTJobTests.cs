@@ -97,6 +97,7 @@ namespace InsightII.Tests
             MissionOperation mission = _ui.GetBSTMissionOperations().Single();
             Assert.Equal(3, mission.OperationID);
             Assert.Single(Bst.FileIDs.Except(before));
+            Assert.Throws<BSTOperationAlreadyDefinedException>(() => _handler.AddOperation(3, new byte[] { 3 }, null, icf, "00012345", "secret", false));
 
             // As MainForm's delete mission menu through BSTMissionDeleteWriteWaitForm; the mission's file goes with it.
             _handler.RemoveOperation(mission, mission.OperationID + mission.SerialNumber.Trim() + CustomBitConverter.ToString(mission.ActuatorTypes), true);

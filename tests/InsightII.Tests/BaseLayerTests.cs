@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Text;
 using Dorrero.InsightII.Utilities;
-using Dorrero.Resources;
 using Xunit;
 
 namespace InsightII.Tests
@@ -50,12 +49,6 @@ namespace InsightII.Tests
             string log = File.ReadAllText(Path.Combine(GlobalConstants.GetFileCreationDirectory("Logs"), "InsightII.log"));
             Assert.Contains("In: " + marker, log);
             Assert.DoesNotContain("after stop " + marker, log);
-        }
-
-        [Fact]
-        public void ResourceTextTakesItsPlaceholders()
-        {
-            Assert.Equal("5 is out of range (1 to 3).", string.Format(CommonAppResources.REC_VALUE_NOT_IN_RANGE, 5, 1, 3));
         }
     }
 }

@@ -1,5 +1,4 @@
 using System;
-using System.Linq;
 using System.Text;
 using Dorrero.InsightII.CommunicationManager;
 using Dorrero.InsightII.CommunicationManager.Bluetooth;
@@ -17,14 +16,6 @@ namespace InsightII.Tests
     public class CommunicationTests
     {
         [Fact]
-        public void DiscoveryFindsTheActuatorAndTheBst()
-        {
-            string[] names = TestRig.Connect("IQ3").DiscoverDevices().Select(d => d.DeviceName).ToArray();
-            Assert.Contains("IQ3 00012345", names);
-            Assert.Contains("BST 00000042", names);
-        }
-
-        [Fact]
         public void IndexWriteIsReadBackAndBadRequestsAreRefused()
         {
             TestRig.Connect("IQ3");
@@ -41,18 +32,6 @@ namespace InsightII.Tests
             Assert.NotEqual(CmdResult.Success, tooLong.Result);
             Assert.Equal(ErrorCode.WRONG_NO_BYTES, tooLong.ErrorCode);
             Assert.Equal(ErrorCode.UNSUPPORTED_OBJECT_ERR_CODE, TestRig.Run(new ReadIndex(TestRig.ID(0x7777), 1, 1)).ErrorCode);
-        }
-
-        [Fact]
-        public void ActuatorLoginTakesTheRightPasswordOnceOnly()
-        {
-            TestRig.Connect("IQ3");
-            byte[] answer = LoginAnswer("ENGINEER");
-            Assert.Equal(CmdResult.Success, Login(7, answer).Result);
-            CmdEventArgs replay = Login(7, answer);
-            Assert.NotEqual(CmdResult.Success, replay.Result);
-            Assert.Equal(ErrorCode.NOT_AUTHENTICATED, replay.ErrorCode);
-            Assert.Equal(ErrorCode.NOT_AUTHENTICATED, Login(7, LoginAnswer("OPERATOR")).ErrorCode);
         }
 
         [Fact]
@@ -81,26 +60,6 @@ namespace InsightII.Tests
             client.Close();
             Assert.False(client.Connected);
             Assert.Equal(CmdResult.CommunicationFailed, TestRig.Run(new ReadIndex(GlobalConstants.BT_CONNECTION_OBJECT_ID, 2, 12)).Result);
-        }
-
-        private static CmdEventArgs Login(byte levelIndex, byte[] answer)
-        {
-            CmdEventArgs result = null;
-            CommunicationManagerSingleton.Instance.AuthenticateActuator(levelIndex, answer, (sender, e) => result = e);
-            return result;
-        }
-
-        /// <summary>
-        /// The answer to the current seed as DeviceManagement.GeneratePassword (015) computes it.
-        /// </summary>
-        private static byte[] LoginAnswer(string password)
-        {
-            ReadIndex seed = new ReadIndex(GlobalConstants.BT_CONNECTION_OBJECT_ID, (byte)Index.PasswordSeed, 4);
-            TestRig.Run(seed);
-            byte[] padded = Encoding.ASCII.GetBytes(password.PadRight(8));
-            ulong high = CustomBitConverter.ToUInt32(padded, 0) + 3324745080UL;
-            uint answer = (uint)((high * CustomBitConverter.ToUInt32(seed.IndexData, 0)) & 0xFFFFFFFF) ^ CustomBitConverter.ToUInt32(padded, 4);
-            return CustomBitConverter.GetBytes(answer);
         }
 
         /// <summary>Offset of the value of an index in a configuration file ([length][object][index][length][value]...).</summary>

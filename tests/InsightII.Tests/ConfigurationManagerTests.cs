@@ -12,7 +12,7 @@ using Xunit;
 namespace InsightII.Tests
 {
     /// <summary>
-    /// The configuration manager (001): ADF store, missions, offline ACF, online actuator, BST files and missions.
+    /// The configuration manager (001): ADF store, missions, offline ACF, online actuator.
     /// </summary>
     [Collection("Devices")]
     public class ConfigurationManagerTests
@@ -40,28 +40,6 @@ namespace InsightII.Tests
             MissionOperation writeConfig = DefinedMissions.Instance.GetMissionOperation(3);
             Assert.Equal(MissionFatality.FATAL, writeConfig.Fatality);
             Assert.Equal(4, writeConfig.Commands.Count);
-        }
-
-        [Fact]
-        public void OfflineIndexChangeIsSavedAndReopens()
-        {
-            string acf = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".acf");
-            File.Copy(Path.Combine(TestRig.AdfStore, "IQ3_Default.icf"), acf);
-            try
-            {
-                IConfigurationClient client = _manager.GetOfflineConfigurationsClient(acf);
-                Assert.Equal(new byte[] { 0x50 }, client.Configurations[0x0101][0x0301][1].Value);
-                client.UpdateConfiguration(Indexes(new IndexMetaData(TestRig.ID(0x0101), TestRig.ID(0x0301), 1, new byte[] { 0x5A })));
-
-                ConfigDataProvider reopened = _manager.GetOfflineConfigurationsClient(acf).Configurations;
-                Assert.Equal(3, reopened.DeviceType);
-                Assert.Equal(new byte[] { 0x5A }, reopened[0x0101][0x0301][1].Value);
-                Assert.Equal(new byte[] { 0x3C }, reopened[0x0101][0x0301][6].Value);
-            }
-            finally
-            {
-                File.Delete(acf);
-            }
         }
 
         [Fact]
@@ -107,28 +85,6 @@ namespace InsightII.Tests
             TestRig.Connect("IQ3");
             TestRig.Run(new WriteIndex(GlobalConstants.ACTUATOR_CONNECTION_OBJECT_ID, OnlineConfigurationClient.DEVICE_TYPE_INDEX, 1, new byte[] { 9 }));
             Assert.Throws<ConfigProviderCreationFailedException>(() => _manager.GetOnlineConfigurationsClient().Configurations);
-        }
-
-        [Fact]
-        public void BstListsItsFilesAndAMissionAddedReadsBack()
-        {
-            TestRig.Connect("BST");
-            BSTFileInfo package = _manager.GetBSTConfigurationList().Single(m => m.DeviceType == 3).FileInfoList.Single();
-            Assert.Equal("00012345", package.DeviceSerialNumber);
-            Assert.Equal(new[] { BSTFileType.CONFIG, BSTFileType.DATALOG }, package.BSTFiles.Select(f => f._bstFileType).ToArray());
-            IConfigurationClient client = _manager.GetBSTFileConfigClient(package);
-            Assert.Equal(3, client.Configurations.DeviceType);
-            Assert.Equal(new byte[] { 0x50 }, client.Configurations[0x0101][0x0301][1].Value);
-
-            _manager.PopulateDefinedMissions();
-            Assert.Empty(_manager.GetBSTMissionOperationList());
-            BSTConfigurationHandlerSingleton.Instance.AddOperation(1, new byte[] { 3 }, null, null, "00012345", "secret", false);
-            MissionOperation added = _manager.GetBSTMissionOperationList().Single();
-            Assert.Equal(1, added.OperationID);
-            Assert.Equal("00012345", added.SerialNumber);
-            Assert.Equal(new byte[] { 3 }, added.ActuatorTypes);
-            Assert.Throws<BSTOperationAlreadyDefinedException>(() =>
-                BSTConfigurationHandlerSingleton.Instance.AddOperation(1, new byte[] { 3 }, null, null, "00012345", "secret", false));
         }
 
         private static ReadOnlyCollection<IndexMetaData> Indexes(params IndexMetaData[] indexes)

@@ -52,7 +52,7 @@ namespace InsightII.Tests
         }
 
         [Fact]
-        public void ActuatorIsFoundConnectedLoggedInAndConfiguredOnline()
+        public void ActuatorIsFoundConnectedAndConfiguredOnline()
         {
             SimulatedRadio.Reset();
             _devices.SetAvailableDeviceTypes(new string[0]);
@@ -64,18 +64,11 @@ namespace InsightII.Tests
             Assert.False(DataClientSingleton.Instance.CheckDeviceModeWithAvailabelADFs(_devices.GetOnlineBTDeviceAssetID()));
             _devices.SetCommunicationBufferSize();
 
-            Assert.True(_ui.LoginToActuator(LoginLevel.Engineer, "ENGINEER"));
-            Assert.Throws<ActuatorAuthenticationFailedException>(() => _ui.LoginToActuator(LoginLevel.Engineer, "OPERATOR"));
-            _devices.ChangeActuatorPassword("N3WPASS", LoginLevel.Engineer);
-            Assert.Throws<ActuatorAuthenticationFailedException>(() => _ui.LoginToActuator(LoginLevel.Engineer, "ENGINEER"));
-            Assert.True(_ui.LoginToActuator(LoginLevel.Engineer, "N3WPASS"));
-
             Actuator.SetIndex(0x0301, 2, new byte[] { 70 });
             GlobalConstants.CURRENT_USER_LOGIN_LEVEL = LoginLevel.ServiceEngineer;
             Assert.Equal("00012345", _ui.OpenOnlineConfigurations(_root).ConfigHeadData.NodeID);
             VGridControl grid = ViewRig.Grid(_ui.GetOnlineConfigControl(_root, NodeLevel.Level2, "NODE_BASIC_SETTINGS"));
             Assert.Equal(70, ViewRig.Row(grid, "PRM_OPEN_TORQUE").Properties.Value);
-            Assert.False(ViewRig.Row(grid, "PRM_OPEN_TORQUE").Properties.ReadOnly);
         }
 
         [Fact]

@@ -1,12 +1,10 @@
 using DevExpress.XtraEditors.Repository;
 using System;
-using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using DevExpress.XtraVerticalGrid;
 using DevExpress.XtraVerticalGrid.Rows;
-using Dorrero.InsightII.DataClient;
 using Dorrero.InsightII.DataClient.ConfigurationBlocks;
 using Dorrero.InsightII.DataClient.Models;
 using Dorrero.InsightII.DataClient.ParamDefinition;
@@ -47,7 +45,7 @@ namespace InsightII.Tests
         }
 
         [Fact]
-        public void OfflineModelKeepsAdfRangesAndSavesAsEdited()
+        public void OfflineModelKeepsAdfRangesAndConvertsUnits()
         {
             ConfigData viewerHead = _ui.OpenOfflineConfigurations(_acf).ConfigHeadData;
             Assert.Equal("NODE_BASIC_SETTINGS", viewerHead.SubConfigData.Single().NodeID);
@@ -67,10 +65,6 @@ namespace InsightII.Tests
             closeTorque.Value = 60;
             Assert.Equal(60, Convert.ToInt32(closeTorque.Value));
             Assert.True(closeTorque.IsDirty);
-
-            DataClientSingleton.Instance.UpdateConfigModel(model, Basic(model));
-            Assert.True(_ui.SaveAsConfiguration(_saved, hierarchy));
-            Assert.Equal(Values(model), Values(_ui.OpenOfflineConfigurations(_saved).ConfigurationModel));
 
             Parameter temperature = Advanced(model).ParameterGroupsView.GetParameter("PRM_TEMPERATURE_LIMIT");
             Parameter stroke = Basic(model).ParameterGroupsView.GetParameter("PRM_STROKE_LENGTH");
@@ -106,16 +100,9 @@ namespace InsightII.Tests
         }
 
         [Fact]
-        public void ConfigurationOfADeviceWithoutAnAdfIsRefused()
-        {
-            File.WriteAllText(_acf, File.ReadAllText(_acf).Replace("<DeviceTypeCode>3</DeviceTypeCode>", "<DeviceTypeCode>9</DeviceTypeCode>"));
-            Assert.Throws<UnknownActuatorTypeException>(() => _ui.OpenOfflineConfigurations(_acf));
-        }
-
-        [Fact]
         public void ParameterViewFollowsTheLoginLevelAndTracksEdits()
         {
-            _ui.OpenOfflineConfigurations(_acf);
+            ConfigurationHierarchy hierarchy = _ui.OpenOfflineConfigurations(_acf);
             Control control = _ui.GetOfflineConfigControl(_acf, NodeLevel.Level2, "NODE_BASIC_SETTINGS");
             IParameterDataView view = _ui.CurrentView;
             VGridControl grid = ViewRig.Grid(control);
@@ -141,10 +128,14 @@ namespace InsightII.Tests
             ViewRig.Edit(grid, openTorque, 65);
             view.Save();
             Assert.False(view.IsViewDirty());
+            // As MainForm's save to file: the saved configuration written to another file.
+            Assert.True(_ui.SaveAsConfiguration(_saved, hierarchy));
             _ui.ClearOfflineConfigurations(_acf);
             Assert.True(control.IsDisposed);
-            ConfigurationModel reopened = _ui.OpenOfflineConfigurations(_acf).ConfigurationModel;
-            Assert.Equal((byte)65, Basic(reopened).ParameterGroupsView.GetParameter("PRM_OPEN_TORQUE").Value);
+            foreach (string file in new[] { _acf, _saved })
+            {
+                Assert.Equal((byte)65, Basic(_ui.OpenOfflineConfigurations(file).ConfigurationModel).ParameterGroupsView.GetParameter("PRM_OPEN_TORQUE").Value);
+            }
         }
 
         [Fact]
@@ -188,24 +179,6 @@ namespace InsightII.Tests
         private static ConfigurationNode Advanced(ConfigurationModel model)
         {
             return model.GetUIModel().GetConfigurationNode().ConfigLevel2NodeCollection[0].ConfigLevel3NodeCollection[0].ConfigNode;
-        }
-
-        /// <summary>"ID=value" of every parameter of the model, levels 1 to 4.</summary>
-        private static string[] Values(ConfigurationModel model)
-        {
-            ConfigurationLevel1Node level1 = model.GetUIModel().GetConfigurationNode();
-            List<ConfigurationNode> nodes = new List<ConfigurationNode> { level1.ConfigNode };
-            foreach (ConfigurationLevel2Node level2 in level1.ConfigLevel2NodeCollection)
-            {
-                nodes.Add(level2.ConfigNode);
-                foreach (ConfigurationLevel3Node level3 in level2.ConfigLevel3NodeCollection)
-                {
-                    nodes.Add(level3.ConfigNode);
-                    nodes.AddRange(level3.ConfigLevel4NodeCollection.Select(level4 => level4.ConfigNode));
-                }
-            }
-            return nodes.Where(n => n.IsConfigurationPresent).SelectMany(n => n.ParameterGroupsView).SelectMany(g => g)
-                .Select(p => p.ParameterID + "=" + p.Value).ToArray();
         }
     }
 

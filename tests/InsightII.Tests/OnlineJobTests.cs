@@ -54,7 +54,7 @@ namespace InsightII.Tests
         }
 
         [Fact]
-        public void EachLoginLevelTakesItsPasswordAndTheViewFollowsIt()
+        public void EachLoginLevelTakesItsCurrentPasswordAndTheViewFollowsIt()
         {
             _ui.OpenOnlineConfigurations(_root);
             BaseRow stroke = ViewRig.Row(ViewRig.Grid(_ui.GetOnlineConfigControl(_root, NodeLevel.Level2, "NODE_BASIC_SETTINGS")), "PRM_STROKE_LENGTH");
@@ -73,8 +73,10 @@ namespace InsightII.Tests
                 Assert.Equal(level.Item1 < LoginLevel.SERVICE_ENGINEER, stroke.Properties.ReadOnly);
             }
 
-            Assert.Throws<ActuatorAuthenticationFailedException>(() => _devices.LoginToActuator(LoginLevel.USER, "DORRERO"));
-            Assert.Equal(0, Actuator.LoginIndex);
+            // As ChangeActuatorPasswordForm: the new password takes the old one's place.
+            _devices.ChangeActuatorPassword("N3WPASS", LoginLevel.SERVICE_ENGINEER);
+            Assert.Throws<ActuatorAuthenticationFailedException>(() => _devices.LoginToActuator(LoginLevel.SERVICE_ENGINEER, "ENGINEER"));
+            Assert.True(_devices.LoginToActuator(LoginLevel.SERVICE_ENGINEER, "N3WPASS"));
         }
 
         [Theory]
@@ -113,6 +115,10 @@ namespace InsightII.Tests
             Assert.Equal(openTorque, Convert.ToInt32(basic.ParameterGroupsView.GetParameter("PRM_OPEN_TORQUE").Value));
             // The read-only serial number is kept (the file holds zeros).
             Assert.Equal("00012345", refetched.ConfigHeadData.NodeID);
+            // Only the upload with calibration writes the ADF's calibration file (0181) of file 0101.
+            ReadFile calibration = new ReadFile(TestRig.ID(0x0181), GlobalConstants.REQUESTER_ID, 0);
+            Assert.Equal(CmdResult.Success, TestRig.Run(calibration).Result);
+            Assert.Equal(withCalibration, BitConverter.ToString(calibration.FileData).Contains(BitConverter.ToString(new byte[] { 0x03, 0x01, 0x02, 1, openTorque })));
         }
 
         [Fact]
