@@ -47,9 +47,16 @@ namespace CustomActions
 
             // Add Permission for Everyone group to edit UserDigest.xml 
             string UserDigestXMLPath = installDirectory + Path.DirectorySeparatorChar + "Components" + Path.DirectorySeparatorChar + "UserDigest.xml";
-            FileSecurity UserDigestFileSecurity = File.GetAccessControl(UserDigestXMLPath);
-            UserDigestFileSecurity.AddAccessRule(new FileSystemAccessRule(new SecurityIdentifier(WellKnownSidType.WorldSid, null), System.Security.AccessControl.FileSystemRights.FullControl, AccessControlType.Allow));
-            File.SetAccessControl(UserDigestXMLPath, UserDigestFileSecurity);
+            try
+            {
+                FileSecurity UserDigestFileSecurity = File.GetAccessControl(UserDigestXMLPath);
+                UserDigestFileSecurity.AddAccessRule(new FileSystemAccessRule(new SecurityIdentifier(WellKnownSidType.WorldSid, null), System.Security.AccessControl.FileSystemRights.FullControl, AccessControlType.Allow));
+                File.SetAccessControl(UserDigestXMLPath, UserDigestFileSecurity);
+            }
+            catch (PlatformNotSupportedException)
+            {
+                // No access control lists on this platform (Mono): the rights stay as they are.
+            }
 
             // Add Permission for Everyone group to open and edit the ADF_STORE Directory
             string ADFStoreDir = installDirectory + Path.DirectorySeparatorChar + ADF_STORE;
@@ -57,20 +64,34 @@ namespace CustomActions
             {
                 if (Directory.Exists(ADFStoreDir))
                 {
-                    DirectoryInfo di = new DirectoryInfo(ADFStoreDir);
-                    DirectorySecurity ADFStoreDirSecurity = di.GetAccessControl();
-                    ADFStoreDirSecurity.AddAccessRule(new FileSystemAccessRule(new SecurityIdentifier(WellKnownSidType.WorldSid, null), System.Security.AccessControl.FileSystemRights.FullControl, InheritanceFlags.ObjectInherit, PropagationFlags.InheritOnly, AccessControlType.Allow));
-                    Directory.SetAccessControl(ADFStoreDir, ADFStoreDirSecurity);
+                    try
+                    {
+                        DirectoryInfo di = new DirectoryInfo(ADFStoreDir);
+                        DirectorySecurity ADFStoreDirSecurity = di.GetAccessControl();
+                        ADFStoreDirSecurity.AddAccessRule(new FileSystemAccessRule(new SecurityIdentifier(WellKnownSidType.WorldSid, null), System.Security.AccessControl.FileSystemRights.FullControl, InheritanceFlags.ObjectInherit, PropagationFlags.InheritOnly, AccessControlType.Allow));
+                        Directory.SetAccessControl(ADFStoreDir, ADFStoreDirSecurity);
+                    }
+                    catch (PlatformNotSupportedException)
+                    {
+                        // No access control lists on this platform (Mono): the rights stay as they are.
+                    }
                 }
             }
 
             // Create an access control rule to deny the Everyone group from deleting the ADF_STORE.zip 
             if (File.Exists(adfZipPath))
             {
-                FileInfo fi = new FileInfo(adfZipPath);
-                FileSecurity ADFStoreFileSecurity = fi.GetAccessControl();
-                ADFStoreFileSecurity.AddAccessRule(new FileSystemAccessRule(new SecurityIdentifier(WellKnownSidType.WorldSid, null), System.Security.AccessControl.FileSystemRights.Delete, InheritanceFlags.None, PropagationFlags.None, AccessControlType.Deny));
-                File.SetAccessControl(adfZipPath, ADFStoreFileSecurity); 
+                try
+                {
+                    FileInfo fi = new FileInfo(adfZipPath);
+                    FileSecurity ADFStoreFileSecurity = fi.GetAccessControl();
+                    ADFStoreFileSecurity.AddAccessRule(new FileSystemAccessRule(new SecurityIdentifier(WellKnownSidType.WorldSid, null), System.Security.AccessControl.FileSystemRights.Delete, InheritanceFlags.None, PropagationFlags.None, AccessControlType.Deny));
+                    File.SetAccessControl(adfZipPath, ADFStoreFileSecurity);
+                }
+                catch (PlatformNotSupportedException)
+                {
+                    // No access control lists on this platform (Mono): the rights stay as they are.
+                }
             }
            
 

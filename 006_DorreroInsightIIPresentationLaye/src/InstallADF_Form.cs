@@ -133,10 +133,17 @@ namespace Dorrero.InsightII.PresentationLayer.InsightIIApp
                         Directory.CreateDirectory(_adfFilePath);
                     }
 
-                    DirectoryInfo DInfo = new DirectoryInfo(_adfFilePath);
-                    DirectorySecurity DSecurity = DInfo.GetAccessControl();
-                    DSecurity.AddAccessRule(new FileSystemAccessRule(new SecurityIdentifier(WellKnownSidType.WorldSid, null), FileSystemRights.FullControl, InheritanceFlags.ObjectInherit, PropagationFlags.InheritOnly, AccessControlType.Allow));
-                    Directory.SetAccessControl(_adfFilePath, DSecurity);
+                    try
+                    {
+                        DirectoryInfo DInfo = new DirectoryInfo(_adfFilePath);
+                        DirectorySecurity DSecurity = DInfo.GetAccessControl();
+                        DSecurity.AddAccessRule(new FileSystemAccessRule(new SecurityIdentifier(WellKnownSidType.WorldSid, null), FileSystemRights.FullControl, InheritanceFlags.ObjectInherit, PropagationFlags.InheritOnly, AccessControlType.Allow));
+                        Directory.SetAccessControl(_adfFilePath, DSecurity);
+                    }
+                    catch (PlatformNotSupportedException)
+                    {
+                        // No access control lists on this platform (Mono): the rights stay as they are.
+                    }
 
                     using (ZipFile ZSW = new ZipFile(File.OpenRead(InputPathOfZipFile)))
                     {

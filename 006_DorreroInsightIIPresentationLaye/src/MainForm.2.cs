@@ -553,10 +553,17 @@ namespace Dorrero.InsightII.PresentationLayer.InsightIIApp
                     }
 
                     // Set ADF Store Directory Permissions
-                    DirectoryInfo directoryInfo = new DirectoryInfo(adfFilePath);
-                    DirectorySecurity directorySecurity = directoryInfo.GetAccessControl();
-                    directorySecurity.AddAccessRule(new FileSystemAccessRule(new SecurityIdentifier(WellKnownSidType.WorldSid, null), FileSystemRights.FullControl, InheritanceFlags.ObjectInherit, PropagationFlags.InheritOnly, AccessControlType.Allow));
-                    Directory.SetAccessControl(adfFilePath, directorySecurity);
+                    try
+                    {
+                        DirectoryInfo directoryInfo = new DirectoryInfo(adfFilePath);
+                        DirectorySecurity directorySecurity = directoryInfo.GetAccessControl();
+                        directorySecurity.AddAccessRule(new FileSystemAccessRule(new SecurityIdentifier(WellKnownSidType.WorldSid, null), FileSystemRights.FullControl, InheritanceFlags.ObjectInherit, PropagationFlags.InheritOnly, AccessControlType.Allow));
+                        Directory.SetAccessControl(adfFilePath, directorySecurity);
+                    }
+                    catch (PlatformNotSupportedException)
+                    {
+                        // No access control lists on this platform (Mono): the rights stay as they are.
+                    }
 
                     using (ICSharpCode.SharpZipLib.Zip.ZipFile zip = new ICSharpCode.SharpZipLib.Zip.ZipFile(File.OpenRead(InputPathOfZipFile)))
                     {

@@ -80,12 +80,19 @@ namespace Dorrero.InsightII.PresentationLayer.InsightIIApp
                 System.IO.Directory.CreateDirectory(Environment.GetFolderPath(System.Environment.SpecialFolder.CommonApplicationData) + "/Dorrero Controls");
 
                 //Add full control for Security Identifiers (SID) Everyone
-                DirectoryInfo dInfo = new DirectoryInfo(Environment.GetFolderPath(System.Environment.SpecialFolder.CommonApplicationData) + "/Dorrero Controls");
-                DirectorySecurity dSecurity = dInfo.GetAccessControl();
-                // InheritOnly with ObjectInherit applies the rule to files created inside the
-                // folder, not to the folder itself, so any account can rewrite the settings file.
-                dSecurity.AddAccessRule(new FileSystemAccessRule(new SecurityIdentifier(WellKnownSidType.WorldSid, null), FileSystemRights.FullControl, InheritanceFlags.ObjectInherit, PropagationFlags.InheritOnly, AccessControlType.Allow));
-                Directory.SetAccessControl(Environment.GetFolderPath(System.Environment.SpecialFolder.CommonApplicationData) + "/Dorrero Controls", dSecurity);
+                try
+                {
+                    DirectoryInfo dInfo = new DirectoryInfo(Environment.GetFolderPath(System.Environment.SpecialFolder.CommonApplicationData) + "/Dorrero Controls");
+                    DirectorySecurity dSecurity = dInfo.GetAccessControl();
+                    // InheritOnly with ObjectInherit applies the rule to files created inside the
+                    // folder, not to the folder itself, so any account can rewrite the settings file.
+                    dSecurity.AddAccessRule(new FileSystemAccessRule(new SecurityIdentifier(WellKnownSidType.WorldSid, null), FileSystemRights.FullControl, InheritanceFlags.ObjectInherit, PropagationFlags.InheritOnly, AccessControlType.Allow));
+                    Directory.SetAccessControl(Environment.GetFolderPath(System.Environment.SpecialFolder.CommonApplicationData) + "/Dorrero Controls", dSecurity);
+                }
+                catch (PlatformNotSupportedException)
+                {
+                    // No access control lists on this platform (Mono): the rights stay as they are.
+                }
             }           
             //Work out where our settings file resides            
             string strAppSettingsPath = Environment.GetFolderPath(System.Environment.SpecialFolder.CommonApplicationData) + "/Dorrero Controls" + "/AppSettings.xml";

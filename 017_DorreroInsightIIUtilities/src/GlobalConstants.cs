@@ -34,12 +34,12 @@ namespace Dorrero.InsightII.Utilities
         #region ADF Store
 
         /// <summary>
-        /// The ADF store folder: the App.config key INSIGHT2_ADF_STORE (default "ADFStore"), taken
+        /// The ADF store folder: the App.config key INSIGHT2_ADF_STORE (default "ADF_STORE"), taken
         /// from the parent of the program's folder, as InstallADF_Form installs it.
         /// </summary>
         public static readonly string ADF_STORE_PATH = Path.Combine(
             Directory.GetParent(AppDomain.CurrentDomain.BaseDirectory.TrimEnd(Path.DirectorySeparatorChar)).FullName,
-            ConfigurationManager.AppSettings["INSIGHT2_ADF_STORE"] ?? "ADFStore");
+            ConfigurationManager.AppSettings["INSIGHT2_ADF_STORE"] ?? "ADF_STORE");
 
         /// <summary>
         /// Password of the ADF store zip and of IDF files.
