@@ -82,6 +82,20 @@ namespace InsightII.Tests
             Assert.Single(Configurations().Nodes["IQ3"].Nodes);
         }
 
+        [Fact]
+        public void IdfTheProgramWritesOpensAgain()
+        {
+            string idf = (string)typeof(MainForm).GetMethod("CreateIdfFile", BindingFlags.NonPublic | BindingFlags.Instance)
+                .Invoke(_form, new object[] { Path.GetTempPath(), Path.GetFileNameWithoutExtension(_icf), _icf, string.Empty });
+            _messages.Clear();
+            _form.LoadIdfFile(idf);
+            File.Delete(idf);
+            Assert.Empty(_messages);
+            TreeNode file = Configurations().Nodes["IQ3"].Nodes.Cast<TreeNode>().Single();
+            UIControllerSingleton.Instance.ClearOfflineConfigurations(file.Name);
+            Assert.Equal(Path.GetFileNameWithoutExtension(_icf), file.Text);
+        }
+
         /// <summary>The "Actuator Configurations" header under the tree's offline root.</summary>
         private TreeNode Configurations()
         {
