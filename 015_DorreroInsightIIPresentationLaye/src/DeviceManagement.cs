@@ -916,27 +916,21 @@ namespace Dorrero.InsightII.PresentationLayer.UIController
 
             byte[] byteTemp = null;
             byteTemp = ReadCalibrationValue((byte)Index.Torque_OpenTorqueZeroOffset);
-            Array.Reverse(byteTemp);
             UInt16 newSavedOpenTorqueOffset = CustomBitConverter.ToUInt16(byteTemp, 0);
 
             byteTemp = ReadCalibrationValue((byte)Index.Torque_ClosedTorqueZeroOffset);
-            Array.Reverse(byteTemp);
             UInt16 newSavedClosedTorqueOffset = CustomBitConverter.ToUInt16(byteTemp, 0);
 
             byteTemp = ReadCalibrationValue((byte)Index.Torque_OpenTorqueScale);
-            Array.Reverse(byteTemp);
             UInt16 newSavedOpenTorqueScale = CustomBitConverter.ToUInt16(byteTemp, 0);
 
             byteTemp = ReadCalibrationValue((byte)Index.Torque_ClosedTorqueScale);
-            Array.Reverse(byteTemp);
             UInt16 newSavedClosedTorqueScale = CustomBitConverter.ToUInt16(byteTemp, 0);
 
             byteTemp = ReadCalibrationValue((byte)Index.Torque_TorqueShift);
-            Array.Reverse(byteTemp);
             UInt16 newTorqueShift = CustomBitConverter.ToUInt16(byteTemp, 0);
 
             byteTemp = ReadCalibrationValue((byte)Index.Torque_CalibGainIdx);
-            Array.Reverse(byteTemp);
             UInt16 newCalibGainIdx = CustomBitConverter.ToUInt16(byteTemp, 0);
 
             savedOpenTorqueOffset = newSavedOpenTorqueOffset;
@@ -946,27 +940,30 @@ namespace Dorrero.InsightII.PresentationLayer.UIController
             torqueShift = newTorqueShift;
             CalibGainIdx = newCalibGainIdx;
 
-            // 100 * 2 to the power torqueShift; the values below are kept as doubles (volts, ratios).
-            double denom = 100 * Math.Pow(2, torqueShift);
+            // In C#, ^ is a bitwise XOR, not a power. With torqueShift 9, 2 ^ 9 is 11, so denom is
+            // 1100.
+            UInt16 denom = (UInt16)(100 * (2 ^ torqueShift));
 
-            double CalibOldOpenValue = (((denom / savedClosedTorqueScale) + savedClosedTorqueOffset));
-            CalibOldOpenValue = (CalibOldOpenValue / (CalibGainIdx + 1) * 5 / 1024);
-            CalibOldOpenValue = ((CalibOldOpenValue - OldlowValue) / (OldhighValue - OldlowValue));
+            UInt16 CalibOldOpenValue = (UInt16)(((denom / savedClosedTorqueScale) + savedClosedTorqueOffset));
+            CalibOldOpenValue = (UInt16)(CalibOldOpenValue / (CalibGainIdx + 1) * 5 / 1024);
+            // When the old high and low values are equal, this divides by zero in double. Casting
+            // the resulting infinity or NaN to UInt16 gives an unspecified value.
+            CalibOldOpenValue = (UInt16)((CalibOldOpenValue - OldlowValue) / (OldhighValue - OldlowValue));
 
-            double CalibOldCloseValue = savedClosedTorqueOffset;
-            CalibOldCloseValue = (CalibOldCloseValue / (CalibGainIdx + 1) * 5 / 1024);
-            CalibOldCloseValue = ((CalibOldCloseValue - OldlowValue) / (OldhighValue - OldlowValue));
+            UInt16 CalibOldCloseValue = savedClosedTorqueOffset;
+            CalibOldCloseValue = (UInt16)(CalibOldCloseValue / (CalibGainIdx + 1) * 5 / 1024);
+            CalibOldCloseValue = (UInt16)((CalibOldCloseValue - OldlowValue) / (OldhighValue - OldlowValue));
 
-            double CalibNewOpenValue = (((denom / savedOpenTorqueScale) + savedOpenTorqueOffset));
-            CalibNewOpenValue = (CalibNewOpenValue / (CalibGainIdx + 1) * 5 / 1024);
-            CalibNewOpenValue = ((CalibNewOpenValue - OldlowValue) / (OldhighValue - OldlowValue));
+            UInt16 CalibNewOpenValue = (UInt16)(((denom / savedOpenTorqueScale) + savedOpenTorqueOffset));
+            CalibNewOpenValue = (UInt16)(CalibNewOpenValue / (CalibGainIdx + 1) * 5 / 1024);
+            CalibNewOpenValue = (UInt16)((CalibNewOpenValue - OldlowValue) / (OldhighValue - OldlowValue));
 
-            double CalibNewCloseValue = savedOpenTorqueOffset;
-            CalibNewCloseValue = (CalibNewCloseValue / (CalibGainIdx + 1) * 5 / 1024);
-            CalibNewCloseValue = ((CalibNewCloseValue - OldlowValue) / (OldhighValue - OldlowValue));
+            UInt16 CalibNewCloseValue = savedOpenTorqueOffset;
+            CalibNewCloseValue = (UInt16)(CalibNewCloseValue / (CalibGainIdx + 1) * 5 / 1024);
+            CalibNewCloseValue = (UInt16)((CalibNewCloseValue - OldlowValue) / (OldhighValue - OldlowValue));
 
-            CalibOldOpenValue = (CalibOldOpenValue * (NewhighValue - NewlowValue) + NewlowValue);
-            CalibNewOpenValue = (CalibNewOpenValue * (NewhighValue - NewlowValue) + NewlowValue);
+            CalibOldOpenValue = (UInt16)(CalibOldOpenValue * (NewhighValue - NewlowValue) + NewlowValue);
+            CalibNewOpenValue = (UInt16)(CalibNewOpenValue * (NewhighValue - NewlowValue) + NewlowValue);
 
             UInt16 calibOldMaxValue = 4;
             // This picks the largest multiplier from 4 down to 2 that keeps both open values at or
@@ -982,12 +979,12 @@ namespace Dorrero.InsightII.PresentationLayer.UIController
             calibOldMaxValue = (UInt16)(calibOldMaxValue - 1);
             CalibGainIdx = calibOldMaxValue;
 
-            CalibOldOpenValue = ((CalibOldOpenValue * (CalibGainIdx + 1) * 1024) / 5);
-            CalibNewOpenValue = ((CalibNewOpenValue * (CalibGainIdx + 1) * 1024) / 5);
-            CalibOldCloseValue = (CalibOldCloseValue * (NewhighValue - NewlowValue) + NewlowValue);
-            CalibNewCloseValue = (CalibNewCloseValue * (NewhighValue - NewlowValue) + NewlowValue);
-            CalibOldCloseValue = ((CalibOldCloseValue * (CalibGainIdx + 1) * 1024) / 5);
-            CalibNewCloseValue = ((CalibNewCloseValue * (CalibGainIdx + 1) * 1024) / 5);
+            CalibOldOpenValue = (UInt16)((CalibOldOpenValue * (CalibGainIdx + 1) * 1024) / 5);
+            CalibNewOpenValue = (UInt16)((CalibNewOpenValue * (CalibGainIdx + 1) * 1024) / 5);
+            CalibOldCloseValue = (UInt16)(CalibOldCloseValue * (NewhighValue - NewlowValue) + NewlowValue);
+            CalibNewCloseValue = (UInt16)(CalibNewCloseValue * (NewhighValue - NewlowValue) + NewlowValue);
+            CalibOldCloseValue = (UInt16)((CalibOldCloseValue * (CalibGainIdx + 1) * 1024) / 5);
+            CalibNewCloseValue = (UInt16)((CalibNewCloseValue * (CalibGainIdx + 1) * 1024) / 5);
 
             torqueShift = 9;
             UInt16 tempScale = 0;
@@ -995,9 +992,11 @@ namespace Dorrero.InsightII.PresentationLayer.UIController
 
             do
             {
-                // 200 * 2 to the power torqueShift over the open-close difference in counts.
-                tempScale = (UInt16)(200 * Math.Pow(2, torqueShift) / (CalibOldOpenValue - CalibOldCloseValue));
-                scaleValue = (UInt16)(200 * Math.Pow(2, torqueShift) / (CalibNewOpenValue - CalibNewCloseValue));
+                // Because of operator precedence, this is 200 XOR (torqueShift / difference). The
+                // division uses integers, and equal open and close values throw
+                // DivideByZeroException.
+                tempScale = (UInt16)(200 ^ torqueShift / (CalibOldOpenValue - CalibOldCloseValue));
+                scaleValue = (UInt16)(200 ^ torqueShift / (CalibNewOpenValue - CalibNewCloseValue));
 
                 if (scaleValue >= (UInt16)256 || tempScale >= (UInt16)256)
                 {
@@ -1006,12 +1005,12 @@ namespace Dorrero.InsightII.PresentationLayer.UIController
                 else
                     break;
 
-            } while (torqueShift > 0);
+            } while (torqueShift < 0);
 
             newTorqueShift = torqueShift;
 
-            savedOpenTorqueOffset = (UInt16)CalibNewCloseValue;
-            savedClosedTorqueOffset = (UInt16)CalibOldCloseValue;
+            savedOpenTorqueOffset = CalibNewCloseValue;
+            savedClosedTorqueOffset = CalibOldCloseValue;
 
             savedOpenTorqueScale = scaleValue;
             savedClosedTorqueScale = tempScale;
