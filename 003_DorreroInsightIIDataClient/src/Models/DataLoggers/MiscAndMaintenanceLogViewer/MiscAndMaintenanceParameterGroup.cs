@@ -2,7 +2,6 @@ using System;
 using System.Collections.ObjectModel;
 using System.Collections.Generic;
 using System.Collections;
-using System.Linq;
 
 using Dorrero.InsightII.Interfaces;
 using Dorrero.InsightII.Utilities;
@@ -45,6 +44,13 @@ namespace Dorrero.InsightII.DataClient.Models.DataLoggers.MiscAndMaintenanceLogV
         ReadOnlyCollection<MiscAndMaintenanceParameter> _parameterList;
 
         /// <summary>
+        /// Temp map to quickly refference the 
+        /// Misc And Maintenance parameter using the ID
+        /// </summary>
+        [NonSerialized]
+        private Dictionary<string, MiscAndMaintenanceParameter> _parameterIDMap = new Dictionary<string, MiscAndMaintenanceParameter>();
+
+        /// <summary>
         /// Lock object used when reading the parameter list.
         /// </summary>
         private readonly Object _syncRoot = new Object();
@@ -61,8 +67,9 @@ namespace Dorrero.InsightII.DataClient.Models.DataLoggers.MiscAndMaintenanceLogV
             get
             {
                 LogWriter.Write(LogWriter.Level.Tracking, "Enter ParameterGroup[parameter id].");
-                // The ID is the data entry name the parameter refers to; null for an unknown ID.
-                MiscAndMaintenanceParameter param = _parameterList.FirstOrDefault(p => p.DataBlockRef.Name == parameterID);
+                MiscAndMaintenanceParameter param = null;
+                // Returns null for an unknown ID. A null ID throws ArgumentNullException.
+                _parameterIDMap.TryGetValue(parameterID, out param);
                 LogWriter.Write(LogWriter.Level.Tracking, "Exit ParameterGroup[parameter id].");
                 return param;
             }

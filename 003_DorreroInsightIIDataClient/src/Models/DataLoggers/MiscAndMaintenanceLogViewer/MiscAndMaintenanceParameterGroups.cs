@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
-using System.Linq;
 using Dorrero.InsightII.Utilities;
 
 namespace Dorrero.InsightII.DataClient.Models.DataLoggers.MiscAndMaintenanceLogViewer
@@ -18,10 +17,12 @@ namespace Dorrero.InsightII.DataClient.Models.DataLoggers.MiscAndMaintenanceLogV
         private readonly object _syncRoot = new object();
 
         /// <summary>
-        /// Only this collection is serialized. The dictionary below is NonSerialized, and its
-        /// initializer does not run on deserialization.
+        /// Only this collection is serialized. The two dictionaries below are NonSerialized, and
+        /// their initializers do not run on deserialization.
         /// </summary>
         private ReadOnlyCollection<MiscAndMaintenanceParameterGroup> _miscAndMaintenanceParameterGroups;
+        [NonSerialized]
+        private Dictionary<string, MiscAndMaintenanceParameterGroup> _miscAndMaintenanceParameterGroupIDMap = new Dictionary<string, MiscAndMaintenanceParameterGroup>();
 
         [NonSerialized]
         private Dictionary<string, MiscAndMaintenanceParameter> _miscAndMaintenanceParameterQueryCache = new Dictionary<string, MiscAndMaintenanceParameter>();
@@ -59,8 +60,10 @@ namespace Dorrero.InsightII.DataClient.Models.DataLoggers.MiscAndMaintenanceLogV
             get
             {
                 LogWriter.Write(LogWriter.Level.Information, "Enter ParameterGroups[parameter id].");
-                // Returns null when the ID is absent.
-                MiscAndMaintenanceParameterGroup paramGroup = _miscAndMaintenanceParameterGroups.FirstOrDefault(group => group.ParameterGroupID == paramGroupID);
+                MiscAndMaintenanceParameterGroup paramGroup = null;
+                // Looks up the ID map, not the groups collection, and returns null when the ID is
+                // absent. A null paramGroupID throws ArgumentNullException from Dictionary.
+                _miscAndMaintenanceParameterGroupIDMap.TryGetValue(paramGroupID, out paramGroup);
                 LogWriter.Write(LogWriter.Level.Information, "Exit ParameterGroups[parameter id].");
 
                 return paramGroup;
