@@ -373,8 +373,8 @@ namespace Dorrero.InsightII.CPChat
 
           if (saveFileDialog.ShowDialog() == DialogResult.OK)
           {
-            // The dialog has already asked before replacing an existing file.
-            File.WriteAllText(saveFileDialog.FileName, this.txtCPChatBoard.Text);
+            // An existing file chosen in the dialog gets the log appended rather than replaced.
+            File.AppendAllText(saveFileDialog.FileName, this.txtCPChatBoard.Text);
             MessageBox.Show(CommonAppResources.CP_SAVE_OK, AppResources.INSIGHT_II, MessageBoxButtons.OK, MessageBoxIcon.Information);
           }
         }
