@@ -31,8 +31,9 @@ namespace Dorrero.InsightII.EventLogControls.Components
 
             timeStampLinePrefixMaxLength = timeStampLinePrefix.Length;
 
-            // The time is shown as recorded, like the event log's date and time boxes.
-            outputStringList.Add(String.Format(timeStampLinePrefix + "{0:dd/MM/yyyy HH:mm:ss:fff}", TimeStamp));
+            // The time is converted to UTC before formatting, so the tooltip shows UTC whatever
+            // the DateTimeKind of TimeStamp.
+            outputStringList.Add(String.Format(timeStampLinePrefix + "{0:dd/MM/yyyy HH:mm:ss:fff}", TimeStamp.ToUniversalTime()));
 
             // firstLineMaxLength is passed by value, so the name and the description each start
             // again with the 6-character "Time: " allowance. Both strings must be non-null because
