@@ -83,7 +83,7 @@ namespace Dorrero.InsightII.DataClient
                     }
                     catch (Exception ex)
                     {
-                        throw new ActionCommandFailedException(ex.Message, ex);
+                        throw ex;
                     }
                 }
             }
