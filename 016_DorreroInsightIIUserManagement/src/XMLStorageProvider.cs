@@ -296,22 +296,24 @@ namespace Dorrero.InsightII.UserManagement
           {
             UserDigestUser user = GetUserByName(users, userInfo.Name);
 
-            // an unknown user or a stored hash other than oldPwd changes nothing
-            if (user != null && (oldPwd == null || changePwd == null || oldPwd == user.password))
+            if (user != null)
             {
               user.name = newName;
               user.description = newDes;
 
               if (oldPwd != null && changePwd != null)
               {
-                user.password = changePwd;
+                if (oldPwd == user.password)
+                {
+                  user.password = changePwd;
+                }
               }
-
-              // store back the user digest information
-              RunSerializer(typeof(UserDigest), _thisProviderPath, _thisUserDigest);
-
-              updatedUser = new UserInfo(userInfo.ID, newName, newDes, changePwd ?? userInfo.HashPassword);
             }
+
+            // store back the user digest information
+            RunSerializer(typeof(UserDigest), _thisProviderPath, _thisUserDigest);
+
+            updatedUser = new UserInfo(userInfo.ID, newName, newDes, changePwd ?? userInfo.HashPassword);
           }
         }
 
@@ -650,7 +652,7 @@ namespace Dorrero.InsightII.UserManagement
         StringBuilder scrapedChars = new StringBuilder(content.Length);
         foreach (char c in content)
         {
-          if (c > 1)
+          if (c < 127 && c > 1)
           {
             scrapedChars.Append(c);
           }
