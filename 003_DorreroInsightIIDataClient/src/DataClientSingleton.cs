@@ -768,6 +768,12 @@ namespace Dorrero.InsightII.DataClient
 
                 try
                 {
+                    // The data provider and its file stream are read before the
+                    // IsConfigurationPresent check, so a model with no provider fails even when
+                    // the node would be skipped.
+                    ConfigDataProvider configDataProvider = configModel.GetConfigDataProvider();
+                    ReadOnlyCollection<ConfigFileMetaData> configFileStream = configDataProvider.Files;
+
                     LogWriter.Write(LogWriter.Level.Medium, "IN: DataClient -> UpdateConfigModel(...)");
 
                     // Nodes without configuration data return early, and UpdateConfiguration is
@@ -934,8 +940,10 @@ namespace Dorrero.InsightII.DataClient
             adfDoc.Load(adfFileName);
 
             XmlNode nodeDeviceInfo = adfDoc.SelectSingleNode("Actuator//DeviceInfo");
-            // The ADF names its default configuration file, which lies in the ADF store.
-            string defaultACFName = Path.Combine(GlobalConstants.ADF_STORE_PATH, adfDoc.SelectSingleNode("Actuator").Attributes["DefaultACFName"].InnerText);
+            // The version and hash are read by attribute position, the third and fourth attributes
+            // of the root element, so reordering attributes in an ADF changes what is read here.
+            String adfVersion = adfDoc.SelectSingleNode("Actuator").Attributes[2].InnerText;
+            string adfHash = adfDoc.SelectSingleNode("Actuator").Attributes[3].InnerText;
 
             // Logo and sub category are optional and default to empty and null. The image path,
             // device type, codes and version are required; a missing node throws
@@ -964,7 +972,7 @@ namespace Dorrero.InsightII.DataClient
             Byte bootTypeCode = Convert.ToByte(nodeDeviceInfo.SelectSingleNode("DeviceTypeDesc//DeviceBootTypeCode").InnerText);
             Int32 swVersion = Convert.ToInt32(nodeDeviceInfo.SelectSingleNode("DeviceTypeDesc//SwVersion").InnerText);
 
-            ADFMetaData adfMetaData = new ADFMetaData(deviceType, deviceSubType, deviceTypeCode, bootTypeCode, swVersion, productLogoPath, productImagePath, adfFileName, defaultACFName, null);
+            ADFMetaData adfMetaData = new ADFMetaData(deviceType, deviceSubType, deviceTypeCode, bootTypeCode, swVersion, productLogoPath, productImagePath, adfFileName, Path.Combine(GlobalConstants.ADF_STORE_PATH, adfHash), adfVersion);
             return adfMetaData;
         }
 
