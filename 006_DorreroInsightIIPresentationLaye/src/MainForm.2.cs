@@ -411,6 +411,11 @@ namespace Dorrero.InsightII.PresentationLayer.InsightIIApp
                         hasCustomMissionOperation = true;
                     }
 
+                    missionName = mission.OperationDispalyName;
+                    if (mission.SerialNumber.Length > 0 && mission.OperationDispalyName == "Custom Mission")
+                    {
+                        missionName = missionName + " " + mission.SerialNumber;
+                    }
                     TreeNode missionNode = new TreeNode(missionName);
                     missionNode.Name = mission.OperationID.ToString();
                     MissionOperationIdentifier identifier = new MissionOperationIdentifier(mission);
