@@ -174,8 +174,9 @@ namespace Dorrero.InsightII.EventLogControls
             UpdateView(true);
             AddVerticalStripLine();
             // Checking the first item raises ItemChecked, which adds that analog series and plots
-            // it. UpdateView has to run first so the value lists are already filled.
-            if (chkListAnalogTraces.Items.Count > 0) chkListAnalogTraces.Items[0].Checked = true;
+            // it. UpdateView has to run first so the value lists are already filled. This needs at
+            // least one analog event.
+            chkListAnalogTraces.Items[0].Checked = true;
 
             width = chkListAnalogTraces.Columns[0].Width * 2;
             chkListAnalogTraces.Columns[0].Width = width;
@@ -258,12 +259,12 @@ namespace Dorrero.InsightII.EventLogControls
 			// Unhooked while the default rows are filled, so setting each combo value does not run
 			// the change handler before any data exists.
 			dataGridView1.CellValueChanged -= dataGridView1_CellValueChanged;
-            // With fewer than eight defined digital events the remaining rows stay empty.
+            // Needs at least eight defined digital events, one for each row's swatch and default
+            // name.
             for (int index = 0; index < 8; index++)
             {
-                ((DataGridViewComboBoxCell)dataGridView1.Rows[index].Cells[1]).DataSource = listofTraceName;
-                if (index >= listofTraceName.Count) continue;
                 ((DataGridViewImageCell)dataGridView1.Rows[index].Cells[0]).Value = digitalImageList.Images[index];                
+                ((DataGridViewComboBoxCell)dataGridView1.Rows[index].Cells[1]).DataSource = listofTraceName;
 				((DataGridViewComboBoxCell)dataGridView1.Rows[index].Cells[1]).Value = listofTraceName[index];
                 ((DataGridViewComboBoxCell)dataGridView1.Rows[index].Cells[1]).ToolTipText = listofTraceName[index];
                 

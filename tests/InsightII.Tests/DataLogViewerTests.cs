@@ -60,7 +60,15 @@ namespace InsightII.Tests
             EventLogHost events = Assert.IsType<EventLogHost>(viewers["EVT_LOG"]);
             Assert.Equal(4, events.DataSourceMainLength);
             Assert.Equal("4", Find<TextBox>(events).Single(t => t.Name == "txtCurrRecord").Text);
-            Assert.Equal(new[] { "2 Emergency shutdown Set", "3 Motor thermostat trip Set" }, ListRows(events));
+            Assert.Equal(new[] { "1 Remote selected Set", "1 Valve moving Set", "2 Emergency shutdown Set", "2 Remote selected Set",
+                "2 Valve moving Set", "3 Remote selected Set", "3 Close torque trip Set", "3 Motor thermostat trip Set",
+                "4 Local selected Set", "4 Battery low Set" }, ListRows(events));
+            // The trace view plots the first analog event and gives each of its eight rows a digital event
+            // (the eighth row is the grid's new-row placeholder, which reads back empty here).
+            Assert.True(Find<System.Windows.Forms.ListView>(events).Single(l => l.Name == "chkListAnalogTraces").Items[0].Checked);
+            Assert.Equal(new[] { "Emergency shutdown", "Motor thermostat trip", "Remote selected", "Local selected", "Valve moving",
+                "Close torque trip", "Open torque trip" },
+                Find<DataGridView>(events).Single(g => g.Name == "dataGridView1").Rows.Cast<DataGridViewRow>().Take(7).Select(r => r.Cells[1].Value));
 
             Chart[] charts = Find<Chart>(viewers["TORQUE_PROFILE_LOG"]).ToArray();
             Chart torque = charts.Single(c => c.Titles[0].Text == "Torque against position");
@@ -88,10 +96,40 @@ namespace InsightII.Tests
         {
             EventLogHost events = (EventLogHost)_ui.GetOnlineDataLogControl(_root, Section, "EVT_LOG");
             ExportCSV.SetListviewFilterMode(false, events);
-            Assert.Equal(new[] { "2 Emergency shutdown Set", "3 Emergency shutdown Cleared", "3 Motor thermostat trip Set",
-                "4 Motor thermostat trip Cleared" }, ListRows(events));
+            Assert.Equal(new[] { "1 Remote selected Set", "1 Valve moving Set", "2 Emergency shutdown Set",
+                "3 Emergency shutdown Cleared", "3 Valve moving Cleared", "3 Close torque trip Set", "3 Motor thermostat trip Set",
+                "4 Remote selected Cleared", "4 Local selected Set", "4 Close torque trip Cleared", "4 Motor thermostat trip Cleared",
+                "4 Battery low Set" }, ListRows(events));
             ExportCSV.SetListviewFilterMode(true, events);
-            Assert.Equal(2, ListRows(events).Length);
+            Assert.Equal(10, ListRows(events).Length);
+        }
+
+        [Fact]
+        public void ARowOfTheTraceViewGivenItsEventAgainKeepsItsLowLevelLine()
+        {
+            Control events = _ui.GetOnlineDataLogControl(_root, Section, "EVT_LOG");
+            Control trace = FindAll(events).Single(c => c.GetType().Name == "TraceView");
+            Dictionary<string, Series> lowLines = (Dictionary<string, Series>)trace.GetType()
+                .GetField("_digitalLowerLevelSeriesMap", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(trace);
+            // Eight rows two levels apart from 16 down; each low line lies one below its row's level.
+            Assert.Equal(new double[] { 15, 13, 11, 9, 7, 5, 3, 1 }, lowLines.Values.Select(s => s.Points[0].YValues[0]));
+            // The grid's handler as it runs when row 0 gets its own event back (after a duplicate is refused).
+            DataGridView grid = Find<DataGridView>(events).Single(g => g.Name == "dataGridView1");
+            trace.GetType().GetMethod("dataGridView1_CellValueChanged", BindingFlags.NonPublic | BindingFlags.Instance)
+                .Invoke(trace, new object[] { grid, new DataGridViewCellEventArgs(1, 0) });
+            Assert.Equal(new double[] { 15, 15 }, lowLines["Emergency shutdown"].Points.Select(p => p.YValues[0]));
+        }
+
+        [Fact]
+        public void EachAnalogTraceKeepsTheChartTypeItsEventDefines()
+        {
+            Control events = _ui.GetOnlineDataLogControl(_root, Section, "EVT_LOG");
+            Control trace = FindAll(events).Single(c => c.GetType().Name == "TraceView");
+            Dictionary<int, Series> analog = (Dictionary<int, Series>)trace.GetType()
+                .GetField("_analogDataSeriesMap", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(trace);
+            // Torque is a line chart in the ADF and temperature a point chart; both plotted at once.
+            Find<System.Windows.Forms.ListView>(events).Single(l => l.Name == "chkListAnalogTraces").Items[1].Checked = true;
+            Assert.Equal(new[] { "Line Circle", "Point Diamond" }, new[] { analog[0], analog[1] }.Select(s => s.ChartType + " " + s.MarkerStyle));
         }
 
         [Fact]
@@ -100,8 +138,9 @@ namespace InsightII.Tests
             Control events = _ui.GetOnlineDataLogControl(_root, Section, "EVT_LOG");
             ExportCSV.ExportEventDataLogs(_hierarchy, _csv, events);
             string[][] lines = File.ReadAllLines(_csv).Select(l => l.Split(',')).ToArray();
-            Assert.Equal("Record,Date,Time,Emergency shutdown,Motor thermostat trip,Torque (%),Temperature", string.Join(",", lines[0]));
-            Assert.Equal(new[] { "1,0,0,30,20", "2,1,0,80,50", "3,0,1,100,60", "4,0,0,40,45" },
+            Assert.Equal("Record,Date,Time,Emergency shutdown,Motor thermostat trip,Remote selected,Local selected,Valve moving,"
+                + "Close torque trip,Open torque trip,Battery low,Torque (%),Temperature", string.Join(",", lines[0]));
+            Assert.Equal(new[] { "1,0,0,1,0,1,0,0,0,30,20", "2,1,0,1,0,1,0,0,0,80,50", "3,0,1,1,0,0,1,0,0,100,60", "4,0,0,0,1,0,0,0,1,40,45" },
                 lines.Skip(1).Select(l => string.Join(",", l.Take(1).Concat(l.Skip(3)))));
             // Records are 10000 ticks (4 Hz) apart.
             DateTime[] times = lines.Skip(1).Select(l => DateTime.ParseExact(l[1] + " " + l[2], "dd/MM/yyyy HH:mm:ss.fff", CultureInfo.InvariantCulture)).ToArray();
@@ -113,6 +152,11 @@ namespace InsightII.Tests
         {
             DataGridView grid = Find<DataGridView>(events).Single(g => g.Name == "_eventGrid");
             return grid.Rows.Cast<DataGridViewRow>().Select(r => r.Cells[0].Value + " " + r.Cells[3].Value + " " + r.Cells[4].Value).ToArray();
+        }
+
+        private static IEnumerable<Control> FindAll(Control control)
+        {
+            return control.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(FindAll(c)));
         }
 
         private static DataTable Table(Control viewer)
