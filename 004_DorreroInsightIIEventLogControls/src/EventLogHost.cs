@@ -958,10 +958,10 @@ namespace Dorrero.InsightII.EventLogControls
 
         private void EventLogHost_Disposed(object sender, EventArgs e)
         {
-            // The memory-mapped arrays are only created by ConstructView, so they are still null
-            // when the control is disposed before that.
-            if (_dataSourceForListView != null) _dataSourceForListView.Dispose();
-            if (_dataSourceEvents != null) _dataSourceEvents.Dispose();
+            // The memory-mapped arrays are only created by ConstructView. If the control is
+            // disposed before that, these references are still null.
+            _dataSourceForListView.Dispose();
+            _dataSourceEvents.Dispose();
         }
 
         private void PrintDocument_PrintPage(object sender, PrintPageEventArgs e)

@@ -161,7 +161,7 @@ namespace Dorrero.InsightII.FirmwareManager
                     _firmwareStatus = FirmwareUpdateUploadStatus.CONFIRM_BOOTLOADER;
                 }
                 FileStream fileReader = null;
-                fileReader = new FileStream(firmwareFileName, FileMode.Open, FileAccess.Read);
+                fileReader = new FileStream(firmwareFileName, FileMode.Open);
                 // The size is taken once here, before the loop, and later sent by WriteFileSize.
                 // UploadFirmware reads the file again, so the file must not change in between.
                 uiFileSize = (uint)fileReader.Length;
@@ -465,7 +465,7 @@ namespace Dorrero.InsightII.FirmwareManager
             {
                 if (File.Exists(firmwareFileName))
                 {
-                    fileStream = new FileStream(firmwareFileName, FileMode.Open, FileAccess.Read);
+                    fileStream = new FileStream(firmwareFileName, FileMode.Open);
                     binaryReader = new BinaryReader(fileStream);
                     string binaryKey = Encoding.ASCII.GetString(binaryReader.ReadBytes(5));
                     string binarySeparator = Encoding.ASCII.GetString(binaryReader.ReadBytes(3));
@@ -519,7 +519,7 @@ namespace Dorrero.InsightII.FirmwareManager
             BinaryReader binaryReader = null;
             try
             {
-                fileStream = new FileStream(firmwareFileName, FileMode.Open, FileAccess.Read);
+                fileStream = new FileStream(firmwareFileName, FileMode.Open);
                 binaryReader = new BinaryReader(fileStream);
                 // Header layout: key at bytes 0-4, separator 5-7, customer code 8-11, separator
                 // 12-14, manufacture info 15-19, separator 20-22, version 23-30, which is 31 bytes
@@ -595,7 +595,7 @@ namespace Dorrero.InsightII.FirmwareManager
             FileStream fileReader;
             BinaryReader binaryReader;
 
-            fileReader = new FileStream(firmFileName, FileMode.Open, FileAccess.Read);
+            fileReader = new FileStream(firmFileName, FileMode.Open);
             binaryReader = new BinaryReader(fileReader);
 
             byte[] firmwareFile;
