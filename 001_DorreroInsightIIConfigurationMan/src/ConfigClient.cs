@@ -512,7 +512,7 @@ namespace Dorrero.InsightII.ConfigurationManager
                 }
                 assetDataLoggers.DataLogger = assetDataLoggerList.ToArray();
 
-                string dlfFilename = Path.Combine(Path.GetDirectoryName(acfFilename), String.Format("{0}_{{{1}}}.dlf", Path.GetFileNameWithoutExtension(acfFilename), DateTime.Now.Ticks));
+                string dlfFilename = String.Format(@"{0}\{1}_{{{2}}}.dlf", Path.GetDirectoryName(acfFilename), Path.GetFileNameWithoutExtension(acfFilename), DateTime.Now.Ticks);
 
                 DLFDataProvider.SaveDataLoggerData(dlfFilename, assetDataLoggers);
             }

@@ -71,7 +71,7 @@ namespace Dorrero.InsightII.ConfigurationManager
                     adfPath));
             }
 
-            string missionFile = Path.Combine(adfPath, "Missions.emsf");
+            string missionFile = string.Format(@"{0}\{1}", adfPath, "Missions.emsf");
 
             /// If mission file not exist show error
             if (!File.Exists(missionFile))

@@ -120,7 +120,7 @@ namespace Dorrero.InsightII.ConfigurationManager
                 {
                     // The configuration file goes next to the data log, with the same name and the
                     // extension ".ucf".
-                    ucfPath = Path.Combine(Path.GetDirectoryName(filePath), Path.GetFileNameWithoutExtension(filePath) + ".ucf");
+                    ucfPath = Path.GetDirectoryName(filePath) + "\\" + Path.GetFileNameWithoutExtension(filePath) + ".ucf";
                 }
                 catch (Exception)
                 {

@@ -211,7 +211,7 @@ namespace Dorrero.InsightII.DataClient.Models
 
             if (string.IsNullOrEmpty(dataLoggerKey))
             {
-                throw new ArgumentNullException("dataLoggerKey", "DataLogger type specifier cannot be empty.");
+                throw new ArgumentNullException("dataLoggerType", "DataLogger type specifier cannot be empty.");
             }
 
             try

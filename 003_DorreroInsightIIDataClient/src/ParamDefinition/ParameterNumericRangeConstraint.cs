@@ -30,7 +30,7 @@ namespace Dorrero.InsightII.DataClient.ParamDefinition
 
             if (minValue > maxValue)
             {
-                throw new InvalidConstraintDefinitionException(string.Format("Min : {0}, value for constraint cannot be greater than Max value : {1}", minValue, maxValue));
+                throw new InvalidConstraintDefinitionException(string.Format("Min : {0}, value for constraint cannot be equal to Max value : {1}", minValue, maxValue));
             }
 
             this.MinValue = minValue;
