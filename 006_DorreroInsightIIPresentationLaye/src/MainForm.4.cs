@@ -764,8 +764,8 @@ namespace Dorrero.InsightII.PresentationLayer.InsightIIApp
                 }
                 else
                 {
-                    // The message shows CurrentLoginLevel, the application login level the
-                    // window keeps from the start-up login and each privilege change.
+                    // The message shows CurrentLoginLevel, which is a separate property from
+                    // GlobalConstants.CURRENT_USER_LOGIN_LEVEL.
                     MessageBox.Show(string.Format(CommonAppResources.CP_CHAT_NOT_ACCESSIBLE, CurrentLoginLevel), Dorrero.InsightII.Resources.AppResources.INSIGHT_II, MessageBoxButtons.OK, MessageBoxIcon.Hand);
                 }
             }

@@ -24,6 +24,7 @@ namespace Dorrero.InsightII.PresentationLayer.InsightIIApp.SplashScreen
 
         private readonly ManualResetEvent _shownEvent = new ManualResetEvent(false);
         private System.Windows.Forms.Timer _fadeTimer;
+        private Thread _splashThread;
         private bool _fade;
         private double _opacityStep;
 
@@ -86,15 +87,17 @@ namespace Dorrero.InsightII.PresentationLayer.InsightIIApp.SplashScreen
         public void ShowSplashScreen()
         {
             LogWriter.Write(LogWriter.Level.WrkFlw, "IN: SplashForm -> ShowSplashScreen");
-            Thread splashThread = new Thread(() => ShowDialog());
-            splashThread.Name = "Splash_Thread";
-            splashThread.IsBackground = true;
-            splashThread.SetApartmentState(ApartmentState.STA);
-            splashThread.Start();
+            _splashThread = new Thread(() => ShowDialog());
+            _splashThread.Name = "Splash_Thread";
+            _splashThread.IsBackground = true;
+            _splashThread.SetApartmentState(ApartmentState.STA);
+            _splashThread.Start();
         }
 
         /// <summary>
-        /// Asks the splash to close (fading out first when fading is on) and returns at once.
+        /// Asks the splash to close (fading out first when fading is on) and returns once its
+        /// window has closed and its thread has ended, so that only one thread drives the window
+        /// system afterwards (each wait is bounded).
         /// </summary>
         public void CloseSplashScreen()
         {
@@ -104,6 +107,7 @@ namespace Dorrero.InsightII.PresentationLayer.InsightIIApp.SplashScreen
             {
                 BeginInvoke(new MethodInvoker(StartClosing));
             }
+            _splashThread.Join(5000);
         }
 
         #endregion

@@ -2,9 +2,11 @@
 // encrypted by XMLStorageProvider's own routine and filled through Users.Create from the plain users file.
 // Arguments: <users file: name;description;password per line> <dependency assemblies, ';'-separated>
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
 using System.Runtime.CompilerServices;
+using Dorrero.InsightII.Interfaces;
 using Dorrero.InsightII.UserManagement;
 
 static class MakeUserDigest
@@ -26,6 +28,9 @@ static class MakeUserDigest
       .Invoke(new XMLStorageProvider(digest), new object[] { plain, digest });
 
     UserManagementService.Instance.Initialize();
+    // Users reads a digest without users as no collection (a shipped digest always holds users): start one.
+    typeof(Users).GetField("_thisUsers", BindingFlags.NonPublic | BindingFlags.Instance)
+      .SetValue(UserManagementService.Instance.Users, new Dictionary<string, IUserInfo>());
     foreach (string line in File.ReadAllLines(usersFile))
     {
       string[] field = line.Split(';');

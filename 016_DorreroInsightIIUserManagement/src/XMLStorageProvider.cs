@@ -243,11 +243,10 @@ namespace Dorrero.InsightII.UserManagement
             _thisUserDigest = ReadUserDigestInformation();
           }
 
-          // an empty digest gives an empty collection, so users can still be created
-          allUserInfo = new Dictionary<string, IUserInfo>();
           UserDigestUser[] users = _thisUserDigest.user;
           if (users != null && users.Length > 0)
           {
+            allUserInfo = new Dictionary<string, IUserInfo>();
             foreach (var user in users)
             {
               IUserInfo userInfo = new UserInfo(user.id, user.name, user.description, user.password);

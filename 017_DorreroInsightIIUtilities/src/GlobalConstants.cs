@@ -44,7 +44,7 @@ namespace Dorrero.InsightII.Utilities
         /// <summary>
         /// Password of the ADF store zip and of IDF files.
         /// </summary>
-        public const string ADF_STORE_ZIP_PASSWORD = "<ADF_STORE_ZIP_PASSWORD>";
+        public const string ADF_STORE_ZIP_PASSWORD = "ZIP_PASSWORD_PLACEHOLDER";
 
         #endregion
 
@@ -102,13 +102,13 @@ namespace Dorrero.InsightII.Utilities
         #region Public Methods
 
         /// <summary>
-        /// Returns the folder of the given name under the user's application data folder for
-        /// Insight II, creating it if needed.
+        /// Returns the folder of the given name under the user's "Insight 2" folder (where the
+        /// installer resets UserData), creating it if needed.
         /// </summary>
         public static string GetFileCreationDirectory(string folderName)
         {
-            string path = Path.Combine(Path.Combine(Path.Combine(
-                Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "Dorrero Controls"), "Insight II"), folderName);
+            string path = Path.Combine(Path.Combine(
+                Environment.GetFolderPath(Environment.SpecialFolder.Personal), "Insight 2"), folderName);
             Directory.CreateDirectory(path);
             return path;
         }
