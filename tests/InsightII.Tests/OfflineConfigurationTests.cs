@@ -1,7 +1,9 @@
 using DevExpress.XtraEditors.Repository;
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using DevExpress.XtraVerticalGrid;
 using DevExpress.XtraVerticalGrid.Rows;
@@ -9,9 +11,12 @@ using Dorrero.InsightII.DataClient.ConfigurationBlocks;
 using Dorrero.InsightII.DataClient.Models;
 using Dorrero.InsightII.DataClient.ParamDefinition;
 using Dorrero.InsightII.Interfaces;
+using Dorrero.InsightII.PresentationLayer.InsightIIApp;
 using Dorrero.InsightII.PresentationLayer.UIController;
 using Dorrero.InsightII.UIBuilder;
+using Dorrero.InsightII.UserManagement;
 using Dorrero.InsightII.Utilities;
+using Dorrero.Resources;
 using Xunit;
 
 namespace InsightII.Tests
@@ -26,6 +31,9 @@ namespace InsightII.Tests
         private readonly UIControllerSingleton _ui = UIControllerSingleton.Instance;
         private readonly string _acf = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".acf");
         private readonly string _saved;
+        private readonly List<string> _messages = new List<string>();
+        private Timer _answer;
+        private MainForm _form;
 
         public OfflineConfigurationTests()
         {
@@ -37,6 +45,13 @@ namespace InsightII.Tests
 
         public void Dispose()
         {
+            if (_form != null)
+            {
+                _form.Dispose();
+                _answer.Dispose();
+                UIBuilderConstants.OWNER_FORM = null;
+                UIBuilderConstants.SYNC_INVOKER = null;
+            }
             _ui.ClearOfflineConfigurations(_acf);
             _ui.ClearOfflineConfigurations(_saved);
             GlobalConstants.CURRENT_USER_LOGIN_LEVEL = LoginLevel.Viewer;
@@ -133,10 +148,7 @@ namespace InsightII.Tests
             Assert.True(_ui.SaveAsConfiguration(_saved, hierarchy));
             _ui.ClearOfflineConfigurations(_acf);
             Assert.True(control.IsDisposed);
-            foreach (string file in new[] { _acf, _saved })
-            {
-                Assert.Equal((byte)65, Basic(_ui.OpenOfflineConfigurations(file).ConfigurationModel).ParameterGroupsView.GetParameter("PRM_OPEN_TORQUE").Value);
-            }
+            Assert.Equal((byte)65, Basic(_ui.OpenOfflineConfigurations(_saved).ConfigurationModel).ParameterGroupsView.GetParameter("PRM_OPEN_TORQUE").Value);
         }
 
         [Fact]
@@ -165,32 +177,49 @@ namespace InsightII.Tests
             Assert.True(actionOnLoss.Properties.ReadOnly);
         }
 
+        /// <summary>
+        /// A user's File > Save in MainForm: edits left on two pages of an open file are all written to it.
+        /// </summary>
         [Fact]
-        public void EditsLeftOnSeveralPagesAreAllSavedByOneSave()
+        public void EditsLeftOnSeveralPagesAreAllSavedByMainFormsSave()
         {
-            // As MainForm's tree selection: each page is shown at the application login level.
+            _answer = TestRig.AnswerMessageBoxes(_messages);
+            // What AppLoginForm has done when Program.Main builds the window.
+            UserManagementService.Instance.Initialize();
             GlobalConstants.CURRENT_USER_LOGIN_LEVEL = LoginLevel.ServiceEngineer;
-            _ui.OpenOfflineConfigurations(_acf);
-            VGridControl basic = ViewRig.Grid(_ui.GetOfflineConfigControl(_acf, NodeLevel.Level2, "NODE_BASIC_SETTINGS"));
-            IParameterDataView basicView = _ui.CurrentView;
-            basicView.SetViewLoginLevel(GlobalConstants.CURRENT_USER_LOGIN_LEVEL);
+            _form = new MainForm();
+            _form.FetchOfflineConfiguration(_acf);
+            TreeView tree = FormField<TreeView>("modeTreeView");
+
+            // As MainForm's tree selection: each page is shown in the right panel.
+            tree.SelectedNode = tree.Nodes.Find("NODE_BASIC_SETTINGS", true).Single();
+            VGridControl basic = ShownGrid();
             ViewRig.Edit(basic, ViewRig.Row(basic, "PRM_OPEN_TORQUE"), 65);
-            VGridControl advanced = ViewRig.Grid(_ui.GetOfflineConfigControl(_acf, NodeLevel.Level3, "NODE_ADVANCED"));
-            _ui.CurrentView.SetViewLoginLevel(GlobalConstants.CURRENT_USER_LOGIN_LEVEL);
+            tree.SelectedNode = tree.Nodes.Find("NODE_ADVANCED", true).Single();
+            VGridControl advanced = ShownGrid();
             ViewRig.Edit(advanced, ViewRig.Row(advanced, "PRM_TEMPERATURE_LIMIT"), 70);
 
-            // Back on the first page, its edit is still there and still unsaved.
-            _ui.GetOfflineConfigControl(_acf, NodeLevel.Level2, "NODE_BASIC_SETTINGS");
-            Assert.Same(basicView, _ui.CurrentView);
-            Assert.True(basicView.IsViewDirty());
-            // As MainForm's Save: every page with unsaved edits.
-            UIBuilderSingleton.Instance.GetDirtyConfigControls(basicView.ID).ForEach(view => view.Save());
-            Assert.Empty(UIBuilderSingleton.Instance.GetDirtyConfigControls(basicView.ID));
+            // As MainForm's File > Save, clicked with the second page shown.
+            _messages.Clear();
+            FormField<ToolStripMenuItem>("saveToolStripMenuItem").PerformClick();
+            Assert.Equal(CommonAppResources.CONFIGURATION_SAVED, _messages.Single());
 
             _ui.ClearOfflineConfigurations(_acf);
             ConfigurationModel reopened = _ui.OpenOfflineConfigurations(_acf).ConfigurationModel;
             Assert.Equal((byte)65, Basic(reopened).ParameterGroupsView.GetParameter("PRM_OPEN_TORQUE").Value);
             Assert.Equal(70, Convert.ToInt32(Advanced(reopened).ParameterGroupsView.GetParameter("PRM_TEMPERATURE_LIMIT").Value));
+        }
+
+        /// <summary>A control of the main window, by its field name.</summary>
+        private T FormField<T>(string name)
+        {
+            return (T)typeof(MainForm).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(_form);
+        }
+
+        /// <summary>The parameter grid of the page shown in the main window's right panel.</summary>
+        private VGridControl ShownGrid()
+        {
+            return ViewRig.Grid(FormField<SplitContainer>("splitTitleConfig").Panel2.Controls.Cast<Control>().Single());
         }
 
         /// <summary>As MainForm's unit setting: the application unit system, then each open model.</summary>

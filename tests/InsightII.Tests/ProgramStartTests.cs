@@ -26,15 +26,14 @@ namespace InsightII.Tests
         private readonly string _icf = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".icf");
         private readonly string _unknown = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".icf");
         private readonly CommunicationType _medium = CommunicationManagerSingleton.Instance.CommunicationMedium;
-        private readonly Timer _answer = new Timer { Interval = 50 };
         private readonly List<string> _messages = new List<string>();
+        private readonly Timer _answer;
         private readonly MainForm _form;
 
         public ProgramStartTests()
         {
             File.Copy(Path.Combine(TestRig.AdfStore, "IQ3_Default.icf"), _icf);
-            _answer.Tick += delegate { AnswerMessageBoxes(); };
-            _answer.Start();
+            _answer = TestRig.AnswerMessageBoxes(_messages);
             // What AppLoginForm has done when Program.Main builds the window.
             UserManagementService.Instance.Initialize();
             GlobalConstants.CURRENT_USER_LOGIN_LEVEL = LoginLevel.ServiceEngineer;
@@ -105,20 +104,6 @@ namespace InsightII.Tests
         private static IEnumerable<T> Find<T>(Control control)
         {
             return control.Controls.Cast<Control>().SelectMany(c => c is T ? new[] { (T)(object)c } : Find<T>(c));
-        }
-
-        /// <summary>Keeps the text of each message box the window shows (Mono's MessageBoxForm) and closes it.</summary>
-        private void AnswerMessageBoxes()
-        {
-            foreach (Form form in Application.OpenForms.Cast<Form>().ToArray())
-            {
-                FieldInfo text = form.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance);
-                if (text != null && form.Visible)
-                {
-                    _messages.Add((string)text.GetValue(form));
-                    form.Close();
-                }
-            }
         }
     }
 }

@@ -1,6 +1,9 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
 using Dorrero.InsightII.CommunicationManager;
 using Dorrero.InsightII.CommunicationManager.Bluetooth;
 using Dorrero.InsightII.CommunicationManager.Commands;
@@ -84,6 +87,29 @@ namespace InsightII.Tests
         public static byte[] ID(ushort id)
         {
             return CustomBitConverter.GetBytes(id);
+        }
+
+        /// <summary>
+        /// Starts answering the message boxes the program shows (Mono's MessageBoxForm): the text of
+        /// each is kept in messages and the box closed. Dispose the timer returned to stop.
+        /// </summary>
+        public static Timer AnswerMessageBoxes(List<string> messages)
+        {
+            Timer answer = new Timer { Interval = 50 };
+            answer.Tick += delegate
+            {
+                foreach (Form form in Application.OpenForms.Cast<Form>().ToArray())
+                {
+                    FieldInfo text = form.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance);
+                    if (text != null && form.Visible)
+                    {
+                        messages.Add((string)text.GetValue(form));
+                        form.Close();
+                    }
+                }
+            };
+            answer.Start();
+            return answer;
         }
     }
 }
