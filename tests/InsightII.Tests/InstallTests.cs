@@ -45,11 +45,9 @@ namespace InsightII.Tests
             string notZip = Path.Combine(_work, "Actuators.zip");
             File.WriteAllText(notZip, "not a zip");
 
-            using (Timer answer = new Timer { Interval = 50 })
+            using (Timer answer = TestRig.AnswerMessageBoxes(_messages))
             using (InstallADF_Form form = new InstallADF_Form())
             {
-                answer.Tick += delegate { AnswerMessageBoxes(); };
-                answer.Start();
                 // As the form installs beside the program's folder: here a temp one.
                 Field(form, "_adfFilePath").SetValue(form, root);
                 form.Show();
@@ -138,20 +136,6 @@ namespace InsightII.Tests
         private static FieldInfo Field(object owner, string name)
         {
             return owner.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance);
-        }
-
-        /// <summary>Keeps the text of each message box shown (Mono's MessageBoxForm) and closes it.</summary>
-        private void AnswerMessageBoxes()
-        {
-            foreach (Form form in Application.OpenForms.Cast<Form>().ToArray())
-            {
-                FieldInfo text = Field(form, "msgbox_text");
-                if (text != null && form.Visible)
-                {
-                    _messages.Add((string)text.GetValue(form));
-                    form.Close();
-                }
-            }
         }
     }
 }
