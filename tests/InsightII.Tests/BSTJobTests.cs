@@ -1,10 +1,19 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
+using System.Text;
+using System.Windows.Forms;
+using Dorrero.InsightII.CommunicationManager;
 using Dorrero.InsightII.ConfigurationManager;
 using Dorrero.InsightII.Interfaces;
+using Dorrero.InsightII.PresentationLayer.InsightIIApp;
 using Dorrero.InsightII.PresentationLayer.UIController;
+using Dorrero.InsightII.UIBuilder;
+using Dorrero.InsightII.UserManagement;
 using Dorrero.InsightII.Utilities;
+using Dorrero.Resources;
 using Stubs.Bluetooth;
 using Xunit;
 
@@ -12,7 +21,8 @@ namespace InsightII.Tests
 {
     /// <summary>
     /// The BST jobs of the main window against the simulated BST, through the classes MainForm's
-    /// handlers and wait forms join (015 UIControllerSingleton / DeviceManagement, 001 BST handler).
+    /// handlers and wait forms join (015 UIControllerSingleton / DeviceManagement, 001 BST handler);
+    /// the BST's firmware upload through MainForm's own menus.
     /// </summary>
     [Collection("Devices")]
     public class BSTJobTests : IDisposable
@@ -120,6 +130,65 @@ namespace InsightII.Tests
 
             UIControllerSingleton.DeviceManagement.DeleteAllMissions();
             Assert.Empty(_ui.GetBSTMissionOperations());
+        }
+
+        [Fact]
+        public void FirmwareUploadedFromTheFirmwareMenuRunsOnTheBst()
+        {
+            string firmware = Path.Combine(_dir, "BST.bin");
+            File.WriteAllBytes(firmware, Encoding.ASCII.GetBytes("BST   - DORR - 0001A - V2.00.00").Concat(new byte[5000]).ToArray());
+            List<string> messages = new List<string>();
+            CommunicationType medium = CommunicationManagerSingleton.Instance.CommunicationMedium;
+            // As at the program's start: no view left open by the other jobs, the user logged in.
+            _ui.ResetCurrentView();
+            UserManagementService.Instance.Initialize();
+            GlobalConstants.CURRENT_USER_LOGIN_LEVEL = LoginLevel.ServiceEngineer;
+            using (Timer answer = new Timer { Interval = 50 })
+            {
+                answer.Tick += delegate { AnswerDialogs(messages); };
+                answer.Start();
+                MainForm form = new MainForm();
+                try
+                {
+                    // Online > Discover Devices, the file opened as Open Firmware does after its dialog, then
+                    // the file node's Upload Firmware with the BST chosen; the BST (file 0700 + 0100) is connected on the way.
+                    ((ToolStripMenuItem)form.MainMenuStrip.Items["onlineToolStripMenuItem"]).DropDownItems["discoverDevicesToolStripMenuItem"].PerformClick();
+                    typeof(MainForm).GetMethod("OpenFirmware", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, new object[] { firmware });
+                    TreeView tree = (TreeView)form.Controls.Find("modeTreeView", true).Single();
+                    tree.SelectedNode.ContextMenuStrip.Items["uploadFirmwareContextMenu"].PerformClick();
+                }
+                finally
+                {
+                    form.Dispose();
+                    UIBuilderConstants.OWNER_FORM = null;
+                    UIBuilderConstants.SYNC_INVOKER = null;
+                    CommunicationManagerSingleton.Instance.CommunicationMedium = medium;
+                    GlobalConstants.CURRENT_USER_LOGIN_LEVEL = LoginLevel.Viewer;
+                }
+            }
+            Assert.Equal(CommonAppResources.FIRMWARE_UPDATED, messages.Last());
+            Assert.Equal("V2.00.00", Bst.FirmwareVersion);
+        }
+
+        /// <summary>
+        /// Answers the window's dialogs: the BST chosen where the firmware goes, OK to each message box (Mono's MessageBoxForm), whose text is kept.
+        /// </summary>
+        private static void AnswerDialogs(List<string> messages)
+        {
+            foreach (Form form in Application.OpenForms.Cast<Form>().Where(f => f.Visible).ToArray())
+            {
+                FieldInfo text = form.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance);
+                if (text != null)
+                {
+                    messages.Add((string)text.GetValue(form));
+                    form.DialogResult = DialogResult.OK;
+                }
+                else if (form is SelectBluetoothDeviceForm)
+                {
+                    form.Controls.OfType<TableLayoutPanel>().Single().Controls.OfType<ListBox>().Single().SelectedItem = "BST 00000042";
+                    form.AcceptButton.PerformClick();
+                }
+            }
         }
     }
 }
