@@ -216,8 +216,8 @@ namespace Dorrero.InsightII.CPChat
                     switch (e.Result)
                     {
                         case CmdResult.DeviceBusy:
-                            // These exceptions leave the handler toward whatever raised the
-                            // completion event, after the finally block logs the exit.
+                            // These exceptions are caught below and shown on the board, after
+                            // which the finally block logs the exit.
                             throw (new CommandFailedException(String.Format(CommonAppResources.COMMAND_FAILURE, "Device Busy"), null));
 
                         case CmdResult.Failed:
@@ -230,6 +230,12 @@ namespace Dorrero.InsightII.CPChat
                             throw (new CommandFailedException(String.Format(CommonAppResources.COMMAND_FAILURE, "Communication failed."), e.Result));
                     }
                 }
+            }
+            catch (CommandFailedException ex)
+            {
+                LogWriter.Write(ex);
+                this.txtCPChatBoard.AppendText(ex.Message + "\r\n\r\n");
+                return;
             }
             finally
             {
