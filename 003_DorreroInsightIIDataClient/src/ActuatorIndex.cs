@@ -27,8 +27,8 @@ namespace Dorrero.InsightII.DataClient
 
         /// <summary>
         /// The decoded value, the reset value, the raw bytes and the observers are not serialized.
-        /// Clone and deserialization therefore come back without them, apart from the fresh
-        /// observer list.
+        /// Deserialization therefore comes back without them, apart from the fresh observer list;
+        /// Clone copies the values and raw bytes across but not the observers.
         /// </summary>
         [NonSerialized]
         private object _objectValue;
@@ -80,6 +80,7 @@ namespace Dorrero.InsightII.DataClient
             // This runs after IndexDataType is set, because decoding switches on the data type.
             // Boolean indexes also read BaseDataTypeConstraint here.
             UpdateObjectRepresentation();
+            _tempObjectValue = _objectValue;
         }
 
         #endregion Constructors
@@ -184,9 +185,9 @@ namespace Dorrero.InsightII.DataClient
         {
             lock (_syncRoot)
             {
-                // Reset goes back to the value captured by SetInternalValue or Synchronize. It
-                // throws if none was captured yet, because _tempObjectValue is still null.
-                if (!_tempObjectValue.Equals(_objectValue))
+                // Reset goes back to the value captured at construction, by SetInternalValue or by
+                // Synchronize. It does nothing if none was captured yet.
+                if (_tempObjectValue != null && !_tempObjectValue.Equals(_objectValue))
                 {
                     // This runs through the public SetValue, so observers are notified even though
                     // the summary says otherwise.
@@ -591,7 +592,14 @@ namespace Dorrero.InsightII.DataClient
                 BinaryFormatter bFormatter = new BinaryFormatter();
                 bFormatter.Serialize(memoryStream, this);
                 memoryStream.Seek(0, SeekOrigin.Begin);
-                return bFormatter.Deserialize(memoryStream);
+                var clone = (ActuatorIndex)bFormatter.Deserialize(memoryStream);
+                lock (_syncRoot)
+                {
+                    clone._rawDataValue = _rawDataValue == null ? null : (byte[])_rawDataValue.Clone();
+                    clone._objectValue = _objectValue;
+                    clone._tempObjectValue = _tempObjectValue;
+                }
+                return clone;
             }
         }
 
