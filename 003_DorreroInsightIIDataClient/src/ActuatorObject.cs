@@ -117,60 +117,71 @@ namespace Dorrero.InsightII.DataClient
         /// <returns></returns>
         public ReadOnlyCollection<ActuatorIndex> GetDynamicIndexes()
         {
-            // Cached after the first call. AddIndex and RemoveIndexCollection do not clear it, so
-            // the result can be stale after either.
-            if (_dynamicIndexList == null)
+            // Cached after the first call. AddIndex and RemoveIndexCollection clear it, so it is
+            // recomputed after either.
+            lock (_syncRoot)
             {
-                List<ActuatorIndex> dynamicIndexList = new List<ActuatorIndex>();
-
-                foreach (ActuatorIndex actuatorIndex in _indexList)
+                if (_dynamicIndexList == null)
                 {
-                    // Read-only indexes are left out even when they are flagged dynamic.
-                    if (actuatorIndex.IsDynamic && !actuatorIndex.IsReadOnly)
+                    List<ActuatorIndex> dynamicIndexList = new List<ActuatorIndex>();
+
+                    foreach (ActuatorIndex actuatorIndex in _indexList)
                     {
-                        dynamicIndexList.Add(actuatorIndex);
+                        // Read-only indexes are left out even when they are flagged dynamic.
+                        if (actuatorIndex.IsDynamic && !actuatorIndex.IsReadOnly)
+                        {
+                            dynamicIndexList.Add(actuatorIndex);
+                        }
                     }
+
+                    _dynamicIndexList = dynamicIndexList.AsReadOnly();
                 }
 
-                _dynamicIndexList = dynamicIndexList.AsReadOnly();
+                return _dynamicIndexList;
             }
-
-            return _dynamicIndexList;
         }
 
         #region Internal Methods
 
         internal void AddIndex(ActuatorIndex actuatorIndex)
         {
-            _indexList.Add(actuatorIndex);
-            // Names are assumed unique; a repeated name overwrites the map entry, but both indexes
-            // stay in the list.
-            _indexNameMap[actuatorIndex.Name] = actuatorIndex;
-
-            if (!_indexIDCollectionMap.ContainsKey(actuatorIndex.ID))
+            lock (_syncRoot)
             {
-                _indexIDCollectionMap[actuatorIndex.ID] = new List<ActuatorIndex>();
-            }
+                _dynamicIndexList = null;
+                _indexList.Add(actuatorIndex);
+                // Names are assumed unique; a repeated name overwrites the map entry, but both indexes
+                // stay in the list.
+                _indexNameMap[actuatorIndex.Name] = actuatorIndex;
 
-            _indexIDCollectionMap[actuatorIndex.ID].Add(actuatorIndex);
+                if (!_indexIDCollectionMap.ContainsKey(actuatorIndex.ID))
+                {
+                    _indexIDCollectionMap[actuatorIndex.ID] = new List<ActuatorIndex>();
+                }
+
+                _indexIDCollectionMap[actuatorIndex.ID].Add(actuatorIndex);
+            }
         }
 
         internal void RemoveIndexCollection(byte indexID)
         {
-            if (_indexIDCollectionMap.ContainsKey(indexID))
+            lock (_syncRoot)
             {
-                List<ActuatorIndex> indexCollection = _indexIDCollectionMap[indexID];
-
-                foreach(ActuatorIndex index in indexCollection )
+                _dynamicIndexList = null;
+                if (_indexIDCollectionMap.ContainsKey(indexID))
                 {
-                    string indexName = index.Name;
-                    _indexNameMap.Remove(indexName);
-                    _indexList.Remove(index);
-                }
-            }
+                    List<ActuatorIndex> indexCollection = _indexIDCollectionMap[indexID];
 
-            // Removing an unknown ID does nothing.
-            _indexIDCollectionMap.Remove(indexID);
+                    foreach(ActuatorIndex index in indexCollection )
+                    {
+                        string indexName = index.Name;
+                        _indexNameMap.Remove(indexName);
+                        _indexList.Remove(index);
+                    }
+                }
+
+                // Removing an unknown ID does nothing.
+                _indexIDCollectionMap.Remove(indexID);
+            }
         }
 
         #endregion
