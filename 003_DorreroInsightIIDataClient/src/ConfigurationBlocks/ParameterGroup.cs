@@ -41,6 +41,7 @@ namespace Dorrero.InsightII.DataClient.ConfigurationBlocks
             // Copies the caller's collection, so later changes to that collection do not affect
             // the group.
             _parameterList = new ReadOnlyCollection<Parameter>(new List<Parameter>(paramCollection));
+            ((IDeserializationCallback)this).OnDeserialization(null);
         }
 
         #endregion constructors
