@@ -26,8 +26,9 @@ namespace Dorrero.InsightII.DataClient.ConfigurationBlocks
         private List<ActuatorIndex> _dynamicIndexList;
 
         /// <summary>
-        /// Not serialized: this map is rebuilt in OnDeserialization, and it is only filled there,
-        /// so a freshly constructed instance finds no group by ID.
+        /// Not serialized: this map is rebuilt in OnDeserialization, and it is filled there and in
+        /// the group-list constructor, so an instance from the parameterless constructor finds no
+        /// group by ID.
         /// </summary>
         [NonSerialized]
         private Dictionary<string, ParameterGroup> _parameterGroupIDMap = new Dictionary<string, ParameterGroup>();
@@ -53,6 +54,11 @@ namespace Dorrero.InsightII.DataClient.ConfigurationBlocks
         internal ParameterGroups(ICollection<ParameterGroup> parameterGroups, ICollection<ParamEditorRelation> paramEditorRelations,ActionButtonGroup actionButtonGroup)
         {
             _parameterGroups = new ReadOnlyCollection<ParameterGroup>(new List<ParameterGroup>(parameterGroups));
+
+            foreach (var paramGroup in _parameterGroups)
+            {
+                _parameterGroupIDMap[paramGroup.ParameterGroupID] = paramGroup;
+            }
 
             if (paramEditorRelations != null)
             {
