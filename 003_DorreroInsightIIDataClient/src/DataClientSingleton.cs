@@ -782,6 +782,7 @@ namespace Dorrero.InsightII.DataClient
 
                     Dictionary<ushort, List<byte>> parametersUpdated = new Dictionary<ushort, List<byte>>();
                     List<IndexMetaData> lstDynamicIndexMetadata = new List<IndexMetaData>();
+                    List<DataClient.ParamDefinition.Parameter> lstDirtyParams = new List<DataClient.ParamDefinition.Parameter>();
 
                     foreach (ParameterGroup paramGrp in configNode.ParameterGroupsView)
                     {
@@ -813,17 +814,20 @@ namespace Dorrero.InsightII.DataClient
                                     lstDynamicIndexMetadata.Add(indexMetaData);
                                     parametersUpdated[actuatorIndex.ObjectID].Add(actuatorIndex.ID);
                                 }
-                                // Parameters are marked clean before UpdateConfiguration runs, so
-                                // if the update throws, these changes are no longer flagged as
-                                // dirty.
-                                actuatorIndex.Synchronize();
-                                param.IsDirty = false;
+                                // Parameters are marked clean only after UpdateConfiguration
+                                // succeeds, so if the update throws, they stay flagged as dirty.
+                                lstDirtyParams.Add(param);
                             }
                         }
                     }
                     // All collected index changes are sent in one call. If no parameter was dirty,
                     // an empty list is sent.
                     configModel.ConfigurationClient.UpdateConfiguration(lstDynamicIndexMetadata.AsReadOnly());
+                    foreach (DataClient.ParamDefinition.Parameter dirtyParam in lstDirtyParams)
+                    {
+                        dirtyParam.IndexReference.Synchronize();
+                        dirtyParam.IsDirty = false;
+                    }
                 }
                 catch (OnlineActuatorUpdateFailedException e)
                 {
