@@ -262,6 +262,10 @@ namespace Dorrero.InsightII.DataClient.Models.DataLoggers.MiscAndMaintenanceLogV
                     // ByteIndex counts from the end of the array. With Length 4, ByteIndex 0 maps
                     // to array index 3 and ByteIndex 3 maps to index 0.
                     int reversedByteIndex = Length - 1 - booleanConstraint.ByteIndex;
+                    if (_rawDataValue == null)
+                    {
+                        _rawDataValue = new byte[Length];
+                    }
                     // BitArray puts the least significant bit at index 0, so BitIndex 2 is the
                     // 0x04 bit. The other seven bits of the byte are kept.
                     BitArray booleanData = new BitArray(new byte[] { _rawDataValue[reversedByteIndex] });
