@@ -34,6 +34,7 @@ namespace Dorrero.InsightII.DataClient.ParamDefinition
         private object _paramValue;
         private bool _hasErrorState;
         private bool _ignoreIndexNotification;
+        private bool _isDisplayImperial;
         private string _lastKnownErrorState = string.Empty;
         private readonly string ERROR_STRING = CommonAppResources.PARAM_VALUE_CANNOT_DISPLAY;
         private readonly object _syncRoot = new object();
@@ -142,8 +143,14 @@ namespace Dorrero.InsightII.DataClient.ParamDefinition
                 _hasErrorState = true;
                 return;
             }
-            // Scaling is applied here, but no imperial conversion.
+            // Scaling is applied here, then imperial conversion once this parameter's display has
+            // been toggled to imperial.
             object value = DoScalingOperationsIfNeeded(IndexReference.Value);
+            if (_isDisplayImperial)
+            {
+                bool toggled;
+                value = GetToggleDisplayParameterValue(this, value, true, out toggled);
+            }
             try
             {
                 Constraint.Validate(value);
@@ -218,8 +225,14 @@ namespace Dorrero.InsightII.DataClient.ParamDefinition
                         // OnIndexValueChanged does not overwrite _paramValue while the write is in
                         // progress.
                         _ignoreIndexNotification = true;
-                        IndexReference.SetValue(ReverseScalingOperationsIfNeeded(paramValue));
-                        _ignoreIndexNotification = false;
+                        try
+                        {
+                            IndexReference.SetValue(ReverseScalingOperationsIfNeeded(paramValue));
+                        }
+                        finally
+                        {
+                            _ignoreIndexNotification = false;
+                        }
                         // Reads back what the index actually stored, so the display shows any
                         // rounding or trimming done by the index rather than the typed value.
                         object tempParamValue = DoScalingOperationsIfNeeded(IndexReference.Value);
@@ -419,6 +432,7 @@ namespace Dorrero.InsightII.DataClient.ParamDefinition
             {
                 _paramValue = GlobalConstants.CURRENT_APPLICATION_UNIT_SYSTEM == UnitSystem.Imperial
                     ? toggledValue : DoScalingOperationsIfNeeded(IndexReference.Value);
+                _isDisplayImperial = GlobalConstants.CURRENT_APPLICATION_UNIT_SYSTEM == UnitSystem.Imperial;
                 IUnitConverter metricConverter = UnitSystemTable.GetMetricConverter(MetricUnitType);
                 // Constraint limits are toggled with the same converter so that later validation
                 // compares values in the same units.
