@@ -1033,10 +1033,8 @@ namespace Dorrero.InsightII.EventLogControls
                 if (isSearchForNextEntry)
                 {
                     incrementedIndex = incrementedIndex + 1;
-                    // The loop bound is inclusive of _eventDataEntryLength, one past the last
-                    // stored entry. This relies on the auto-growing array when the search reaches
-                    // the end.
-                    for (; incrementedIndex <= _eventDataEntryLength; incrementedIndex++)
+                    // The loop stops at the last stored entry.
+                    for (; incrementedIndex < _eventDataEntryLength; incrementedIndex++)
                     {
                         EventDataEntry tempEventEntry = _dataSourceEvents[incrementedIndex];
 
@@ -1184,6 +1182,8 @@ namespace Dorrero.InsightII.EventLogControls
         {
             // Rebuilds both arrays from scratch, which re-reads ShowActiveStatus, and then moves
             // every view to the last record.
+            GenericMemoryMappedArray<EventDataEntry> oldDataSourceEvents = _dataSourceEvents;
+            GenericMemoryMappedArray<ListViewRowEntry> oldDataSourceForListView = _dataSourceForListView;
             CreateMemoryMappedStructure();
 
             ztrckMain.Properties.Maximum = _validTickCounter - 1;
@@ -1199,6 +1199,16 @@ namespace Dorrero.InsightII.EventLogControls
 
             _listViewControl.HandleDisplayModeChange(_dataSourceForListView, _listViewDataSourceLength);
             _traceViewControl.HandleDisplayModeChange(resetTraceViewTracker);
+
+            // The previous arrays are no longer referenced by any view.
+            if (oldDataSourceForListView != null)
+            {
+                oldDataSourceForListView.Dispose();
+            }
+            if (oldDataSourceEvents != null)
+            {
+                oldDataSourceEvents.Dispose();
+            }
         }
     }
 }
