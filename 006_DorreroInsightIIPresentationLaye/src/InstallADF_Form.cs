@@ -137,7 +137,7 @@ namespace Dorrero.InsightII.PresentationLayer.InsightIIApp
                     {
                         DirectoryInfo DInfo = new DirectoryInfo(_adfFilePath);
                         DirectorySecurity DSecurity = DInfo.GetAccessControl();
-                        DSecurity.AddAccessRule(new FileSystemAccessRule(new SecurityIdentifier(WellKnownSidType.WorldSid, null), FileSystemRights.FullControl, InheritanceFlags.ObjectInherit, PropagationFlags.InheritOnly, AccessControlType.Allow));
+                        DSecurity.AddAccessRule(new FileSystemAccessRule(new SecurityIdentifier(WellKnownSidType.WorldSid, null), FileSystemRights.ReadAndExecute, InheritanceFlags.ObjectInherit, PropagationFlags.InheritOnly, AccessControlType.Allow));
                         Directory.SetAccessControl(_adfFilePath, DSecurity);
                     }
                     catch (PlatformNotSupportedException)
