@@ -562,7 +562,7 @@ namespace Dorrero.InsightII.PresentationLayer.InsightIIApp
                     {
                         DirectoryInfo directoryInfo = new DirectoryInfo(adfFilePath);
                         DirectorySecurity directorySecurity = directoryInfo.GetAccessControl();
-                        directorySecurity.AddAccessRule(new FileSystemAccessRule(new SecurityIdentifier(WellKnownSidType.WorldSid, null), FileSystemRights.FullControl, InheritanceFlags.ObjectInherit, PropagationFlags.InheritOnly, AccessControlType.Allow));
+                        directorySecurity.AddAccessRule(new FileSystemAccessRule(new SecurityIdentifier(WellKnownSidType.WorldSid, null), FileSystemRights.ReadAndExecute, InheritanceFlags.ObjectInherit, PropagationFlags.InheritOnly, AccessControlType.Allow));
                         Directory.SetAccessControl(adfFilePath, directorySecurity);
                     }
                     catch (PlatformNotSupportedException)
