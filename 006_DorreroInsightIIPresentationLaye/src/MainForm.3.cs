@@ -58,7 +58,11 @@ namespace Dorrero.InsightII.PresentationLayer.InsightIIApp
                         // after the wait, because a later operation can overwrite it.
                         currConfigHierarchy = _tempConfigHierarchy;
                         TreeNode offlineRootNode = null;
-                        if (currConfigHierarchy != null)
+                        if ((currConfigHierarchy != null) && !_offlineActuatorHeadNode.Nodes.ContainsKey(currConfigHierarchy.ConfigurationModel.ADFInfo.ActuatorType))
+                        {
+                            MessageBox.Show(string.Format(CommonAppResources.UNSUPPORTED_ACTUATOR_TYPE, fileNameWithotExt), Dorrero.InsightII.Resources.AppResources.INSIGHT_II, MessageBoxButtons.OK, MessageBoxIcon.Error);
+                        }
+                        else if (currConfigHierarchy != null)
                         {
                             offlineRootNode = TreeNodeUtil.GetOfflineConfigurationNode(currConfigHierarchy, acfToOpen);
                             offlineRootNode.Name = acfToOpen;
@@ -613,7 +617,7 @@ namespace Dorrero.InsightII.PresentationLayer.InsightIIApp
                                 }
                                 _bstRootNode.Nodes.Add(bstNode);
                             }
-                            else if (_availableActuatorTypes.Contains(devicePrefix))
+                            else if (_availableActuatorTypes.Contains(devicePrefix) && _onlineActuatorHeadNode.Nodes.ContainsKey(devicePrefix))
                             {
                                 // Only the first device with a given full name is added in a
                                 // batch. A later duplicate with the same name is ignored rather
@@ -704,7 +708,7 @@ namespace Dorrero.InsightII.PresentationLayer.InsightIIApp
                         }
                         _bstRootNode.Nodes.Add(onlineBTDeviceNode);
                     }
-                    else if (_availableActuatorTypes.Contains(devicePrefix))
+                    else if (_availableActuatorTypes.Contains(devicePrefix) && _onlineActuatorHeadNode.Nodes.ContainsKey(devicePrefix))
                     {
                         // Unlike the batch path, a single rediscovered actuator replaces any
                         // earlier entry and tree node with the same name or serial, so the newest
