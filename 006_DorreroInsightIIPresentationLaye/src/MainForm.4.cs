@@ -440,7 +440,7 @@ namespace Dorrero.InsightII.PresentationLayer.InsightIIApp
             }
             // The device dictionary is keyed by device name, so the actuator is looked up by its
             // Name.
-            var Btdevice = _availableBTDevices[onlineDeviceId.OnlineActuator.Name];
+            var Btdevice = onlineDeviceId != null ? _availableBTDevices[onlineDeviceId.OnlineActuator.Name] : _availableBTDevices[((BTDeviceNodeIdentifier)modeTreeView.SelectedNode.Tag).Device.Name];
             ChangeLoginLevel(Btdevice, LoginLevel.VIEWER);
         }
 
@@ -456,7 +456,7 @@ namespace Dorrero.InsightII.PresentationLayer.InsightIIApp
             {
                 onlineDeviceId = modeTreeView.SelectedNode.Tag as OnlineActuatorConfigNodeIdentifier;
             }
-            var Btdevice = _availableBTDevices[onlineDeviceId.OnlineActuator.Name];
+            var Btdevice = onlineDeviceId != null ? _availableBTDevices[onlineDeviceId.OnlineActuator.Name] : _availableBTDevices[((BTDeviceNodeIdentifier)modeTreeView.SelectedNode.Tag).Device.Name];
             ChangeLoginLevel(Btdevice, LoginLevel.USER);
         }
 
@@ -472,7 +472,7 @@ namespace Dorrero.InsightII.PresentationLayer.InsightIIApp
             {
                 onlineDeviceId = modeTreeView.SelectedNode.Tag as OnlineActuatorConfigNodeIdentifier;
             }
-            var Btdevice = _availableBTDevices[onlineDeviceId.OnlineActuator.Name];
+            var Btdevice = onlineDeviceId != null ? _availableBTDevices[onlineDeviceId.OnlineActuator.Name] : _availableBTDevices[((BTDeviceNodeIdentifier)modeTreeView.SelectedNode.Tag).Device.Name];
             ChangeLoginLevel(Btdevice, LoginLevel.SERVICE_ENGINEER);
         }
 
@@ -488,7 +488,7 @@ namespace Dorrero.InsightII.PresentationLayer.InsightIIApp
             {
                 onlineDeviceId = modeTreeView.SelectedNode.Tag as OnlineActuatorConfigNodeIdentifier;
             }
-            var Btdevice = _availableBTDevices[onlineDeviceId.OnlineActuator.Name];
+            var Btdevice = onlineDeviceId != null ? _availableBTDevices[onlineDeviceId.OnlineActuator.Name] : _availableBTDevices[((BTDeviceNodeIdentifier)modeTreeView.SelectedNode.Tag).Device.Name];
             ChangeLoginLevel(Btdevice, LoginLevel.DORRERO_ENGINEER);
         }
 
@@ -813,7 +813,7 @@ namespace Dorrero.InsightII.PresentationLayer.InsightIIApp
             try
             {
                 // Password changes apply only to an actuator that is currently connected.
-                if (_currentlyConnectedBTDevice != null && _currentlyConnectedBTDevice is Actuator)
+                if (_currentlyConnectedBTDevice != null && _currentlyConnectedBTDevice is Actuator && ((Actuator)_currentlyConnectedBTDevice).LastLoginLevel != null)
                 {
                     var actuator = (Actuator)_currentlyConnectedBTDevice;
                     // The form gets the application level, the actuator's last login level, its
