@@ -304,7 +304,7 @@ namespace Dorrero.InsightII.PresentationLayer.InsightIIApp
 					string idfPath = string.Empty;
 
 					// create IDF file if the configuration file is intended for one. Check the extension has idf in it or not
-					if (Path.GetExtension(fldlgSaveToACF.FileName).Contains("idf"))
+					if (_bIsConfigFileSaved && Path.GetExtension(fldlgSaveToACF.FileName).Contains("idf"))
 					{
 						// find the icf file path
 						string icfFile = string.Empty;
