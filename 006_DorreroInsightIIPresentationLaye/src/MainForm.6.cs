@@ -207,7 +207,7 @@ namespace Dorrero.InsightII.PresentationLayer.InsightIIApp
                         return;
                     }
 
-                    if (selectAssetForm.SelectedAsset != null)
+                    if (selectAssetForm.SelectedAsset != null && selectAssetForm.SelectedAsset.Count > 0)
                     {
                         // Only the first selected asset is used for the firmware upload.
                         selectedAsset = selectAssetForm.SelectedAsset[0];
@@ -563,10 +563,10 @@ namespace Dorrero.InsightII.PresentationLayer.InsightIIApp
         {
             try
             {
-                // SelectedNode may be null when nothing is selected, and the Tag check would then
-                // throw into the general handler below.
+                // SelectedNode may be null when nothing is selected, and the handler then returns
+                // without doing anything.
                 TreeNode offlineConfigNode = modeTreeView.SelectedNode;
-                if (offlineConfigNode.Tag == null)
+                if (offlineConfigNode == null || offlineConfigNode.Tag == null)
                 {
                     return;
                 }
