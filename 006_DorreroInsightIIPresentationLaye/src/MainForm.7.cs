@@ -104,8 +104,9 @@ namespace Dorrero.InsightII.PresentationLayer.InsightIIApp
                 }
                 else
                 {
-
-                    MessageBox.Show(string.Format(CommonAppResources.MISSION_DELETE_DENIED, (modeTreeView.SelectedNode.Parent.Parent.Tag as BTDeviceNodeIdentifier).Device.Name.Trim()), AppResources.INSIGHT_II, MessageBoxButtons.OK, MessageBoxIcon.Stop);
+                    BTDeviceNodeIdentifier ownerNode = modeTreeView.SelectedNode.Parent.Parent.Tag as BTDeviceNodeIdentifier;
+                    string ownerName = ownerNode != null ? ownerNode.Device.Name.Trim() : modeTreeView.SelectedNode.Parent.Parent.Text.Trim();
+                    MessageBox.Show(string.Format(CommonAppResources.MISSION_DELETE_DENIED, ownerName), AppResources.INSIGHT_II, MessageBoxButtons.OK, MessageBoxIcon.Stop);
                 }
             }
             else
@@ -481,6 +482,7 @@ namespace Dorrero.InsightII.PresentationLayer.InsightIIApp
 
         private void MainForm_FormClosing(object sender, FormClosingEventArgs e)
         {
+            bool saveRequested = false;
             try
             {
                 // Closing with unsaved changes asks first: Yes saves the view and the IDF, No
@@ -490,6 +492,7 @@ namespace Dorrero.InsightII.PresentationLayer.InsightIIApp
                     DialogResult result = MessageBox.Show(CommonAppResources.UNSAVED_MB_MSG, CommonAppResources.UNSAVED_MB_TITLE, MessageBoxButtons.YesNoCancel, MessageBoxIcon.Warning);
                     if (result == DialogResult.Yes)
                     {
+                        saveRequested = true;
                         UIControllerSingleton.Instance.CurrentView.Save();
                         SaveCurrentIdf();
                     }
@@ -508,6 +511,7 @@ namespace Dorrero.InsightII.PresentationLayer.InsightIIApp
             }
             catch (UnauthorizedAccessException)
             {
+                e.Cancel = e.Cancel || saveRequested;
                 MessageBox.Show(CommonAppResources.FILE_ACCESS_DENIED, AppResources.INSIGHT_II, MessageBoxButtons.OK, MessageBoxIcon.Stop);
             }
             catch (FileNotFoundException fex)
