@@ -402,7 +402,12 @@ namespace Dorrero.InsightII.PresentationLayer.InsightIIApp
             }
 
             //if the node exists in the connected BT's collection, update the connected node and return.
-            Actuator currentActuator = (Actuator)this._availableBTDevices[onlineActuatorName];
+            // Other allowed nodes use the connected actuator, if any.
+            Actuator currentActuator = (onlineActuatorName.Length > 0) ? (Actuator)this._availableBTDevices[onlineActuatorName] : this._currentlyConnectedBTDevice as Actuator;
+            if (currentActuator == null)
+            {
+                return;
+            }
 
             // The actuator's configuration must already be open, keyed by its serial number.
             ConfigurationModel configurationModel = _currentlyOpenedOnlineActuatorConfigurations[currentActuator.SerialNo].ConfigurationModel;
