@@ -34,13 +34,14 @@ namespace Dorrero.InsightII.PresentationLayer.InsightIIApp
         private void ModeTreeView_AfterSelect(object sender, TreeViewEventArgs e)
         {
             // The whole handler runs under _syncRoot so a tree selection cannot interleave with
-            // the remove methods below, which take the same lock. The finally block always calls
-            // Monitor.Exit, including on the early returns inside the switch.
+            // the remove methods below, which take the same lock. The finally block calls
+            // Monitor.Exit whenever the lock was taken, including on the early returns inside the switch.
+            bool lockTaken = false;
             try
             {
-                // Waits up to five seconds for _syncRoot. The TryEnter result is not checked, so
-                // the body runs whether or not the lock was obtained.
-                System.Threading.Monitor.TryEnter(_syncRoot, 5000);
+                // Waits up to five seconds for _syncRoot. The body runs whether or not the lock
+                // was obtained.
+                System.Threading.Monitor.TryEnter(_syncRoot, 5000, ref lockTaken);
                 TreeNode currentNode = e.Node;
 
                 TreeNode selectedNode = (sender as TreeView).SelectedNode;
@@ -425,7 +426,10 @@ namespace Dorrero.InsightII.PresentationLayer.InsightIIApp
             }
             finally
             {
-                System.Threading.Monitor.Exit(_syncRoot);
+                if (lockTaken)
+                {
+                    System.Threading.Monitor.Exit(_syncRoot);
+                }
             }
         }
 
@@ -629,7 +633,7 @@ namespace Dorrero.InsightII.PresentationLayer.InsightIIApp
                         return;
                     }
 
-                    foreach (TreeNode currBSTConfigNode in _bstRootNode.Nodes[onlineBST.Name].Nodes)
+                    foreach (TreeNode currBSTConfigNode in _bstRootNode.Nodes[onlineBST.Name].Nodes.Cast<TreeNode>().ToList())
                     {
                         currBSTConfigNode.Nodes.Clear();
                         if (currBSTConfigNode.Name == CommonAppResources.MISSION_TITLE)
@@ -687,7 +691,7 @@ namespace Dorrero.InsightII.PresentationLayer.InsightIIApp
                 return;
             }
 
-            foreach (TreeNode currBSTConfigNode in _bstRootNode.Nodes[onlineBST.Name].Nodes)
+            foreach (TreeNode currBSTConfigNode in _bstRootNode.Nodes[onlineBST.Name].Nodes.Cast<TreeNode>().ToList())
             {
                 currBSTConfigNode.Nodes.Clear();
                 if (currBSTConfigNode.Name == CommonAppResources.MISSION_TITLE)
