@@ -317,7 +317,7 @@ namespace Dorrero.InsightII.DatalogControl.SettingsLogViewerControl
             uint DeviceTicksDiff = _fieldDataProvider.DeviceTickTime - iTickTime;
             // Each device tick is 250 ms. For example, a current count of 1000 and an entry at 960
             // give 40 ticks, which is 10000 ms, so the row shows MachineTime minus 10 s.
-            double dblMilliSecondsSinceEntry = DeviceTicksDiff * 250;
+            double dblMilliSecondsSinceEntry = (double)DeviceTicksDiff * 250;
             DateTime realLogTime = _fieldDataProvider.MachineTime.Subtract(TimeSpan.FromMilliseconds(dblMilliSecondsSinceEntry));
             return realLogTime;
         }
