@@ -86,10 +86,9 @@ namespace Dorrero.InsightII.UIBuilder.EditorWrappers
                 float value = 0;
                 if (float.TryParse(strLength, out value))
                 {
-                    // Rounds before the range check, so e.g. 4.6 is tested as 5, but the unrounded
-                    // float is what gets stored.
-                    int intValue = Convert.ToInt32(value);
-                    if (intValue < _intParameterMin || intValue > _intParameterMax)
+                    // The typed value is range checked and stored as typed; the parameter rounds it
+                    // to the index's whole-number type after scaling and unit conversion.
+                    if (value < _intParameterMin || value > _intParameterMax)
                     {
                         // Cancelling keeps focus in the editor until the value is in range; empty
                         // or unparsable text is refused the same way.
