@@ -55,14 +55,14 @@ namespace Dorrero.InsightII.UIBuilder.EditorWrappers
                 _sliderMin = Convert.ToInt32(lowerVal * Math.Pow(10, _parameter.NumberOfDecimalPlaces.Value));
                 _sliderMax = Convert.ToInt32(upperValue * Math.Pow(10, _parameter.NumberOfDecimalPlaces.Value));
             }
-            // When the scaling factor applies, it overrides the decimal scaling above. The bounds
-            // are the raw bounds divided by the factor, without the 10^n multiplication.
+            // When the scaling factor applies, the bounds are scaled by 10^n and then divided
+            // by the factor, in the same order as the value.
             if (isIntegerSlider)
             {
                 // This division needs _additionalScalingFactor to have a value whenever
                 // isIntegerSlider is true.
-                var lValue = lowerVal / _additionalScalingFactor.Value;
-                var uValue = upperValue / _additionalScalingFactor.Value;
+                var lValue = lowerVal * Math.Pow(10, _offsetManipulateScale) / _additionalScalingFactor.Value;
+                var uValue = upperValue * Math.Pow(10, _offsetManipulateScale) / _additionalScalingFactor.Value;
 
                 _sliderMin = Convert.ToInt32(lValue);
                 _sliderMax = Convert.ToInt32(uValue);
@@ -83,7 +83,7 @@ namespace Dorrero.InsightII.UIBuilder.EditorWrappers
                 // by 10^decimalPlaces, then divided by the factor. For example, 1.23 with 2 places
                 // gives 123.
                 if (_offsetManipulateScale != 0) value = (float)(value * Math.Pow(10, _offsetManipulateScale));
-                // Unlike the bounds above, the value gets both the decimal scaling and the factor
+                // Like the bounds above, the value gets both the decimal scaling and the factor
                 // division when both apply.
                 if (isIntegerSlider) value /= _additionalScalingFactor.Value;
 
@@ -174,8 +174,8 @@ namespace Dorrero.InsightII.UIBuilder.EditorWrappers
             }
             if (isIntegerSlider)
             {
-                var lValue = lowerVal / _additionalScalingFactor.Value;
-                var uValue = upperValue / _additionalScalingFactor.Value;
+                var lValue = lowerVal * Math.Pow(10, _offsetManipulateScale) / _additionalScalingFactor.Value;
+                var uValue = upperValue * Math.Pow(10, _offsetManipulateScale) / _additionalScalingFactor.Value;
 
                 _sliderMin = Convert.ToInt32(lValue);
                 _sliderMax = Convert.ToInt32(uValue);
