@@ -163,9 +163,19 @@ namespace Dorrero.InsightII.UIBuilder.EditorWrappers
             _repItemSpinEdit.MaxValue = _spinEditMax;
             _repItemSpinEdit.MinValue = _spinEditMin;           
 
-            // This write uses the raw value with no scaling factor and no null check, unlike the
-            // constructor and OnIndexValueChanged.
-            _baseRow.Properties.Value = Convert.ToInt32(_parameter.Value);
+            // This write applies the same scaling factor and null check as the constructor and
+            // OnIndexValueChanged.
+            if (_parameter.Value != null)
+            {
+                if (_additionalScalingFactor.HasValue)
+                {
+                    _baseRow.Properties.Value = Convert.ToInt32(Convert.ToSingle(_parameter.Value) / _additionalScalingFactor.Value);
+                }
+                else
+                {
+                    _baseRow.Properties.Value = Convert.ToInt32(_parameter.Value);
+                }
+            }
             _baseRow.Properties.RowEdit.EditValueChanged += _rowEdit_ValueChanged;
         }
 
