@@ -199,8 +199,8 @@ namespace Dorrero.InsightII.UIBuilder.EditorWrappers
         public override void OnIndexValueChanged(string indexName, byte indexID, UInt16 objectID, object newValue)
         {
             // Converts a numeric enum value back to its display string. Int32.Parse throws if the
-            // value is null or not an integer.
-            if (_parameter.Constraint is EnumParamConstraint && _mapBaseIndexValueToStringValue.ContainsKey(Int32.Parse(_parameter.Value.ToString())))
+            // value is not an integer.
+            if (_parameter.Constraint is EnumParamConstraint && _parameter.Value != null && _mapBaseIndexValueToStringValue.ContainsKey(Int32.Parse(_parameter.Value.ToString())))
             {
                 _baseRow.Properties.Value = _mapBaseIndexValueToStringValue[Int32.Parse(_parameter.Value.ToString())];
             }
