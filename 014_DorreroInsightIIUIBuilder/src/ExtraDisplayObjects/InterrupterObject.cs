@@ -253,8 +253,8 @@ namespace Dorrero.InsightII.UIBuilder.ExtraDisplayObjects
         #region IIndexDataObserver Members
 
         /// <summary>
-        /// Values are matched by index name. Unlike the constructor and unit toggle, the positions
-        /// are stored unscaled by the slider factor.
+        /// Values are matched by index name. As in the constructor and unit toggle, the positions
+        /// are stored scaled by the slider factor.
         /// </summary>
         public void OnIndexValueChanged(string indexName, byte indexID, ushort objectID, object newValue)
         {
@@ -266,11 +266,23 @@ namespace Dorrero.InsightII.UIBuilder.ExtraDisplayObjects
                 }
                 else if (indexName == _openingPositionParameter.IndexReference.Name)
                 {
-                    _openingValue = Convert.ToInt32(_openingPositionParameter.Value);
+                    long minValue = 0;
+                    long maxValue = 0;
+                    float? factorValue = null;
+                    if (IntegerParameterUtility.GetIntegerRangeForSlider(_openingPositionParameter, out minValue, out maxValue, out factorValue))
+                        _openingValue = Convert.ToInt32(Convert.ToSingle(_openingPositionParameter.Value) / factorValue.Value);
+                    else
+                        _openingValue = Convert.ToInt32(_openingPositionParameter.Value);
                 }
                 else if (indexName == _closingPositionParameter.IndexReference.Name)
                 {
-                    _closingValue = Convert.ToInt32(_closingPositionParameter.Value);
+                    long minValue = 0;
+                    long maxValue = 0;
+                    float? factorValue = null;
+                    if (IntegerParameterUtility.GetIntegerRangeForSlider(_closingPositionParameter, out minValue, out maxValue, out factorValue))
+                        _closingValue = Convert.ToInt32(Convert.ToSingle(_closingPositionParameter.Value) / factorValue.Value);
+                    else
+                        _closingValue = Convert.ToInt32(_closingPositionParameter.Value);
                 }
             }
         }
