@@ -885,19 +885,19 @@ namespace Dorrero.InsightII.PresentationLayer.UIController
                     // keeps the first-seen order and gives each type one entry.
                     if (_uniqueActuatorTypes == null)
                     {
-                        // If GetADFList throws after this line, the field stays set to an empty
-                        // list, and later calls return that empty list without asking the store
-                        // again.
-                        _uniqueActuatorTypes = new List<string>();
+                        // The list is built locally and stored only once GetADFList succeeds, so
+                        // a failed build is retried on the next call.
+                        List<string> uniqueActuatorTypes = new List<string>();
                         ReadOnlyCollection<InvalidAdfNotification> invalidAdfs = null;
                         ReadOnlyCollection<ADFMetaData> adfMetaDataList = DataClientSingleton.Instance.GetADFList(out invalidAdfs);
                         foreach (ADFMetaData adfMetaData in adfMetaDataList)
                         {
-                            if (!_uniqueActuatorTypes.Contains(adfMetaData.ActuatorType))
+                            if (!uniqueActuatorTypes.Contains(adfMetaData.ActuatorType))
                             {
-                                _uniqueActuatorTypes.Add(adfMetaData.ActuatorType);
+                                uniqueActuatorTypes.Add(adfMetaData.ActuatorType);
                             }
                         }
+                        _uniqueActuatorTypes = uniqueActuatorTypes;
                     }
 
                     ReadOnlyCollection<string> retVal = _uniqueActuatorTypes.AsReadOnly();
@@ -934,18 +934,19 @@ namespace Dorrero.InsightII.PresentationLayer.UIController
                     if (_uniqueActuatorSubTypes == null)
                     {
                         // The same caching applies here. The list is built once, a failed build
-                        // leaves it empty for good, and duplicates are dropped in first-seen
+                        // is retried on the next call, and duplicates are dropped in first-seen
                         // order.
-                        _uniqueActuatorSubTypes = new List<string>();
+                        List<string> uniqueActuatorSubTypes = new List<string>();
                         ReadOnlyCollection<InvalidAdfNotification> invalidAdfs = null;
                         ReadOnlyCollection<ADFMetaData> adfMetaDataList = DataClientSingleton.Instance.GetADFList(out invalidAdfs);
                         foreach (ADFMetaData adfMetaData in adfMetaDataList)
                         {
-                            if (!_uniqueActuatorSubTypes.Contains(adfMetaData.ActuatorSubType))
+                            if (!uniqueActuatorSubTypes.Contains(adfMetaData.ActuatorSubType))
                             {
-                                _uniqueActuatorSubTypes.Add(adfMetaData.ActuatorSubType);
+                                uniqueActuatorSubTypes.Add(adfMetaData.ActuatorSubType);
                             }
                         }
+                        _uniqueActuatorSubTypes = uniqueActuatorSubTypes;
                     }
 
                     ReadOnlyCollection<string> retVal = _uniqueActuatorSubTypes.AsReadOnly();
@@ -979,23 +980,23 @@ namespace Dorrero.InsightII.PresentationLayer.UIController
                     // ADFs with the same sub type but another code are ignored.
                     if (_uniqueActuatorSubTypes_codes == null)
                     {
-                        // A failed build leaves this dictionary empty and cached. The cached
-                        // dictionary itself is returned, so callers that change it change the
-                        // cache.
-                        _uniqueActuatorSubTypes_codes = new Dictionary<string, byte>();
+                        // A failed build is not cached and is retried on the next call. Callers
+                        // get a copy, so changing it does not change the cache.
+                        Dictionary<string, byte> uniqueActuatorSubTypesCodes = new Dictionary<string, byte>();
                         ReadOnlyCollection<InvalidAdfNotification> invalidAdfs = null;
                         ReadOnlyCollection<ADFMetaData> adfMetaDataList = DataClientSingleton.Instance.GetADFList(out invalidAdfs);
                         foreach (ADFMetaData adfMetaData in adfMetaDataList)
                         {
-                            if (!_uniqueActuatorSubTypes_codes.ContainsKey(adfMetaData.ActuatorSubType))
+                            if (!uniqueActuatorSubTypesCodes.ContainsKey(adfMetaData.ActuatorSubType))
                             {
-                                _uniqueActuatorSubTypes_codes.Add(adfMetaData.ActuatorSubType, adfMetaData.ActuatorTypeCode);
+                                uniqueActuatorSubTypesCodes.Add(adfMetaData.ActuatorSubType, adfMetaData.ActuatorTypeCode);
                             }
                         }
+                        _uniqueActuatorSubTypes_codes = uniqueActuatorSubTypesCodes;
                     }
 
                     LogWriter.Write(LogWriter.Level.WrkFlw, "Exit: GetUniqueActuatorTypes");
-                    return _uniqueActuatorSubTypes_codes;
+                    return new Dictionary<string, byte>(_uniqueActuatorSubTypes_codes);
                 }
                 catch (ADFStoreNotFoundException)
                 {
