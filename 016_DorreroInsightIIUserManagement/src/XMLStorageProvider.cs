@@ -307,12 +307,12 @@ namespace Dorrero.InsightII.UserManagement
                   user.password = changePwd;
                 }
               }
+
+              // store back the user digest information
+              RunSerializer(typeof(UserDigest), _thisProviderPath, _thisUserDigest);
+
+              updatedUser = new UserInfo(userInfo.ID, newName, newDes, user.password);
             }
-
-            // store back the user digest information
-            RunSerializer(typeof(UserDigest), _thisProviderPath, _thisUserDigest);
-
-            updatedUser = new UserInfo(userInfo.ID, newName, newDes, changePwd ?? userInfo.HashPassword);
           }
         }
 
@@ -651,7 +651,7 @@ namespace Dorrero.InsightII.UserManagement
         StringBuilder scrapedChars = new StringBuilder(content.Length);
         foreach (char c in content)
         {
-          if (c < 127 && c > 1)
+          if (c > 1 && c != 127 && c != '\uFEFF')
           {
             scrapedChars.Append(c);
           }
