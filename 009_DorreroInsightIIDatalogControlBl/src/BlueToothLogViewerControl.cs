@@ -187,7 +187,7 @@ namespace Dorrero.InsightII.DatalogControl.BlueToothLogViewerControl
         private DateTime CalculateTicks(uint iTickTime)
         {
             uint difference = _fieldDataProvider.DeviceTickTime - iTickTime;
-            double timeDifference = difference * 250; //250ms = 1 tick
+            double timeDifference = (double)difference * 250; //250ms = 1 tick
             DateTime actualDateTime = _fieldDataProvider.MachineTime.Subtract(TimeSpan.FromMilliseconds(timeDifference));
             return actualDateTime;
         }
