@@ -75,9 +75,9 @@ namespace Dorrero.InsightII.UIBuilder.EditorWrappers
             // is not written back as a user edit.
             _baseRow.Properties.RowEdit.EditValueChanged -= _rowEdit_ValueChanged;
 
-            // A parameter value with no matching literal leaves the shown value and error display
-            // unchanged.
-            if (_mapBaseIndexValueToStringValue.ContainsKey(Convert.ToInt32(_parameter.Value)))
+            // A null parameter value, or one with no matching literal, leaves the shown value and
+            // error display unchanged.
+            if (_parameter.Value != null && _mapBaseIndexValueToStringValue.ContainsKey(Convert.ToInt32(_parameter.Value)))
             {
                 _parameter.DisplayErrorStateIfExisting = false;
                 _baseRow.Properties.Value = _mapBaseIndexValueToStringValue[Convert.ToInt32(_parameter.Value)];
