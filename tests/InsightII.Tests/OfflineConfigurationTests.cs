@@ -1,6 +1,7 @@
 using DevExpress.XtraEditors.Repository;
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -56,6 +57,10 @@ namespace InsightII.Tests
             _ui.ClearOfflineConfigurations(_saved);
             GlobalConstants.CURRENT_USER_LOGIN_LEVEL = LoginLevel.Viewer;
             GlobalConstants.CURRENT_APPLICATION_UNIT_SYSTEM = UnitSystem.Metric;
+            if (File.GetAttributes(_acf).HasFlag(FileAttributes.ReadOnly))
+            {
+                SetWritable(_acf, true);
+            }
             File.Delete(_acf);
             File.Delete(_saved);
         }
@@ -93,6 +98,16 @@ namespace InsightII.Tests
             Assert.Equal("°C", temperature.GetPrefixString());
             // Back in metric the stored 100 mm is shown, not the rounded 3.9 in converted back.
             Assert.Equal(100f, Convert.ToSingle(stroke.Value));
+
+            // Opened while the application is already in imperial, the file's values are shown converted.
+            _ui.ClearOfflineConfigurations(_acf);
+            GlobalConstants.CURRENT_APPLICATION_UNIT_SYSTEM = UnitSystem.Imperial;
+            model = _ui.OpenOfflineConfigurations(_acf).ConfigurationModel;
+            temperature = Advanced(model).ParameterGroupsView.GetParameter("PRM_TEMPERATURE_LIMIT");
+            temperature.DisplayErrorStateIfExisting = true;
+            Assert.Equal(140f, Convert.ToSingle(temperature.Value));
+            Assert.False(temperature.HasErrorState);
+            Assert.Equal(3.9f, Convert.ToSingle(Basic(model).ParameterGroupsView.GetParameter("PRM_STROKE_LENGTH").Value));
         }
 
         [Fact]
@@ -113,6 +128,13 @@ namespace InsightII.Tests
             Assert.Equal(new byte[] { 66 }, temperature.IndexReference.GetByteArray());
             SetUnits(model, UnitSystem.Metric);
             Assert.Equal(66f, Convert.ToSingle(temperature.Value));
+
+            // Values the index takes later, as the view's Reset or a device read, are shown in degF too.
+            SetUnits(model, UnitSystem.Imperial);
+            temperature.IndexReference.Reset();
+            Assert.Equal(140f, Convert.ToSingle(temperature.Value));
+            temperature.IndexReference.SetValue(new byte[] { 50 });
+            Assert.Equal(122f, Convert.ToSingle(temperature.Value));
         }
 
         [Fact]
@@ -208,6 +230,57 @@ namespace InsightII.Tests
             ConfigurationModel reopened = _ui.OpenOfflineConfigurations(_acf).ConfigurationModel;
             Assert.Equal((byte)65, Basic(reopened).ParameterGroupsView.GetParameter("PRM_OPEN_TORQUE").Value);
             Assert.Equal(70, Convert.ToInt32(Advanced(reopened).ParameterGroupsView.GetParameter("PRM_TEMPERATURE_LIMIT").Value));
+        }
+
+        /// <summary>
+        /// Closing MainForm with unsaved edits, answered Yes, when the file refuses the save: the window stays open.
+        /// </summary>
+        [Fact]
+        public void CloseIsCancelledWhenTheSaveOfUnsavedEditsIsRefused()
+        {
+            _answer = TestRig.AnswerMessageBoxes(_messages, DialogResult.Yes);
+            UserManagementService.Instance.Initialize();
+            GlobalConstants.CURRENT_USER_LOGIN_LEVEL = LoginLevel.ServiceEngineer;
+            _form = new MainForm();
+            _form.FetchOfflineConfiguration(_acf);
+            TreeView tree = FormField<TreeView>("modeTreeView");
+            tree.SelectedNode = tree.Nodes.Find("NODE_BASIC_SETTINGS", true).Single();
+            VGridControl basic = ShownGrid();
+            ViewRig.Edit(basic, ViewRig.Row(basic, "PRM_OPEN_TORQUE"), 65);
+            SetWritable(_acf, false);
+
+            _messages.Clear();
+            FormClosingEventArgs closing = new FormClosingEventArgs(CloseReason.UserClosing, false);
+            typeof(MainForm).GetMethod("MainForm_FormClosing", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(_form, new object[] { _form, closing });
+            Assert.Equal(new[] { CommonAppResources.UNSAVED_MB_MSG, CommonAppResources.FILE_ACCESS_DENIED }, _messages);
+            Assert.True(closing.Cancel);
+            Assert.True(_ui.CurrentView.IsViewDirty());
+        }
+
+        /// <summary>
+        /// Makes a file refuse writes, or take them again: read-only, and immutable as well since root
+        /// writes read-only files.
+        /// </summary>
+        private static void SetWritable(string path, bool writable)
+        {
+            if (writable)
+            {
+                Chattr("-i", path);
+                File.SetAttributes(path, FileAttributes.Normal);
+            }
+            else
+            {
+                File.SetAttributes(path, FileAttributes.ReadOnly);
+                Chattr("+i", path);
+            }
+        }
+
+        private static void Chattr(string flag, string path)
+        {
+            using (Process chattr = Process.Start(new ProcessStartInfo("chattr", flag + " \"" + path + "\"") { UseShellExecute = false, RedirectStandardError = true }))
+            {
+                chattr.WaitForExit();
+            }
         }
 
         /// <summary>A control of the main window, by its field name.</summary>

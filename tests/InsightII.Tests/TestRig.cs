@@ -91,9 +91,10 @@ namespace InsightII.Tests
 
         /// <summary>
         /// Starts answering the message boxes the program shows (Mono's MessageBoxForm): the text of
-        /// each is kept in messages and the box closed. Dispose the timer returned to stop.
+        /// each is kept in messages and the box closed, or given the reply if one is named. Dispose
+        /// the timer returned to stop.
         /// </summary>
-        public static Timer AnswerMessageBoxes(List<string> messages)
+        public static Timer AnswerMessageBoxes(List<string> messages, DialogResult reply = DialogResult.None)
         {
             Timer answer = new Timer { Interval = 50 };
             answer.Tick += delegate
@@ -104,7 +105,14 @@ namespace InsightII.Tests
                     if (text != null && form.Visible)
                     {
                         messages.Add((string)text.GetValue(form));
-                        form.Close();
+                        if (reply == DialogResult.None)
+                        {
+                            form.Close();
+                        }
+                        else
+                        {
+                            form.DialogResult = reply;
+                        }
                     }
                 }
             };
