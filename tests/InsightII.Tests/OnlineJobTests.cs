@@ -5,10 +5,13 @@ using System.IO;
 using System.Linq;
 using System.Text;
 using DevExpress.XtraVerticalGrid.Rows;
+using Dorrero.InsightII.CommunicationManager.Bluetooth;
 using Dorrero.InsightII.CommunicationManager.Commands;
 using Dorrero.InsightII.ConfigurationManager;
+using Dorrero.InsightII.DataClient;
 using Dorrero.InsightII.DataClient.ConfigurationBlocks;
 using Dorrero.InsightII.DataClient.Models;
+using Dorrero.InsightII.DataClient.ParamDefinition;
 using Dorrero.InsightII.Interfaces;
 using Dorrero.InsightII.PresentationLayer.UIController;
 using Dorrero.InsightII.Utilities;
@@ -29,6 +32,7 @@ namespace InsightII.Tests
         private readonly string _root = "IQ3 " + Guid.NewGuid().ToString("N");
         private readonly string _dir = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
         private readonly string _icf;
+        private readonly BluetoothCommunicationClient _link;
 
         public OnlineJobTests()
         {
@@ -37,7 +41,7 @@ namespace InsightII.Tests
             _icf = Path.Combine(_dir, "IQ3_Default.icf");
             _ui.GetUniqueActuatorTypes();
             _devices.SetCommunicationType(CommunicationType.Bluetooth);
-            TestRig.Connect("IQ3");
+            _link = TestRig.Connect("IQ3");
         }
 
         public void Dispose()
@@ -119,6 +123,27 @@ namespace InsightII.Tests
             ReadFile calibration = new ReadFile(TestRig.ID(0x0181), GlobalConstants.REQUESTER_ID, 0);
             Assert.Equal(CmdResult.Success, TestRig.Run(calibration).Result);
             Assert.Equal(withCalibration, BitConverter.ToString(calibration.FileData).Contains(BitConverter.ToString(new byte[] { 0x03, 0x01, 0x02, 1, openTorque })));
+        }
+
+        [Fact]
+        public void EditsFailingToReachTheActuatorStayDirtyAndAreSentOnTheNextSave()
+        {
+            ConfigurationModel online = _ui.OpenOnlineConfigurations(_root).ConfigurationModel;
+            ConfigurationNode basic = online.GetUIModel().GetConfigurationNode().ConfigLevel2NodeCollection[0].ConfigNode;
+            Parameter openTorque = basic.ParameterGroupsView.GetParameter("PRM_OPEN_TORQUE");
+            openTorque.Value = 70;
+            Assert.True(openTorque.IsDirty);
+
+            _link.Close();
+            Assert.Throws<OnlineActuatorUpdateFailedException>(() => DataClientSingleton.Instance.UpdateConfigModel(online, basic));
+            Assert.True(openTorque.IsDirty);
+
+            TestRig.Connect("IQ3");
+            DataClientSingleton.Instance.UpdateConfigModel(online, basic);
+            Assert.False(openTorque.IsDirty);
+            _ui.ClearOnlineConfigurations(_root);
+            basic = _ui.OpenOnlineConfigurations(_root).ConfigurationModel.GetUIModel().GetConfigurationNode().ConfigLevel2NodeCollection[0].ConfigNode;
+            Assert.Equal(70, Convert.ToInt32(basic.ParameterGroupsView.GetParameter("PRM_OPEN_TORQUE").Value));
         }
 
         [Fact]

@@ -5,6 +5,7 @@ using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 using Dorrero.InsightII.CommunicationManager;
+using Dorrero.InsightII.CommunicationManager.Bluetooth;
 using Dorrero.InsightII.Interfaces;
 using Dorrero.InsightII.PresentationLayer.InsightIIApp;
 using Dorrero.InsightII.PresentationLayer.UIController;
@@ -95,10 +96,35 @@ namespace InsightII.Tests
             Assert.Equal(Path.GetFileNameWithoutExtension(_icf), file.Text);
         }
 
+        [Fact]
+        public void DiscoveryListsActuatorsAfterAnUnlistedTypeAndTheBstTakesAPrivilegeChoice()
+        {
+            BluetoothDeviceInfo[] found = new[] { "IQ2 00000001", "IQ3 00012345", "BST 00000042" }
+                .Select((name, i) => new BluetoothDeviceInfo(new BluetoothAddress((ulong)i + 1), name)).ToArray();
+            Invoke("ProcessDiscoveredBTDevices", (object)found);
+            Assert.Equal("00012345", Node("_onlineActuatorHeadNode").Nodes["IQ3"].Nodes.Cast<TreeNode>().Single().Name);
+
+            TreeNode bst = Node("_bstRootNode").Nodes["BST 00000042"];
+            bst.TreeView.SelectedNode = bst;
+            Invoke("ViewerToolStripMenuItem_Click", null, EventArgs.Empty);
+        }
+
         /// <summary>The "Actuator Configurations" header under the tree's offline root.</summary>
         private TreeNode Configurations()
         {
             return Find<TreeView>(_form).Single().Nodes[0].Nodes[0];
+        }
+
+        /// <summary>One of MainForm's private tree nodes (the online heads).</summary>
+        private TreeNode Node(string field)
+        {
+            return (TreeNode)typeof(MainForm).GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(_form);
+        }
+
+        /// <summary>Runs a private MainForm method, as its event or worker would.</summary>
+        private void Invoke(string method, params object[] args)
+        {
+            typeof(MainForm).GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(_form, args);
         }
 
         private static IEnumerable<T> Find<T>(Control control)

@@ -1,4 +1,6 @@
 using System.IO;
+using System.Linq;
+using Dorrero.InsightII.Interfaces;
 using Dorrero.InsightII.UserManagement;
 using Xunit;
 
@@ -9,6 +11,8 @@ namespace InsightII.Tests
     /// </summary>
     public class UserManagementTests
     {
+        private readonly string _digest = Path.Combine(Path.GetDirectoryName(typeof(Users).Assembly.Location), "UserDigest.xml");
+
         public UserManagementTests()
         {
             UserManagementService.Instance.Initialize();
@@ -28,8 +32,7 @@ namespace InsightII.Tests
         [Fact]
         public void PasswordChangeNeedsTheOldOneAndIsStored()
         {
-            string digest = Path.Combine(Path.GetDirectoryName(typeof(Users).Assembly.Location), "UserDigest.xml");
-            byte[] shipped = File.ReadAllBytes(digest);
+            byte[] shipped = File.ReadAllBytes(_digest);
             UserManagementService service = UserManagementService.Instance;
             Users users = service.Users;
             try
@@ -38,7 +41,7 @@ namespace InsightII.Tests
                 Assert.True(service.Authenticate("User", "user"));
 
                 Assert.True(users.Update(users.GetUserByName("User"), "User", "User", "user", "n3w-pass"));
-                Assert.NotEqual(shipped, File.ReadAllBytes(digest));
+                Assert.NotEqual(shipped, File.ReadAllBytes(_digest));
                 Assert.False(service.Authenticate("User", "user"));
                 Assert.True(service.Authenticate("User", "n3w-pass"));
 
@@ -47,7 +50,24 @@ namespace InsightII.Tests
             }
             finally
             {
-                File.WriteAllBytes(digest, shipped);
+                File.WriteAllBytes(_digest, shipped);
+            }
+        }
+
+        [Fact]
+        public void NonAsciiDescriptionIsReadBackIntact()
+        {
+            byte[] shipped = File.ReadAllBytes(_digest);
+            Users users = UserManagementService.Instance.Users;
+            try
+            {
+                Assert.True(users.Update(users.GetUserByName("User"), "User", "Benutzer Gr\u00f6\u00dfe"));
+                IUserInfo stored = new XMLStorageProvider(_digest).GetAllUsers().Values.Single(u => u.Name == "User");
+                Assert.Equal("Benutzer Gr\u00f6\u00dfe", stored.Description);
+            }
+            finally
+            {
+                File.WriteAllBytes(_digest, shipped);
             }
         }
     }
