@@ -601,8 +601,8 @@ namespace Dorrero.InsightII.PresentationLayer.InsightIIApp
             SetHelpProviderInfo(helpFileToBeloded, string.Empty);
 
             // Actuator help is enabled only when the chosen help file is really on disk.
-            bool bDriveExists =  !string.IsNullOrEmpty(helpFileToBeloded) && File.Exists(helpFileToBeloded);
-            actuatorHelpToolStripMenuItem.Enabled = bDriveExists;
+            bool helpFileExists =  !string.IsNullOrEmpty(helpFileToBeloded) && File.Exists(helpFileToBeloded);
+            actuatorHelpToolStripMenuItem.Enabled = helpFileExists;
         }            
 
 
@@ -690,9 +690,9 @@ namespace Dorrero.InsightII.PresentationLayer.InsightIIApp
                 BTDeviceNodeIdentifier identifier = e.Node.Tag as BTDeviceNodeIdentifier;
                 // Assumes every device node holds a BST; another device type would give null here
                 // and throw on IsConnected.
-                BST zone = identifier.Device as BST;
+                BST bst = identifier.Device as BST;
                 // OPoll 229887003-07-1- : May 02 2023: Added to implement Auto-Connect feature
-                if (!zone.IsConnected)
+                if (!bst.IsConnected)
                 {
                     ConnectToolStripMenuItem_Click(sender, e);                    
                 }
@@ -703,8 +703,8 @@ namespace Dorrero.InsightII.PresentationLayer.InsightIIApp
                 if (nodeID.OnlineActuator != null)
                 {
                     // OPoll 229887003-07-1- : May 02 2023: Added to implement Auto-Connect feature
-                    BlueToothDevice zone = nodeID.OnlineActuator;
-                    if (!zone.IsConnected)
+                    BlueToothDevice onlineActuator = nodeID.OnlineActuator;
+                    if (!onlineActuator.IsConnected)
                     {
                         ConnectToolStripMenuItem_Click(sender, e);                        
                     }
