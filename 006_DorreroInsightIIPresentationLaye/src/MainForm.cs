@@ -61,7 +61,7 @@ namespace Dorrero.InsightII.PresentationLayer.InsightIIApp
 
                     IAppNodeIdentifier appNodeIdentifier = e.Node.Tag as IAppNodeIdentifier;
 
-                    Control cntr = null;
+                    Control nodeControl = null;
 
                     EraseControlPanel();
 
@@ -81,8 +81,8 @@ namespace Dorrero.InsightII.PresentationLayer.InsightIIApp
                                     // configuration levels. For example, with the head at level 0,
                                     // a node at level 3 gives NodeLevel 1 and a node at level 2
                                     // gives NodeLevel 0.
-                                    NodeLevel nlOFF = (NodeLevel)(e.Node.Level - _offlineActuatorHeadNode.Level - 2);
-                                    cntr = UIControllerSingleton.Instance.GetOfflineConfigControl(cfgNodeIdentifier.RootNodeID, nlOFF, cfgNodeIdentifier.ConfigNodeID);
+                                    NodeLevel offlineNodeLevel = (NodeLevel)(e.Node.Level - _offlineActuatorHeadNode.Level - 2);
+                                    nodeControl = UIControllerSingleton.Instance.GetOfflineConfigControl(cfgNodeIdentifier.RootNodeID, offlineNodeLevel, cfgNodeIdentifier.ConfigNodeID);
 
                                     if (UIControllerSingleton.Instance.CurrentView != null)
                                     {
@@ -127,8 +127,8 @@ namespace Dorrero.InsightII.PresentationLayer.InsightIIApp
 
                                     // Same depth conversion as the offline case, measured from the
                                     // online actuator head node.
-                                    NodeLevel nlON = (NodeLevel)(e.Node.Level - _onlineActuatorHeadNode.Level - 2);
-                                    cntr = UIControllerSingleton.Instance.GetOnlineConfigControl(cfgNodeIdentifier.RootNodeID, nlON, cfgNodeIdentifier.ConfigNodeID);
+                                    NodeLevel onlineNodeLevel = (NodeLevel)(e.Node.Level - _onlineActuatorHeadNode.Level - 2);
+                                    nodeControl = UIControllerSingleton.Instance.GetOnlineConfigControl(cfgNodeIdentifier.RootNodeID, onlineNodeLevel, cfgNodeIdentifier.ConfigNodeID);
 
                                     if (UIControllerSingleton.Instance.CurrentView != null)
                                     {
@@ -202,8 +202,8 @@ namespace Dorrero.InsightII.PresentationLayer.InsightIIApp
                                         // actuator nodes (under the BST name node), hence the
                                         // offset of 3. For example, with the root at level 0, a
                                         // node at level 4 gives NodeLevel 1.
-                                        NodeLevel nlBST = (NodeLevel)(e.Node.Level - _bstRootNode.Level - 3);
-                                        cntr = UIControllerSingleton.Instance.GetBSTConfigControl(cfgNodeIdentifier.RootNodeID, nlBST, cfgNodeIdentifier.ConfigNodeID);
+                                        NodeLevel bstNodeLevel = (NodeLevel)(e.Node.Level - _bstRootNode.Level - 3);
+                                        nodeControl = UIControllerSingleton.Instance.GetBSTConfigControl(cfgNodeIdentifier.RootNodeID, bstNodeLevel, cfgNodeIdentifier.ConfigNodeID);
                                     }
                                     if (UIControllerSingleton.Instance.CurrentView != null)
                                     {
@@ -278,7 +278,7 @@ namespace Dorrero.InsightII.PresentationLayer.InsightIIApp
                             DataLogControlFetchArgs args = new DataLogControlFetchArgs(dataLogIdentifier.RootNodeID,
                                                 dataLogIdentifier.DataLoggerSectionID, dataLogIdentifier.DataLoggerID, dataLogIdentifier.RootConfigNodeType);
 
-                            // The data log control is built in the background. cntr stays null for
+                            // The data log control is built in the background. nodeControl stays null for
                             // this node type, so the panel and context menu are filled in
                             // DataLoggerBackgroundWorkerForm_OnAsyncResult instead of below.
                             DataLogControlFetchForm dataLogControlForm = new DataLogControlFetchForm(args, this);
@@ -293,7 +293,7 @@ namespace Dorrero.InsightII.PresentationLayer.InsightIIApp
                             if (btDevNodeIdentifier.Device is Actuator)
                             {
                                 Actuator onlineActuator = btDevNodeIdentifier.Device as Actuator;
-                                // A disconnected actuator shows nothing: cntr stays null and the
+                                // A disconnected actuator shows nothing: nodeControl stays null and the
                                 // panel remains erased.
                                 if (onlineActuator.IsConnected)
                                 {
@@ -304,7 +304,7 @@ namespace Dorrero.InsightII.PresentationLayer.InsightIIApp
                                     // indexer throws KeyNotFoundException.
                                     _currActiveConfigHierarchy = _currentlyOpenedOnlineActuatorConfigurations[onlineActuator.SerialNo];
                                     Control serProtocol = UIControllerSingleton.Instance.GetOnlineConfigControl(onlineActuator.SerialNo, level, onlineActuator.SerialNo);
-                                    cntr = serProtocol;
+                                    nodeControl = serProtocol;
                                     if (onlineActuator.IsConnected)
                                     {
                                         _subscripMngr.SetCurrentView(UIControllerSingleton.Instance.CurrentView);
@@ -324,7 +324,7 @@ namespace Dorrero.InsightII.PresentationLayer.InsightIIApp
                                 {
                                     actuatorHeader = new UCActuatorHeaderControl(currentBST.DeviceInfo.DeviceName);
                                     splitContainerProductInfo.Panel1.Controls.Add(actuatorHeader);
-                                    cntr = new OnlineBTSTDetailsControl();
+                                    nodeControl = new OnlineBTSTDetailsControl();
                                 }
                             }
                             
@@ -333,7 +333,7 @@ namespace Dorrero.InsightII.PresentationLayer.InsightIIApp
                             AddHeading(e.Node);
                             FirmwareNodeIdentifier fwIdentifier = appNodeIdentifier as FirmwareNodeIdentifier;
                             FirmwareDetailsControl form = new FirmwareDetailsControl(fwIdentifier.FWDetails);
-                            cntr = form;
+                            nodeControl = form;
                             // Firmware details are not tied to a configuration, so the active
                             // hierarchy is cleared.
                             _currActiveConfigHierarchy = null;
@@ -348,11 +348,11 @@ namespace Dorrero.InsightII.PresentationLayer.InsightIIApp
                         default: break;
                     }
 
-                    if (cntr != null)
+                    if (nodeControl != null)
                     {
                         // A context menu is assigned only once per node; a menu already set on the
                         // node is kept on later selections.
-                        if (cntr != null && e.Node.ContextMenuStrip == null)
+                        if (nodeControl != null && e.Node.ContextMenuStrip == null)
                         {
                             if (appNodeIdentifier.NodeType == AppNodeType.DataLoggerEntry)
                             {
@@ -374,7 +374,7 @@ namespace Dorrero.InsightII.PresentationLayer.InsightIIApp
                             }
                         }
 
-                        AddToControlPanel(cntr);
+                        AddToControlPanel(nodeControl);
                     }
 
 
