@@ -513,9 +513,9 @@ namespace Dorrero.InsightII.PresentationLayer.InsightIIApp
 
                 this.modeTreeView.SelectedNode.Expand();
             }
-            catch (UnknownActuatorTypeException iaue)
+            catch (UnknownActuatorTypeException ex)
             {
-                MessageBox.Show(iaue.Message, AppResources.INSIGHT_II, MessageBoxButtons.OK, MessageBoxIcon.Error);
+                MessageBox.Show(ex.Message, AppResources.INSIGHT_II, MessageBoxButtons.OK, MessageBoxIcon.Error);
             }
             catch (ConfigProviderCreationFailedException cp)
             {
