@@ -440,8 +440,8 @@ namespace Dorrero.InsightII.PresentationLayer.InsightIIApp
             }
             // The device dictionary is keyed by device name, so the actuator is looked up by its
             // Name.
-            var Btdevice = onlineDeviceId != null ? _availableBTDevices[onlineDeviceId.OnlineActuator.Name] : _availableBTDevices[((BTDeviceNodeIdentifier)modeTreeView.SelectedNode.Tag).Device.Name];
-            ChangeLoginLevel(Btdevice, LoginLevel.VIEWER);
+            var btDevice = onlineDeviceId != null ? _availableBTDevices[onlineDeviceId.OnlineActuator.Name] : _availableBTDevices[((BTDeviceNodeIdentifier)modeTreeView.SelectedNode.Tag).Device.Name];
+            ChangeLoginLevel(btDevice, LoginLevel.VIEWER);
         }
 
         /// <summary>
@@ -456,8 +456,8 @@ namespace Dorrero.InsightII.PresentationLayer.InsightIIApp
             {
                 onlineDeviceId = modeTreeView.SelectedNode.Tag as OnlineActuatorConfigNodeIdentifier;
             }
-            var Btdevice = onlineDeviceId != null ? _availableBTDevices[onlineDeviceId.OnlineActuator.Name] : _availableBTDevices[((BTDeviceNodeIdentifier)modeTreeView.SelectedNode.Tag).Device.Name];
-            ChangeLoginLevel(Btdevice, LoginLevel.USER);
+            var btDevice = onlineDeviceId != null ? _availableBTDevices[onlineDeviceId.OnlineActuator.Name] : _availableBTDevices[((BTDeviceNodeIdentifier)modeTreeView.SelectedNode.Tag).Device.Name];
+            ChangeLoginLevel(btDevice, LoginLevel.USER);
         }
 
         /// <summary>
@@ -472,8 +472,8 @@ namespace Dorrero.InsightII.PresentationLayer.InsightIIApp
             {
                 onlineDeviceId = modeTreeView.SelectedNode.Tag as OnlineActuatorConfigNodeIdentifier;
             }
-            var Btdevice = onlineDeviceId != null ? _availableBTDevices[onlineDeviceId.OnlineActuator.Name] : _availableBTDevices[((BTDeviceNodeIdentifier)modeTreeView.SelectedNode.Tag).Device.Name];
-            ChangeLoginLevel(Btdevice, LoginLevel.SERVICE_ENGINEER);
+            var btDevice = onlineDeviceId != null ? _availableBTDevices[onlineDeviceId.OnlineActuator.Name] : _availableBTDevices[((BTDeviceNodeIdentifier)modeTreeView.SelectedNode.Tag).Device.Name];
+            ChangeLoginLevel(btDevice, LoginLevel.SERVICE_ENGINEER);
         }
 
         /// <summary>
@@ -488,8 +488,8 @@ namespace Dorrero.InsightII.PresentationLayer.InsightIIApp
             {
                 onlineDeviceId = modeTreeView.SelectedNode.Tag as OnlineActuatorConfigNodeIdentifier;
             }
-            var Btdevice = onlineDeviceId != null ? _availableBTDevices[onlineDeviceId.OnlineActuator.Name] : _availableBTDevices[((BTDeviceNodeIdentifier)modeTreeView.SelectedNode.Tag).Device.Name];
-            ChangeLoginLevel(Btdevice, LoginLevel.DORRERO_ENGINEER);
+            var btDevice = onlineDeviceId != null ? _availableBTDevices[onlineDeviceId.OnlineActuator.Name] : _availableBTDevices[((BTDeviceNodeIdentifier)modeTreeView.SelectedNode.Tag).Device.Name];
+            ChangeLoginLevel(btDevice, LoginLevel.DORRERO_ENGINEER);
         }
 
         /// <summary>
@@ -631,7 +631,7 @@ namespace Dorrero.InsightII.PresentationLayer.InsightIIApp
                                 string sourceSetupFilePath = Path.Combine(tempFolder, Path.GetFileNameWithoutExtension(form.ConfigurationPath) + ".icf");
                                 File.Copy(form.ConfigurationPath, sourceSetupFilePath);
 
-                                var plmFile = CreateIdfFile(Path.GetDirectoryName(form.ConfigurationPath), Path.GetFileNameWithoutExtension(sourceSetupFilePath),
+                                var idfPath = CreateIdfFile(Path.GetDirectoryName(form.ConfigurationPath), Path.GetFileNameWithoutExtension(sourceSetupFilePath),
                                     sourceSetupFilePath, string.Empty);
 
 
@@ -641,7 +641,7 @@ namespace Dorrero.InsightII.PresentationLayer.InsightIIApp
                                 this.FetchOfflineConfiguration(sourceSetupFilePath);
                                 // The map links the opened .icf copy to its IDF so that a later
                                 // save can write back to the IDF.
-                                SaveIdfMap(sourceSetupFilePath, plmFile);
+                                SaveIdfMap(sourceSetupFilePath, idfPath);
                             }
                             else
                             {
