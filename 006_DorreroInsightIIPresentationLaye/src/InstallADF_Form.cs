@@ -106,9 +106,9 @@ namespace Dorrero.InsightII.PresentationLayer.InsightIIApp
                     }
                 }
             }
-            catch (UnauthorizedAccessException UA)
+            catch (UnauthorizedAccessException ex)
             {
-                MessageBox.Show(CommonAppResources.ADF_INSTALL_FAIL_NO_ADMIN_CREDENTIALS + UA.Message, this.title, MessageBoxButtons.OK, MessageBoxIcon.Error);
+                MessageBox.Show(CommonAppResources.ADF_INSTALL_FAIL_NO_ADMIN_CREDENTIALS + ex.Message, this.title, MessageBoxButtons.OK, MessageBoxIcon.Error);
                 return;
             }
             catch (Exception err)
@@ -145,13 +145,13 @@ namespace Dorrero.InsightII.PresentationLayer.InsightIIApp
                         // No access control lists on this platform (Mono): the rights stay as they are.
                     }
 
-                    using (ZipFile ZSW = new ZipFile(File.OpenRead(InputPathOfZipFile)))
+                    using (ZipFile zipFile = new ZipFile(File.OpenRead(InputPathOfZipFile)))
                     {
-                        ZSW.Password = GlobalConstants.ADF_STORE_ZIP_PASSWORD;
+                        zipFile.Password = GlobalConstants.ADF_STORE_ZIP_PASSWORD;
 
-                        foreach (ZipEntry ZE in ZSW)
+                        foreach (ZipEntry zipEntry in zipFile)
                         {
-                            if (ZE.IsFile)
+                            if (zipEntry.IsFile)
                             {
 
                                 if (isClear == false)
@@ -159,9 +159,9 @@ namespace Dorrero.InsightII.PresentationLayer.InsightIIApp
                                     clear();
                                     isClear = true;
                                 }
-                                if (ZE.Name != "")
+                                if (zipEntry.Name != "")
                                 {
-                                    string FilePath = GetEntryPath(ZE.Name);
+                                    string FilePath = GetEntryPath(zipEntry.Name);
 
                                     if (File.Exists(FilePath))
                                     {
@@ -170,8 +170,8 @@ namespace Dorrero.InsightII.PresentationLayer.InsightIIApp
 
                                     using (FileStream FStream = File.Create(FilePath))
                                     {
-                                        Stream stream = ZSW.GetInputStream(ZE);
-                                        if (ZE.Size > 0)
+                                        Stream stream = zipFile.GetInputStream(zipEntry);
+                                        if (zipEntry.Size > 0)
                                         {
                                             byte[] by = new byte[4096];
                                             StreamUtils.Copy(stream, FStream, by);
@@ -180,7 +180,7 @@ namespace Dorrero.InsightII.PresentationLayer.InsightIIApp
                                     }
                                 }
                             }
-                            else if (ZE.IsDirectory)
+                            else if (zipEntry.IsDirectory)
                             {
                                 if (isClear == false)
                                 {
@@ -188,14 +188,14 @@ namespace Dorrero.InsightII.PresentationLayer.InsightIIApp
                                     isClear = true;
                                 }
 
-                                String DirPath = GetEntryPath(ZE.Name);
+                                String DirPath = GetEntryPath(zipEntry.Name);
                                 if (!Directory.Exists(DirPath))
                                 {
                                     Directory.CreateDirectory(DirPath);
                                 }
                             }
                         }
-                        ZSW.Close();
+                        zipFile.Close();
                     }
                 }
             }
