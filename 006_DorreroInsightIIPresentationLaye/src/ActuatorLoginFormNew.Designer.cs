@@ -271,11 +271,11 @@ namespace Dorrero.InsightII.PresentationLayer.InsightIIApp
             aes.Key = key.GetBytes(aes.KeySize / 8); //Retrieve a pseudo-random key.
             aes.IV = key.GetBytes(aes.BlockSize / 8); //Retrieve vector used in the initialization of the cryptographic transformation algorithm (encrypt or decrypt).
             byte[] fileData = null;
-            using (FileStream rawScript = new FileStream(filePath, FileMode.Open, FileAccess.Read)) //Read file data to byte buffer and place it to fileData object
+            using (FileStream fileStream = new FileStream(filePath, FileMode.Open, FileAccess.Read)) //Read file data to byte buffer and place it to fileData object
             {
-                fileData = new byte[rawScript.Length];
-                rawScript.Read(fileData, 0, (int)rawScript.Length);
-                rawScript.Close();
+                fileData = new byte[fileStream.Length];
+                fileStream.Read(fileData, 0, (int)fileStream.Length);
+                fileStream.Close();
             }                           
 
             ICryptoTransform transform = aes.CreateEncryptor(); //Create encryptor with defined parameters (key and encryption vector)
@@ -301,12 +301,12 @@ namespace Dorrero.InsightII.PresentationLayer.InsightIIApp
 
                 ICryptoTransform transform = aes.CreateDecryptor();
                 byte[] fileData = null;
-                using (FileStream rawScript = new FileStream(filePath, FileMode.Open, FileAccess.Read)) 
+                using (FileStream fileStream = new FileStream(filePath, FileMode.Open, FileAccess.Read)) 
                 {
-                    CryptoStream crStream = new CryptoStream(rawScript, transform, CryptoStreamMode.Read); 
-                    fileData = new byte[rawScript.Length];
-                    crStream.Read(fileData, 0, (int)rawScript.Length); 
-                    rawScript.Close();
+                    CryptoStream crStream = new CryptoStream(fileStream, transform, CryptoStreamMode.Read); 
+                    fileData = new byte[fileStream.Length];
+                    crStream.Read(fileData, 0, (int)fileStream.Length); 
+                    fileStream.Close();
                     crStream.Close();
                 }
 
