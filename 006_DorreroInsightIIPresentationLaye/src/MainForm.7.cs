@@ -502,7 +502,7 @@ namespace Dorrero.InsightII.PresentationLayer.InsightIIApp
                     }
                 }
 
-                //Opoll 293394001 - Saving the state of the Listview on Application close	
+                //Saving the state of the Listview on Application close	
                 SettingsManager.SetSettings(new SettingsManager.Settings
                 {
                     ListViewDisplayMode = allSetEventsToolStripMenuItem.Checked,
@@ -680,9 +680,6 @@ namespace Dorrero.InsightII.PresentationLayer.InsightIIApp
         #endregion
         
 
-        /// <remarks>
-        /// OPoll 229887003-07-1-		: Feb 2023 Modifications	
-        /// </remarks>
         private void modeTreeView_NodeMouseDoubleClick(object sender, TreeNodeMouseClickEventArgs e)
         {
             if (e.Node.Tag is BTDeviceNodeIdentifier)
@@ -691,7 +688,7 @@ namespace Dorrero.InsightII.PresentationLayer.InsightIIApp
                 // Assumes every device node holds a BST; another device type would give null here
                 // and throw on IsConnected.
                 BST bst = identifier.Device as BST;
-                // OPoll 229887003-07-1- : May 02 2023: Added to implement Auto-Connect feature
+                // Auto-connect: double-clicking a disconnected BST connects it.
                 if (!bst.IsConnected)
                 {
                     ConnectToolStripMenuItem_Click(sender, e);                    
@@ -702,7 +699,7 @@ namespace Dorrero.InsightII.PresentationLayer.InsightIIApp
                 OnlineActuatorConfigNodeIdentifier nodeID = e.Node.Tag as OnlineActuatorConfigNodeIdentifier;
                 if (nodeID.OnlineActuator != null)
                 {
-                    // OPoll 229887003-07-1- : May 02 2023: Added to implement Auto-Connect feature
+                    // Auto-connect: double-clicking a disconnected actuator connects it.
                     BlueToothDevice onlineActuator = nodeID.OnlineActuator;
                     if (!onlineActuator.IsConnected)
                     {
@@ -842,7 +839,7 @@ namespace Dorrero.InsightII.PresentationLayer.InsightIIApp
                 // Converts the tree depth into a NodeLevel relative to the BST root; the offset of
                 // 3 assumes the file node sits exactly three levels below _bstRootNode.
                 NodeLevel level = (NodeLevel)fileNode.Level - _bstRootNode.Level - 3;
-                //opoll 351791001 - action and conditios editor was opening first time for triggers
+                //action and conditios editor was opening first time for triggers
                 UIControllerSingleton.Instance.GetBSTConfigControl(identifier.RootNodeID, level, modeTreeView.SelectedNode.Text);
 
                 // Configurations read back from a unit are shown read-only; editing them here
