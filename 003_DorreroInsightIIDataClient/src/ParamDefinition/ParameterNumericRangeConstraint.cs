@@ -108,7 +108,7 @@ namespace Dorrero.InsightII.DataClient.ParamDefinition
             // isSi is true when the current unit system is imperial. In that case the stored
             // limits are converted from the saved originals each time, never chained. Example:
             // 10..20 with factor 2 become 20..40.
-            bool isSi = (GlobalConstants.CURRENT_APPLICATION_UNIT_SYSTEM == UnitSystem.IMPERIAL) ? true : false;
+            bool isSi = GlobalConstants.CURRENT_APPLICATION_UNIT_SYSTEM == UnitSystem.IMPERIAL;
 
             if (isSi)
             {
