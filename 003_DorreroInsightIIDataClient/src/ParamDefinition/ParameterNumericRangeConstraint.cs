@@ -105,12 +105,12 @@ namespace Dorrero.InsightII.DataClient.ParamDefinition
 
         internal override void OnUnitSystemToggle(IUnitConverter unitConverter)
         {
-            // isSi is true when the current unit system is imperial. In that case the stored
+            // isImperial is true when the current unit system is imperial. In that case the stored
             // limits are converted from the saved originals each time, never chained. Example:
             // 10..20 with factor 2 become 20..40.
-            bool isSi = GlobalConstants.CURRENT_APPLICATION_UNIT_SYSTEM == UnitSystem.IMPERIAL;
+            bool isImperial = GlobalConstants.CURRENT_APPLICATION_UNIT_SYSTEM == UnitSystem.IMPERIAL;
 
-            if (isSi)
+            if (isImperial)
             {
                 this.MinValue = unitConverter.Convert(_tempSIValueMinimum);
                 this.MaxValue = unitConverter.Convert(_tempSIValueMaximum);
