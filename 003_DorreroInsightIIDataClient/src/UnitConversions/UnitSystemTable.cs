@@ -239,10 +239,10 @@ namespace Dorrero.InsightII.DataClient.UnitConversions
         /// </summary>
         public float Reverse(float convertValue)
         {
-            float fah = convertValue - 32.0f;
-            fah *= 5.0f;
-            fah /= 9.0f;
-            return fah;
+            float celsius = convertValue - 32.0f;
+            celsius *= 5.0f;
+            celsius /= 9.0f;
+            return celsius;
         }
 
         #endregion
