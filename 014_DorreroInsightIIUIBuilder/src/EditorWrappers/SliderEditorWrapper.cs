@@ -41,7 +41,7 @@ namespace Dorrero.InsightII.UIBuilder.EditorWrappers
             float lowerVal = 0f, upperValue = 0f;
             // The return value indicates that a scaling factor was produced. In that case
             // _additionalScalingFactor holds a value.
-            bool isIntegerSlider = IntegerParameterUtility.GetFloatRange(parameter, out lowerVal, out upperValue, out _additionalScalingFactor);
+            bool needsExponentialSlider = IntegerParameterUtility.GetFloatRange(parameter, out lowerVal, out upperValue, out _additionalScalingFactor);
 
             // These are the defaults when the value has no decimal places. With decimal places,
             // the track bar works in units of 10^-n; for example, 0.0..2.5 with 2 places becomes
@@ -57,10 +57,10 @@ namespace Dorrero.InsightII.UIBuilder.EditorWrappers
             }
             // When the scaling factor applies, the bounds are scaled by 10^n and then divided
             // by the factor, in the same order as the value.
-            if (isIntegerSlider)
+            if (needsExponentialSlider)
             {
                 // This division needs _additionalScalingFactor to have a value whenever
-                // isIntegerSlider is true.
+                // needsExponentialSlider is true.
                 var lValue = lowerVal * Math.Pow(10, _offsetManipulateScale) / _additionalScalingFactor.Value;
                 var uValue = upperValue * Math.Pow(10, _offsetManipulateScale) / _additionalScalingFactor.Value;
 
@@ -85,7 +85,7 @@ namespace Dorrero.InsightII.UIBuilder.EditorWrappers
                 if (_offsetManipulateScale != 0) value = (float)(value * Math.Pow(10, _offsetManipulateScale));
                 // Like the bounds above, the value gets both the decimal scaling and the factor
                 // division when both apply.
-                if (isIntegerSlider) value /= _additionalScalingFactor.Value;
+                if (needsExponentialSlider) value /= _additionalScalingFactor.Value;
 
                 _baseRow.Properties.Value = Convert.ToInt32(value); 
             }
@@ -126,7 +126,7 @@ namespace Dorrero.InsightII.UIBuilder.EditorWrappers
             {
                 float value = Convert.ToSingle(_parameter.Value);
                 if (_offsetManipulateScale != 0) value = (float)(value * Math.Pow(10, _offsetManipulateScale));
-                // This checks HasValue rather than isIntegerSlider, so it depends on GetFloatRange
+                // This checks HasValue rather than needsExponentialSlider, so it depends on GetFloatRange
                 // having left the factor null when no scaling applies.
                 if (_additionalScalingFactor.HasValue) value = (value / _additionalScalingFactor.Value); 
                 
@@ -161,7 +161,7 @@ namespace Dorrero.InsightII.UIBuilder.EditorWrappers
             _baseRow.Properties.RowEdit.EditValueChanged -= _rowEdit_ValueChanged;
 
             float lowerVal = 0f, upperValue = 0f;            
-            bool isIntegerSlider = IntegerParameterUtility.GetFloatRange(_parameter, out lowerVal, out upperValue, out _additionalScalingFactor);
+            bool needsExponentialSlider = IntegerParameterUtility.GetFloatRange(_parameter, out lowerVal, out upperValue, out _additionalScalingFactor);
 
             _sliderMin = Convert.ToInt32(lowerVal);
             _sliderMax = Convert.ToInt32(upperValue);
@@ -172,7 +172,7 @@ namespace Dorrero.InsightII.UIBuilder.EditorWrappers
                 _sliderMin = Convert.ToInt32(lowerVal * Math.Pow(10, _parameter.NumberOfDecimalPlaces.Value));
                 _sliderMax = Convert.ToInt32(upperValue * Math.Pow(10, _parameter.NumberOfDecimalPlaces.Value));
             }
-            if (isIntegerSlider)
+            if (needsExponentialSlider)
             {
                 var lValue = lowerVal * Math.Pow(10, _offsetManipulateScale) / _additionalScalingFactor.Value;
                 var uValue = upperValue * Math.Pow(10, _offsetManipulateScale) / _additionalScalingFactor.Value;
@@ -190,7 +190,7 @@ namespace Dorrero.InsightII.UIBuilder.EditorWrappers
             {
                 var value = Convert.ToSingle(_parameter.Value);
                 if (_offsetManipulateScale != 0) value = (float)(value * Math.Pow(10, _offsetManipulateScale));
-                if (isIntegerSlider) value /= _additionalScalingFactor.Value;
+                if (needsExponentialSlider) value /= _additionalScalingFactor.Value;
 
                 _baseRow.Properties.Value = Convert.ToInt32(value);
             }

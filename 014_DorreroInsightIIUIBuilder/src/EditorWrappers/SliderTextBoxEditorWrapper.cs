@@ -159,7 +159,7 @@ namespace Dorrero.InsightII.UIBuilder.EditorWrappers
             _repItemZoomTrackBarEdit.EditValueChanged -= _rowEdit_ValueChanged;
 
             //On making changes in check box status.
-            bool success = IntegerParameterUtility.GetFloatRange(_parameter, out _intParameterMinForText, out _intParameterMaxForText, out _additionalScalingFactor);
+            bool needsExponentialSlider = IntegerParameterUtility.GetFloatRange(_parameter, out _intParameterMinForText, out _intParameterMaxForText, out _additionalScalingFactor);
 
             _sliderMin = Convert.ToInt32(_intParameterMinForText);
             _sliderMax = Convert.ToInt32(_intParameterMaxForText);
@@ -175,7 +175,7 @@ namespace Dorrero.InsightII.UIBuilder.EditorWrappers
                 _sliderMax = Convert.ToInt32(_intParameterMaxForText * Math.Pow(10, _parameter.NumberOfDecimalPlaces.Value));
             }
 
-            if(success)
+            if(needsExponentialSlider)
             {
                 // When the range comes with a scaling factor, the bounds are divided by it. For
                 // example, 55 ÷ 5 gives 11. Each slider step then covers 5 of the scaled units.
@@ -200,7 +200,7 @@ namespace Dorrero.InsightII.UIBuilder.EditorWrappers
                 {
                     multiplyvalue = Convert.ToSingle(multiplyvalue * Math.Pow(10, _offsetManipulateScale));
                 }
-                if(success)
+                if(needsExponentialSlider)
                 {    
                     // The value is rounded to an integer before the division. Positions between
                     // steps land on the nearest slider step.
@@ -231,7 +231,7 @@ namespace Dorrero.InsightII.UIBuilder.EditorWrappers
 
             // This must run before the editors are created, because both the slider bounds and the
             // text validation range come from it.
-            bool success = IntegerParameterUtility.GetFloatRange(_parameter, out _intParameterMinForText, out _intParameterMaxForText, out _additionalScalingFactor);
+            bool needsExponentialSlider = IntegerParameterUtility.GetFloatRange(_parameter, out _intParameterMinForText, out _intParameterMaxForText, out _additionalScalingFactor);
 
             _sliderMin = Convert.ToInt32(_intParameterMinForText);
             _sliderMax = Convert.ToInt32(_intParameterMaxForText);
@@ -245,7 +245,7 @@ namespace Dorrero.InsightII.UIBuilder.EditorWrappers
                 _sliderMax = Convert.ToInt32(_intParameterMaxForText * Math.Pow(10, _parameter.NumberOfDecimalPlaces.Value));
             }
 
-            if(success)
+            if(needsExponentialSlider)
             {
                 var result = (float) _sliderMin / _additionalScalingFactor.Value;
                 var result2 = (float) _sliderMax / _additionalScalingFactor.Value;
@@ -289,7 +289,7 @@ namespace Dorrero.InsightII.UIBuilder.EditorWrappers
                     multiplyvalue = Convert.ToSingle(multiplyvalue * Math.Pow(10, _offsetManipulateScale));
                 }
                 
-                if(success)
+                if(needsExponentialSlider)
                 {   
                     multiplyvalue = Convert.ToInt32(multiplyvalue) / (float) _additionalScalingFactor.Value;
                    
