@@ -105,8 +105,8 @@ namespace Dorrero.InsightII.UIBuilder.EditorWrappers
         /// <param name="e">The cancel event</param>
         private void TextEditRepItem_Validating(Object sender, CancelEventArgs e)
         {
-            TextEdit sendingImage = sender as TextEdit;
-            string textEntry = sendingImage.Text;
+            TextEdit textEdit = sender as TextEdit;
+            string textEntry = textEdit.Text;
             int textEntryLength = textEntry.Length;
 
             // For time indexes the length rule counts decoded bytes, not typed characters.
