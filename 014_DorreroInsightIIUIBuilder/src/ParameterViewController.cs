@@ -850,12 +850,12 @@ namespace Dorrero.InsightII.UIBuilder
                     link.PrintingSystem.ExecCommand(PrintingSystemCommand.FitToPage);
 
                     link.CreateDocument();
-                    System.IO.MemoryStream mementStream = new System.IO.MemoryStream();
-                    link.PrintingSystem.ExportToImage(mementStream, System.Drawing.Imaging.ImageFormat.Jpeg);
+                    System.IO.MemoryStream imageStream = new System.IO.MemoryStream();
+                    link.PrintingSystem.ExportToImage(imageStream, System.Drawing.Imaging.ImageFormat.Jpeg);
                     
                     // A Bitmap built from a stream needs that stream to stay open for the bitmap's
                     // lifetime, so the MemoryStream is not closed here.
-                    retValue = new Bitmap(mementStream);
+                    retValue = new Bitmap(imageStream);
 
                 }
             }
