@@ -12,7 +12,7 @@ namespace Dorrero.InsightII.UIBuilder.EditorWrappers
 {
     class SliderTextBoxEditorWrapper: BaseEditRowWrapper
     {
-        // Don't show the Scaling Factor on UI, just use internally, Defect 1538
+        // Don't show the Scaling Factor on UI, just use internally
         private float? _additionalScalingFactor = null;
 
         MultiEditorRow _multiEditorRow;
