@@ -533,10 +533,10 @@ namespace Dorrero.InsightII.PresentationLayer.UIController
             // big-endian number. For example, an all-space password becomes 0x2020202020202020,
             // with upper half 0x20202020 and lower half 0x20202020.
             Array.Reverse(CFGPassword);
-            UInt64 password32bitNumber = BitConverter.ToUInt64(CFGPassword, 0);
+            UInt64 password64bitNumber = BitConverter.ToUInt64(CFGPassword, 0);
 
-            UInt64 upperPassword32bitNumber = (password32bitNumber & 0xffffffff00000000) >> 32;
-            UInt64 lowerPassword32bitNumber = (password32bitNumber & 0x00000000ffffffff);
+            UInt64 upperPassword32bitNumber = (password64bitNumber & 0xffffffff00000000) >> 32;
+            UInt64 lowerPassword32bitNumber = (password64bitNumber & 0x00000000ffffffff);
 
             UInt64 magicNumber = 3324745080;
             // The addition happens in 64 bits, so it cannot overflow here. Any carry beyond 32
