@@ -349,11 +349,11 @@ namespace Dorrero.InsightII.FirmwareManager
                 return false;
         }
 
-        private bool ConfirmBootloaderMode(FirmwareDeviceType strActType, ushort assetID, byte bootLoaderDeviceTypeCode)
+        private bool ConfirmBootloaderMode(FirmwareDeviceType firmwareDeviceType, ushort assetID, byte bootLoaderDeviceTypeCode)
         {
             bool ret = false;
             //For CVA Only
-            if ((strActType == FirmwareDeviceType.CVA) && assetID  == CustomBitConverter.ToUInt16( GlobalConstants.ACTUATOR_CONNECTION_OBJECT_ID , 0))
+            if ((firmwareDeviceType == FirmwareDeviceType.CVA) && assetID  == CustomBitConverter.ToUInt16( GlobalConstants.ACTUATOR_CONNECTION_OBJECT_ID , 0))
             {
                 var iCommand = new ReadBlock(CustomBitConverter.GetBytes(assetID), 0, 10);
                 iCommand.OnCmdCompleteEventHandler += new OnCmdComplete(Command_OnCmdCompleteEventHandler);
@@ -369,7 +369,7 @@ namespace Dorrero.InsightII.FirmwareManager
                     ret =false;
                 }
             }
-            else if (strActType == FirmwareDeviceType.BST)
+            else if (firmwareDeviceType == FirmwareDeviceType.BST)
             {
                 var iCommand = new ReadIndex(CustomBitConverter.GetBytes(assetID), 0, 1);
                 iCommand.OnCmdCompleteEventHandler += new OnCmdComplete(Command_OnCmdCompleteEventHandler);
@@ -421,11 +421,11 @@ namespace Dorrero.InsightII.FirmwareManager
             // Both paths return true, including when the command throws.
             return true;
         }
-        private bool IssueDownloadCommand(FirmwareDeviceType strActType, ushort firmwareFileID, bool isMainBoard)
+        private bool IssueDownloadCommand(FirmwareDeviceType firmwareDeviceType, ushort firmwareFileID, bool isMainBoard)
         {
             boolWriteSuccess = false;
             //For the CVA main board only
-            if (strActType == FirmwareDeviceType.CVA &&  isMainBoard == true)
+            if (firmwareDeviceType == FirmwareDeviceType.CVA &&  isMainBoard == true)
             {
                 var writevalue = new WriteValue(
                     CustomBitConverter.GetBytes(firmwareFileID),
@@ -553,10 +553,10 @@ namespace Dorrero.InsightII.FirmwareManager
             }
         }
 
-        private bool ReadMaxPacketSize(ref int iMaxPacketSize, FirmwareDeviceType strActType, ushort firmwareFileID, bool isMainBoard)
+        private bool ReadMaxPacketSize(ref int iMaxPacketSize, FirmwareDeviceType firmwareDeviceType, ushort firmwareFileID, bool isMainBoard)
         {
             //For the CVA main board only
-            if (strActType == FirmwareDeviceType.CVA && isMainBoard == true)
+            if (firmwareDeviceType == FirmwareDeviceType.CVA && isMainBoard == true)
             {
                 // The CVA main board is not queried; it always gets the fixed 2048-byte packet
                 // size.
@@ -674,7 +674,7 @@ namespace Dorrero.InsightII.FirmwareManager
             }
         }
 
-        private bool WriteFileSize(uint uiFileSize, FirmwareDeviceType strActuatorType, ushort firmwareFileID, ushort assetID)
+        private bool WriteFileSize(uint uiFileSize, FirmwareDeviceType firmwareDeviceType, ushort firmwareFileID, ushort assetID)
         {
             boolWriteSuccess = false;
             byte[] value = BitConverter.GetBytes(uiFileSize);
@@ -684,7 +684,7 @@ namespace Dorrero.InsightII.FirmwareManager
 
             WriteIndex writeindex = null;
 
-            if (strActuatorType != FirmwareDeviceType.CVA)
+            if (firmwareDeviceType != FirmwareDeviceType.CVA)
             {
                 writeindex = new WriteIndex(CustomBitConverter.GetBytes(firmwareFileID), 1, 4, value, false);
             }
