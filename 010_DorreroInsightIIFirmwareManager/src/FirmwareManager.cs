@@ -72,11 +72,11 @@ namespace Dorrero.InsightII.FirmwareManager
         /// </summary>
         public List<string> GetDeviceListToUploadFirmware(string firmwareFileName, List<BluetoothDeviceInfo> listAvlblDevices)
         {
-            BluetoothDeviceInfo[] bluedevice = listAvlblDevices.ToArray();
+            BluetoothDeviceInfo[] devices = listAvlblDevices.ToArray();
             List<String> deviceCollection = new List<String>();
-            foreach (BluetoothDeviceInfo strDevice in bluedevice)
+            foreach (BluetoothDeviceInfo device in devices)
             {
-                deviceCollection.Add(strDevice.DeviceName);
+                deviceCollection.Add(device.DeviceName);
             }
             return deviceCollection;
         }
