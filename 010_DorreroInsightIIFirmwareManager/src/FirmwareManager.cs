@@ -343,7 +343,7 @@ namespace Dorrero.InsightII.FirmwareManager
         {  
                 var iCommand = new ReadIndex(new byte[] { 0x01, 0x62 }, 0, 1);
                 iCommand.OnCmdCompleteEventHandler += new OnCmdComplete(Command_OnCmdCompleteEventHandler);
-                ((BluetoothCommunicationClient)CommunicationManagerSingleton.Instance.CommunicationClient).ExecuteCommand(iCommand);
+                CommunicationManagerSingleton.Instance.CommunicationClient.ExecuteCommand(iCommand);
                 if (iCommand.IndexData[0] == 0x03)
                     return true;
                 return false;
@@ -357,7 +357,7 @@ namespace Dorrero.InsightII.FirmwareManager
             {
                 var iCommand = new ReadBlock(CustomBitConverter.GetBytes(assetID), 0, 10);
                 iCommand.OnCmdCompleteEventHandler += new OnCmdComplete(Command_OnCmdCompleteEventHandler);
-                ((BluetoothCommunicationClient)(CommunicationManagerSingleton.Instance.CommunicationClient)).ExecuteCommand(iCommand);
+                CommunicationManagerSingleton.Instance.CommunicationClient.ExecuteCommand(iCommand);
                 // For the CVA main board, the first byte of a 10-byte block must equal the
                 // bootloader type code supplied by the caller.
                 if( iCommand.BlockData[0] ==  bootLoaderDeviceTypeCode)
@@ -373,7 +373,7 @@ namespace Dorrero.InsightII.FirmwareManager
             {
                 var iCommand = new ReadIndex(CustomBitConverter.GetBytes(assetID), 0, 1);
                 iCommand.OnCmdCompleteEventHandler += new OnCmdComplete(Command_OnCmdCompleteEventHandler);
-                ((BluetoothCommunicationClient)(CommunicationManagerSingleton.Instance.CommunicationClient)).ExecuteCommand(iCommand);
+                CommunicationManagerSingleton.Instance.CommunicationClient.ExecuteCommand(iCommand);
                 // Only the low seven bits are tested, so the top bit is ignored. Example: 0x80
                 // gives false and 0x81 gives true.
                 if ((iCommand.IndexData[0] & 0x7F) > 0)
@@ -390,7 +390,7 @@ namespace Dorrero.InsightII.FirmwareManager
             {
                 var iCommand = new ReadIndex(CustomBitConverter.GetBytes(assetID), 0, 1);
                 iCommand.OnCmdCompleteEventHandler += new OnCmdComplete(Command_OnCmdCompleteEventHandler);
-                ((BluetoothCommunicationClient)(CommunicationManagerSingleton.Instance.CommunicationClient)).ExecuteCommand(iCommand);
+                CommunicationManagerSingleton.Instance.CommunicationClient.ExecuteCommand(iCommand);
                 if (iCommand.IndexData[0] == bootLoaderDeviceTypeCode)
                 {
                     ret = true;
@@ -412,7 +412,7 @@ namespace Dorrero.InsightII.FirmwareManager
                 // command writes the bytes in the opposite order, 55 AA.
                 var writeindex = new WriteIndex(CustomBitConverter.GetBytes(firmwareFileID), 0, 2, new byte[2] { 0xAA, 0x55});//byte[] value -> {0xAA,0x55}
                 writeindex.OnCmdCompleteEventHandler += new OnCmdComplete(Command_OnCmdCompleteEventHandler);
-                ((BluetoothCommunicationClient)(CommunicationManagerSingleton.Instance.CommunicationClient)).ExecuteCommand(writeindex);
+                CommunicationManagerSingleton.Instance.CommunicationClient.ExecuteCommand(writeindex);
                 return true;
             }
             catch (Exception)
@@ -436,7 +436,7 @@ namespace Dorrero.InsightII.FirmwareManager
                         0xaa}
                     );
                 writevalue.OnCmdCompleteEventHandler += new OnCmdComplete(Command_OnCmdCompleteEventHandler);
-                ((BluetoothCommunicationClient)(CommunicationManagerSingleton.Instance.CommunicationClient)).ExecuteCommand(writevalue);
+                CommunicationManagerSingleton.Instance.CommunicationClient.ExecuteCommand(writevalue);
             }
             else
             {
@@ -449,7 +449,7 @@ namespace Dorrero.InsightII.FirmwareManager
                         0xaa}
                     );
                 writeindex.OnCmdCompleteEventHandler += new OnCmdComplete(Command_OnCmdCompleteEventHandler);
-                ((BluetoothCommunicationClient)(CommunicationManagerSingleton.Instance.CommunicationClient)).ExecuteCommand(writeindex);
+                CommunicationManagerSingleton.Instance.CommunicationClient.ExecuteCommand(writeindex);
             }
             // boolWriteSuccess is reset above and set by Command_OnCmdCompleteEventHandler. This
             // returns true only if that handler ran with a passing result before ExecuteCommand
@@ -570,7 +570,7 @@ namespace Dorrero.InsightII.FirmwareManager
                     4,
                     true);
                 iCommand.OnCmdCompleteEventHandler += new OnCmdComplete(Command_OnCmdCompleteEventHandler);
-                ((BluetoothCommunicationClient)(CommunicationManagerSingleton.Instance.CommunicationClient)).ExecuteCommand(iCommand);
+                CommunicationManagerSingleton.Instance.CommunicationClient.ExecuteCommand(iCommand);
                 // The device sends the packet size most significant byte first, and BitConverter
                 // reads in host order, so the bytes are reversed first. Example: received 00 00 08
                 // 00 becomes 00 08 00 00, which reads as 0x800 = 2048 on a little-endian host.
@@ -579,9 +579,9 @@ namespace Dorrero.InsightII.FirmwareManager
 
                 // Packets for boards other than the main board never exceed the client's buffer
                 // size. The main board keeps the value the device reported.
-                if ((!isMainBoard) && (iMaxPacketSize > ((BluetoothCommunicationClient)(CommunicationManagerSingleton.Instance.CommunicationClient)).BufferSize))
+                if ((!isMainBoard) && (iMaxPacketSize > CommunicationManagerSingleton.Instance.CommunicationClient.BufferSize))
                 {
-                    iMaxPacketSize = ((BluetoothCommunicationClient)(CommunicationManagerSingleton.Instance.CommunicationClient)).BufferSize;
+                    iMaxPacketSize = CommunicationManagerSingleton.Instance.CommunicationClient.BufferSize;
                 }
             }
 
@@ -610,7 +610,7 @@ namespace Dorrero.InsightII.FirmwareManager
             var firmware = new WriteFirmware(CustomBitConverter.GetBytes(firmwareFileID), firmwareFile.Length, firmwareFile, uiMaxPacketSize);
             firmware.OnCmdCompleteEventHandler += new OnCmdComplete(Command_OnCmdCompleteEventHandler);
             firmware.OnCmdProgressEventHandler += new OnCmdProgress(firmware_OnCmdProgressEventHandler);
-            ((BluetoothCommunicationClient)(CommunicationManagerSingleton.Instance.CommunicationClient)).ExecuteCommand(firmware);
+            CommunicationManagerSingleton.Instance.CommunicationClient.ExecuteCommand(firmware);
             return boolWriteSuccess;
         }
 
@@ -700,7 +700,7 @@ namespace Dorrero.InsightII.FirmwareManager
                 }
             }
             writeindex.OnCmdCompleteEventHandler += new OnCmdComplete(Command_OnCmdCompleteEventHandler);
-            ((BluetoothCommunicationClient)(CommunicationManagerSingleton.Instance.CommunicationClient)).ExecuteCommand(writeindex);
+            CommunicationManagerSingleton.Instance.CommunicationClient.ExecuteCommand(writeindex);
             return boolWriteSuccess;
         }
         /// <summary>
