@@ -271,7 +271,7 @@ namespace Dorrero.InsightII.DatalogControl.BlueToothLogViewerControl
             Dictionary<ushort, List<byte[]>> data;
             List<byte[]> noOfBonds;
             uint noOfBondedDevices;
-            List<DateTime> dateCardWasPersonalized;
+            List<DateTime> connectionTimes;
             List<string> friendlyNames, macAdresses, person;
 
             try
@@ -285,7 +285,7 @@ namespace Dorrero.InsightII.DatalogControl.BlueToothLogViewerControl
                 if ((noOfBonds != null) && (noOfBonds.Count == 1))
                 {
                     noOfBondedDevices = CustomBitConverter.ToUInt32(noOfBonds[0], 0);
-                    dateCardWasPersonalized = new List<DateTime>();
+                    connectionTimes = new List<DateTime>();
                     friendlyNames = new List<string>();
                     macAdresses = new List<string>();
                     person = new List<string>();
@@ -337,7 +337,7 @@ namespace Dorrero.InsightII.DatalogControl.BlueToothLogViewerControl
                         if ((items != null) && (items.Count == 1))
                         {
                             byte[] value = items[0];
-                            dateCardWasPersonalized.Add(CalculateTicks(CustomBitConverter.ToUInt32(value, TICK_TIME_FIELDID)));
+                            connectionTimes.Add(CalculateTicks(CustomBitConverter.ToUInt32(value, TICK_TIME_FIELDID)));
                             friendlyNames.Add(Encoding.ASCII.GetString(value, BT_FRIENDLY_NAME_FIELDID,
                                 value.Length - BT_FRIENDLY_NAME_FIELDID).TrimEnd('\0', ' '));
                             macAdresses.Add(BitConverter.ToString(value, BT_MAC_ADDRESS_FIELDID, 6).Replace('-', ':'));
@@ -359,7 +359,7 @@ namespace Dorrero.InsightII.DatalogControl.BlueToothLogViewerControl
                     for (int i = 0; i < noOfBondedDevices; i++)
                     {
                         DataRow logRow = _bluetoothDataTable.NewRow();
-                        logRow[TIME_COL_NAME] = dateCardWasPersonalized[i];
+                        logRow[TIME_COL_NAME] = connectionTimes[i];
                         logRow[BT_FRIENDLY_NAME_COL_NAME] = friendlyNames[i];
                         logRow[BT_MAC_ADDR_COL_NAME] = macAdresses[i];
                         logRow[PRIVILEGE_LEVEL_COL_NAME] = person[i];
