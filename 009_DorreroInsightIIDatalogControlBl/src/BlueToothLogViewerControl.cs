@@ -272,7 +272,7 @@ namespace Dorrero.InsightII.DatalogControl.BlueToothLogViewerControl
             List<byte[]> noOfBonds;
             uint noOfBondedDevices;
             List<DateTime> connectionTimes;
-            List<string> friendlyNames, macAdresses, person;
+            List<string> friendlyNames, macAdresses, privilegeLevels;
 
             try
             {
@@ -288,7 +288,7 @@ namespace Dorrero.InsightII.DatalogControl.BlueToothLogViewerControl
                     connectionTimes = new List<DateTime>();
                     friendlyNames = new List<string>();
                     macAdresses = new List<string>();
-                    person = new List<string>();
+                    privilegeLevels = new List<string>();
 
                     // The switch maps only slots 0 to 9, so for any i of 10 or more items stays
                     // null and the else branch cuts the count to i, which caps the table at ten
@@ -341,7 +341,7 @@ namespace Dorrero.InsightII.DatalogControl.BlueToothLogViewerControl
                             friendlyNames.Add(Encoding.ASCII.GetString(value, BT_FRIENDLY_NAME_FIELDID,
                                 value.Length - BT_FRIENDLY_NAME_FIELDID).TrimEnd('\0', ' '));
                             macAdresses.Add(BitConverter.ToString(value, BT_MAC_ADDRESS_FIELDID, 6).Replace('-', ':'));
-                            person.Add(EnumDescConverter.GetEnumDescription((LoginLevel)value[CONNECTION_MODE_FIELDID]));
+                            privilegeLevels.Add(EnumDescConverter.GetEnumDescription((LoginLevel)value[CONNECTION_MODE_FIELDID]));
                         }
                         else
                         {
@@ -362,7 +362,7 @@ namespace Dorrero.InsightII.DatalogControl.BlueToothLogViewerControl
                         logRow[TIME_COL_NAME] = connectionTimes[i];
                         logRow[BT_FRIENDLY_NAME_COL_NAME] = friendlyNames[i];
                         logRow[BT_MAC_ADDR_COL_NAME] = macAdresses[i];
-                        logRow[PRIVILEGE_LEVEL_COL_NAME] = person[i];
+                        logRow[PRIVILEGE_LEVEL_COL_NAME] = privilegeLevels[i];
                         _bluetoothDataTable.Rows.Add(logRow);
                     }
 
