@@ -670,7 +670,7 @@ namespace Dorrero.InsightII.EventLogControls
         private bool IsValidTimeStamp(Dictionary<ushort, List<int>> fieldID_BitsToShow_Map, EventDataEntry eventEntry)
         {
            
-                  bool isValidTimeStamp1 = true;
+                  bool isValid = true;
 
                   ushort fieldid = (ushort)_eventLogModel.IncorrectTimestampFieldID;
                   short bitid = _eventLogModel.IncorrectTimestampBitIndex;
@@ -687,7 +687,7 @@ namespace Dorrero.InsightII.EventLogControls
                             
                             bool temp=eventEntry.GetBitValue(fieldid,bitid);
                             if (temp==true)
-                                isValidTimeStamp1 = false;
+                                isValid = false;
                         }
                     }
                     else
@@ -699,11 +699,11 @@ namespace Dorrero.InsightII.EventLogControls
                             
                             bool temp=eventEntry.GetBitValue((ushort)FieldRefIDs.Misc,bitid);
                             if (temp==true)
-                                isValidTimeStamp1 = false;
+                                isValid = false;
                         }
                     }
                 }
-                return isValidTimeStamp1;
+                return isValid;
             
         }
 
