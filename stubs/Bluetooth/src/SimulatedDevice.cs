@@ -65,7 +65,7 @@ namespace Stubs.Bluetooth
         private int _writePackets;
         private MemoryStream _writeBuffer;
 
-        private PipeStream _link;
+        private DuplexPipeStream _link;
         private byte _lastSequence;
         private byte[] _lastRequest;
         private byte[] _lastResponse;
@@ -136,7 +136,7 @@ namespace Stubs.Bluetooth
         /// <summary>Closes the current link, if any.</summary>
         public void Disconnect()
         {
-            PipeStream link = Interlocked.Exchange(ref _link, null);
+            DuplexPipeStream link = Interlocked.Exchange(ref _link, null);
             if (link != null)
             {
                 link.Dispose();
@@ -171,7 +171,7 @@ namespace Stubs.Bluetooth
 
         #region Link
 
-        internal void Connect(PipeStream deviceEnd)
+        internal void Connect(DuplexPipeStream deviceEnd)
         {
             Disconnect();
             lock (SyncRoot)
@@ -186,7 +186,7 @@ namespace Stubs.Bluetooth
             server.Start();
         }
 
-        private void Serve(PipeStream link)
+        private void Serve(DuplexPipeStream link)
         {
             try
             {

@@ -89,9 +89,9 @@ namespace Stubs.Bluetooth
             {
                 throw new IOException(String.Format("No device answers at {0:X12}.", address));
             }
-            PipeStream programEnd;
-            PipeStream deviceEnd;
-            PipeStream.CreatePair(out programEnd, out deviceEnd);
+            DuplexPipeStream programEnd;
+            DuplexPipeStream deviceEnd;
+            DuplexPipeStream.CreatePair(out programEnd, out deviceEnd);
             device.Connect(deviceEnd);
             return programEnd;
         }

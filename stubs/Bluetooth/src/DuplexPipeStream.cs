@@ -10,7 +10,7 @@ namespace Stubs.Bluetooth
     /// <summary>
     /// One end of an in-process duplex byte pipe.
     /// </summary>
-    public sealed class PipeStream : Stream
+    public sealed class DuplexPipeStream : Stream
     {
         private sealed class Channel
         {
@@ -22,19 +22,19 @@ namespace Stubs.Bluetooth
         private readonly Channel _out;
         private int _readTimeout = Timeout.Infinite;
 
-        private PipeStream(Channel inbound, Channel outbound)
+        private DuplexPipeStream(Channel inbound, Channel outbound)
         {
             _in = inbound;
             _out = outbound;
         }
 
         /// <summary>Makes the two connected ends of a new pipe.</summary>
-        public static void CreatePair(out PipeStream first, out PipeStream second)
+        public static void CreatePair(out DuplexPipeStream first, out DuplexPipeStream second)
         {
             Channel a = new Channel();
             Channel b = new Channel();
-            first = new PipeStream(a, b);
-            second = new PipeStream(b, a);
+            first = new DuplexPipeStream(a, b);
+            second = new DuplexPipeStream(b, a);
         }
 
         public override bool CanRead { get { return true; } }
