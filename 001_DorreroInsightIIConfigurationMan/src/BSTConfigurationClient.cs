@@ -325,12 +325,12 @@ namespace Dorrero.InsightII.ConfigurationManager
                                 // expressed in seconds since DateTime.MinValue. For example,
                                 // deviceTick 4003 gives 1000 seconds subtracted from the PC's
                                 // current seconds.
-                                double timedaysnow = (double)TimeSpan.FromTicks(tickNow).TotalSeconds - (deviceTick / 4);
+                                double deviceZeroSeconds = (double)TimeSpan.FromTicks(tickNow).TotalSeconds - (deviceTick / 4);
                                 // The file-write timestamp is scaled by the same divide-by-4 as
                                 // deviceTick, so both are on the same clock. The integer division
                                 // drops up to three units. For example, a write timestamp of 8002
-                                // adds 2000 seconds to timedaysnow.
-                                double timedaysact = timedaysnow + (bstHeader.uiBTSTFileWriteTimestamp / 4);
+                                // adds 2000 seconds to deviceZeroSeconds.
+                                double fileWriteSeconds = deviceZeroSeconds + (bstHeader.uiBTSTFileWriteTimestamp / 4);
 
                                 // calculate the time difference between file saving and bootloaderboard connection time in seconds
                                 btSecDiff = bstHeader.uiBTSTFileWriteTimestamp - bstHeader.uiBTSTConnectionTimestamp + bstHeader.uiMainBoardConnectionTimestamp;
@@ -339,7 +339,7 @@ namespace Dorrero.InsightII.ConfigurationManager
                                 // 638,000,000,000,000,000 ticks.
                                 dataLogProvider = CreateDataLoggerDataProvider
                                     (CustomBitConverter.GetBytes(dataLoggerFileID),
-                                     CustomBitConverter.GetBytes(assetID), btSecDiff, new DateTime((long)(timedaysact * (1e7))),
+                                     CustomBitConverter.GetBytes(assetID), btSecDiff, new DateTime((long)(fileWriteSeconds * (1e7))),
                                      readFileInfo.FileData);
                             }
                             else
