@@ -950,18 +950,18 @@ namespace Dorrero.InsightII.ConfigurationManager
                     byte[] _fileIdBytes = CustomBitConverter.GetBytes(tmpBSTFile._uniqueFileID);
 
                     // Set which file's info to Read this gives the files indentifier within the BST
-                    WriteIndex templateIDReset = new WriteIndex(
+                    WriteIndex selectFileCmd = new WriteIndex(
                         BSTConstants.BST_ID, 4, 2, _fileIdBytes);
-                    templateIDReset.OnCmdCompleteEventHandler +=
+                    selectFileCmd.OnCmdCompleteEventHandler +=
                         Command_OnCmdCompleteEventHandler;
-                    commClient.ExecuteCommand(templateIDReset);
+                    commClient.ExecuteCommand(selectFileCmd);
 
                     // Reset the file info of this file within the BST
-                    WriteIndex bstFileInfoReset = new WriteIndex(
+                    WriteIndex eraseFileCmd = new WriteIndex(
                         BSTConstants.BST_ID, 6, 2, _fileIdBytes);
-                    bstFileInfoReset.OnCmdCompleteEventHandler +=
+                    eraseFileCmd.OnCmdCompleteEventHandler +=
                         Command_OnCmdCompleteEventHandler;
-                    commClient.ExecuteCommand(bstFileInfoReset);
+                    commClient.ExecuteCommand(eraseFileCmd);
                 }
             }
             catch (BSTFileRemoveException)
