@@ -139,10 +139,10 @@ namespace Dorrero.InsightII.ConfigurationManager
                                 // The unique file ID selects the file within the BST. It is
                                 // written as 2 bytes at index 4 of the BST object, and the reads
                                 // that follow act on whichever file is selected.
-                                byte[] _fileIdBytes = CustomBitConverter.GetBytes(bstFile._uniqueFileID);
+                                byte[] fileIdBytes = CustomBitConverter.GetBytes(bstFile._uniqueFileID);
                                 // Set which file's info to Read this gives the files indentifier within the BST
                                 WriteIndex setBSTFileInfoCmd = new WriteIndex(
-                                    BSTConstants.BST_ID, 4, 2, _fileIdBytes);
+                                    BSTConstants.BST_ID, 4, 2, fileIdBytes);
                                 setBSTFileInfoCmd.OnCmdCompleteEventHandler +=
                                     new OnCmdComplete(Command_OnCmdCompleteEventHandler);
                                 commClient.ExecuteCommand(setBSTFileInfoCmd);
@@ -274,11 +274,11 @@ namespace Dorrero.InsightII.ConfigurationManager
                             BluetoothCommunicationClient commClient =
                                 CommunicationManagerSingleton.Instance.CommunicationClient as BluetoothCommunicationClient;
 
-                            byte[] _fileIdBytes = CustomBitConverter.GetBytes(tmpBSTFile._uniqueFileID);
+                            byte[] fileIdBytes = CustomBitConverter.GetBytes(tmpBSTFile._uniqueFileID);
 
                             // Set which file's info to Read this gives the files indentifier within the BST
                             WriteIndex setBSTFileInfoCmd = new WriteIndex(
-                                BSTConstants.BST_ID, 4, 2, _fileIdBytes);
+                                BSTConstants.BST_ID, 4, 2, fileIdBytes);
                             setBSTFileInfoCmd.OnCmdCompleteEventHandler +=
                                 new OnCmdComplete(Command_OnCmdCompleteEventHandler);
                             commClient.ExecuteCommand(setBSTFileInfoCmd);
@@ -947,18 +947,18 @@ namespace Dorrero.InsightII.ConfigurationManager
                 // Every file in the BST info is cleared, whatever its type.
                 foreach (BSTFile tmpBSTFile in BSTFileInfo.BSTFiles)
                 {
-                    byte[] _fileIdBytes = CustomBitConverter.GetBytes(tmpBSTFile._uniqueFileID);
+                    byte[] fileIdBytes = CustomBitConverter.GetBytes(tmpBSTFile._uniqueFileID);
 
                     // Set which file's info to Read this gives the files indentifier within the BST
                     WriteIndex selectFileCmd = new WriteIndex(
-                        BSTConstants.BST_ID, 4, 2, _fileIdBytes);
+                        BSTConstants.BST_ID, 4, 2, fileIdBytes);
                     selectFileCmd.OnCmdCompleteEventHandler +=
                         Command_OnCmdCompleteEventHandler;
                     commClient.ExecuteCommand(selectFileCmd);
 
                     // Reset the file info of this file within the BST
                     WriteIndex eraseFileCmd = new WriteIndex(
-                        BSTConstants.BST_ID, 6, 2, _fileIdBytes);
+                        BSTConstants.BST_ID, 6, 2, fileIdBytes);
                     eraseFileCmd.OnCmdCompleteEventHandler +=
                         Command_OnCmdCompleteEventHandler;
                     commClient.ExecuteCommand(eraseFileCmd);
