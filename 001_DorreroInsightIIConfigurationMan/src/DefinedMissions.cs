@@ -146,8 +146,8 @@ namespace Dorrero.InsightII.ConfigurationManager
                     }
                     else if (missionCommands.CommandDetails.Item is BSTMissionOperationMission_CommandCommandDetailsCMD_WriteValueToIndex)
                     {
-                        var crfdi = missionCommands.CommandDetails.Item as BSTMissionOperationMission_CommandCommandDetailsCMD_WriteValueToIndex;
-                        command = new WriteValueToIndex(missionOp.Fatality, CustomBitConverter.ToUInt16(crfdi.ObjectID,0), crfdi.IndexID, crfdi.IndexData);
+                        var cmdDet = missionCommands.CommandDetails.Item as BSTMissionOperationMission_CommandCommandDetailsCMD_WriteValueToIndex;
+                        command = new WriteValueToIndex(missionOp.Fatality, CustomBitConverter.ToUInt16(cmdDet.ObjectID,0), cmdDet.IndexID, cmdDet.IndexData);
                     }
 
                     // An unrecognised command type drops the whole operation, not just that
