@@ -668,18 +668,18 @@ namespace Dorrero.InsightII.ConfigurationManager
             BluetoothCommunicationClient bluetoothCommunicationClient = CommunicationManagerSingleton.Instance.CommunicationClient as BluetoothCommunicationClient;
 
             // Read BST Serial Num
-            ReadIndex readBSTSerialNumIndex = new ReadIndex(BSTConstants.DEVICETICK_OBJECTID, (byte)2, (byte)12);
-            readBSTSerialNumIndex.OnCmdCompleteEventHandler += new Interfaces.OnCmdComplete(command_OnCmdCompleteEventHandler);
-            bluetoothCommunicationClient.ExecuteCommand(readBSTSerialNumIndex);
-            BSTSerialNum = Encoding.ASCII.GetString(readBSTSerialNumIndex.IndexData, 0, 12);
+            ReadIndex readIndexCommand = new ReadIndex(BSTConstants.DEVICETICK_OBJECTID, (byte)2, (byte)12);
+            readIndexCommand.OnCmdCompleteEventHandler += new Interfaces.OnCmdComplete(command_OnCmdCompleteEventHandler);
+            bluetoothCommunicationClient.ExecuteCommand(readIndexCommand);
+            BSTSerialNum = Encoding.ASCII.GetString(readIndexCommand.IndexData, 0, 12);
 
             // Read online device tick
             try
             {
-                readBSTSerialNumIndex = new ReadIndex(BSTConstants.DEVICETICK_OBJECTID, (byte)30, (byte)2);
-                readBSTSerialNumIndex.OnCmdCompleteEventHandler += new Interfaces.OnCmdComplete(command_OnCmdCompleteEventHandler);
-                bluetoothCommunicationClient.ExecuteCommand(readBSTSerialNumIndex);
-                deviceTick = CustomBitConverter.ToInt16(readBSTSerialNumIndex.IndexData, 0);
+                readIndexCommand = new ReadIndex(BSTConstants.DEVICETICK_OBJECTID, (byte)30, (byte)2);
+                readIndexCommand.OnCmdCompleteEventHandler += new Interfaces.OnCmdComplete(command_OnCmdCompleteEventHandler);
+                bluetoothCommunicationClient.ExecuteCommand(readIndexCommand);
+                deviceTick = CustomBitConverter.ToInt16(readIndexCommand.IndexData, 0);
             }
             catch (Interfaces.CommandFailedException ex)
             {
@@ -693,10 +693,10 @@ namespace Dorrero.InsightII.ConfigurationManager
             // Read BST id
             try
             {
-                readBSTSerialNumIndex = new ReadIndex(BSTConstants.BST_ID, (byte)1, (byte)2);
-                readBSTSerialNumIndex.OnCmdCompleteEventHandler += new Interfaces.OnCmdComplete(command_OnCmdCompleteEventHandler);
-                bluetoothCommunicationClient.ExecuteCommand(readBSTSerialNumIndex);
-                bstID = CustomBitConverter.ToInt16(readBSTSerialNumIndex.IndexData, 0);
+                readIndexCommand = new ReadIndex(BSTConstants.BST_ID, (byte)1, (byte)2);
+                readIndexCommand.OnCmdCompleteEventHandler += new Interfaces.OnCmdComplete(command_OnCmdCompleteEventHandler);
+                bluetoothCommunicationClient.ExecuteCommand(readIndexCommand);
+                bstID = CustomBitConverter.ToInt16(readIndexCommand.IndexData, 0);
             }
             catch (Interfaces.CommandFailedException ex)
             {
@@ -710,10 +710,10 @@ namespace Dorrero.InsightII.ConfigurationManager
             // Read current BST test time
             try
             {
-                readBSTSerialNumIndex = new ReadIndex(BSTConstants.BST_ID, (byte)5, (byte)4);
-                readBSTSerialNumIndex.OnCmdCompleteEventHandler += new Interfaces.OnCmdComplete(command_OnCmdCompleteEventHandler);
-                bluetoothCommunicationClient.ExecuteCommand(readBSTSerialNumIndex);
-                testTime = CustomBitConverter.ToInt32(readBSTSerialNumIndex.IndexData, 0);
+                readIndexCommand = new ReadIndex(BSTConstants.BST_ID, (byte)5, (byte)4);
+                readIndexCommand.OnCmdCompleteEventHandler += new Interfaces.OnCmdComplete(command_OnCmdCompleteEventHandler);
+                bluetoothCommunicationClient.ExecuteCommand(readIndexCommand);
+                testTime = CustomBitConverter.ToInt32(readIndexCommand.IndexData, 0);
             }
             catch (Interfaces.CommandFailedException ex)
             {
@@ -727,10 +727,10 @@ namespace Dorrero.InsightII.ConfigurationManager
             // Read BST mainboard connection time
             try
             {
-                readBSTSerialNumIndex = new ReadIndex(BSTConstants.BST_ID, (byte)0, (byte)4);
-                readBSTSerialNumIndex.OnCmdCompleteEventHandler += new Interfaces.OnCmdComplete(command_OnCmdCompleteEventHandler);
-                bluetoothCommunicationClient.ExecuteCommand(readBSTSerialNumIndex);
-                mainBoardTime = CustomBitConverter.ToInt32(readBSTSerialNumIndex.IndexData, 0);
+                readIndexCommand = new ReadIndex(BSTConstants.BST_ID, (byte)0, (byte)4);
+                readIndexCommand.OnCmdCompleteEventHandler += new Interfaces.OnCmdComplete(command_OnCmdCompleteEventHandler);
+                bluetoothCommunicationClient.ExecuteCommand(readIndexCommand);
+                mainBoardTime = CustomBitConverter.ToInt32(readIndexCommand.IndexData, 0);
             }
             catch (Interfaces.CommandFailedException ex)
             {
