@@ -753,21 +753,21 @@ namespace Dorrero.InsightII.ConfigurationManager
             Dictionary<ushort, Dictionary<ushort, List<UInt16>>> readOnly_Dynamic_File_Object_Index,
             String strFilePath, String serialNumber, String strPassword, bool isRemoved)
         {
-            MissionOperation operationMad = DefinedMissions.Instance.GetMissionOperation(usOperationID);
-            List<MissionCommand> missionCommands = operationMad.Commands;
+            MissionOperation missionOperation = DefinedMissions.Instance.GetMissionOperation(usOperationID);
+            List<MissionCommand> missionCommands = missionOperation.Commands;
 
             if (arrActuatorTypes != null)
             {
                 if (_definedMissionIDSerialNumberCombinations.Contains((usOperationID.ToString() + serialNumber + CustomBitConverter.ToString(arrActuatorTypes))))
                 {
-                    throw new BSTOperationAlreadyDefinedException(string.Format(CommonAppResources.MISSION_ALREADY_DEFINED, operationMad.OperationName + serialNumber));
+                    throw new BSTOperationAlreadyDefinedException(string.Format(CommonAppResources.MISSION_ALREADY_DEFINED, missionOperation.OperationName + serialNumber));
                 }
             }
             else
             {
                 if (_definedMissionIDSerialNumberCombinations.Contains((usOperationID.ToString() + serialNumber)))
                 {
-                    throw new BSTOperationAlreadyDefinedException(string.Format(CommonAppResources.MISSION_ALREADY_DEFINED, operationMad.OperationName + serialNumber));
+                    throw new BSTOperationAlreadyDefinedException(string.Format(CommonAppResources.MISSION_ALREADY_DEFINED, missionOperation.OperationName + serialNumber));
                 }
             }
             BSTConfigurationHandlerSingleton.BSTPacketType configFileType, firmwareFileType;
@@ -786,13 +786,13 @@ namespace Dorrero.InsightII.ConfigurationManager
                 {
                     if (!String.IsNullOrEmpty(strFilePath))
                     {
-                        if (operationMad.FileType == BSTFileType.CONFIG)
+                        if (missionOperation.FileType == BSTFileType.CONFIG)
                         {
                             configFileType = BSTConfigurationHandlerSingleton.BSTPacketType.CONFIG;
                             ((MissionCommands.WriteFileToObjectID)command).FileID = UploadMissionRelatedConfigFileToBST(strFilePath, arrActuatorTypes, readOnly_Dynamic_File_Object_Index, configFileType);
                             ((MissionCommands.WriteFileToObjectID)command).FileCRC = CalculateConfigFileCRC(strFilePath);
                         }
-                        else if (operationMad.FileType == BSTFileType.LANGUAGE)
+                        else if (missionOperation.FileType == BSTFileType.LANGUAGE)
                         {
                             firmwareFileType = BSTConfigurationHandlerSingleton.BSTPacketType.FIRMWARE_LANGUAGE;
                             ((MissionCommands.WriteFileToObjectID)command).FileID = UploadMissionRelatedLanguageFileToBST(strFilePath, arrActuatorTypes, firmwareFileType);
@@ -810,11 +810,11 @@ namespace Dorrero.InsightII.ConfigurationManager
 
             if (isRemoved)
             {
-                _lstDefinedMissionOperations.Insert(indexOfMission, operationMad);//Adding the deleted mission to the right location
+                _lstDefinedMissionOperations.Insert(indexOfMission, missionOperation);//Adding the deleted mission to the right location
             }
             else
             {
-                _lstDefinedMissionOperations.Add(operationMad);
+                _lstDefinedMissionOperations.Add(missionOperation);
             }
             WriteMissionFile();
         }
@@ -1026,9 +1026,9 @@ namespace Dorrero.InsightII.ConfigurationManager
         {
             LogWriter.Write(LogWriter.Level.APPLICATION, "IN: BSTConfiguraionHandler - RemoveOperation (...)");
             indexOfMission = 0;
-            foreach (MissionOperation operationMad in _lstDefinedMissionOperations)
+            foreach (MissionOperation definedOperation in _lstDefinedMissionOperations)
             {
-                if (operationMad.Equals(missionOperation))
+                if (definedOperation.Equals(missionOperation))
                 {
                     break;
                 }
