@@ -531,8 +531,8 @@ namespace Dorrero.InsightII.ConfigurationManager
             if (adfMetaData != null)
             {
 
-                Actuator fd = ADFDataProvider.GetADFData(adfMetaData.ADFFileName);
-                foreach (ActuatorDataDefinitionAsset asset in fd.DataDefinition.AssetCollection)
+                Actuator adf = ADFDataProvider.GetADFData(adfMetaData.ADFFileName);
+                foreach (ActuatorDataDefinitionAsset asset in adf.DataDefinition.AssetCollection)
                 {
                     ushort assetID = CustomBitConverter.ToUInt16(asset.ID, 0);
                     foreach (ActuatorDataDefinitionAssetFile file in asset.FileCollection)
@@ -568,8 +568,8 @@ namespace Dorrero.InsightII.ConfigurationManager
             List<ushort> fileIDs = new List<ushort>();
             if (adfMetaData != null)
             {
-                Actuator fd = ADFDataProvider.GetADFData(adfMetaData.ADFFileName);
-                foreach (ActuatorDataDefinitionAsset asset in fd.DataDefinition.AssetCollection)
+                Actuator adf = ADFDataProvider.GetADFData(adfMetaData.ADFFileName);
+                foreach (ActuatorDataDefinitionAsset asset in adf.DataDefinition.AssetCollection)
                 {
                     ushort assetID = CustomBitConverter.ToUInt16(asset.ID, 0);
                     if (assetIDs.Contains(assetID))
