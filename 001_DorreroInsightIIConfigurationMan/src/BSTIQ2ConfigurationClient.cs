@@ -104,8 +104,8 @@ namespace Dorrero.InsightII.ConfigurationManager
             {
                 LogWriter.Write(LogWriter.Level.Trace, "IN: BSTConfigurationClient - Command_OnCmdCompleteEventHandler(...)");
                 //Unsubscribe the event handler.
-                CommandBase basesender = (CommandBase)sender;
-                basesender.OnCmdCompleteEventHandler -= Command_OnCmdCompleteEventHandler;
+                CommandBase command = (CommandBase)sender;
+                command.OnCmdCompleteEventHandler -= Command_OnCmdCompleteEventHandler;
 
                 string msg = String.Format("Command completion call. Result : {0}, ErrorCode : {1}.", e.Result, e.ErrorCode);
                 LogWriter.Write(LogWriter.Level.Trace, msg);
