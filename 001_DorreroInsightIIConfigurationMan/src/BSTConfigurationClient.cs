@@ -142,7 +142,7 @@ namespace Dorrero.InsightII.ConfigurationManager
                                 byte[] fileIdBytes = CustomBitConverter.GetBytes(bstFile._uniqueFileID);
                                 // Set which file's info to Read this gives the files indentifier within the BST
                                 WriteIndex setBSTFileInfoCmd = new WriteIndex(
-                                    BSTConstants.BST_ID, 4, 2, fileIdBytes);
+                                    BSTConstants.BST_ID, BSTConstants.INDEX_SELECT_SPECIFIC_FILE, 2, fileIdBytes);
                                 setBSTFileInfoCmd.OnCmdCompleteEventHandler +=
                                     new OnCmdComplete(Command_OnCmdCompleteEventHandler);
                                 commClient.ExecuteCommand(setBSTFileInfoCmd);
@@ -278,7 +278,7 @@ namespace Dorrero.InsightII.ConfigurationManager
 
                             // Set which file's info to Read this gives the files indentifier within the BST
                             WriteIndex setBSTFileInfoCmd = new WriteIndex(
-                                BSTConstants.BST_ID, 4, 2, fileIdBytes);
+                                BSTConstants.BST_ID, BSTConstants.INDEX_SELECT_SPECIFIC_FILE, 2, fileIdBytes);
                             setBSTFileInfoCmd.OnCmdCompleteEventHandler +=
                                 new OnCmdComplete(Command_OnCmdCompleteEventHandler);
                             commClient.ExecuteCommand(setBSTFileInfoCmd);
@@ -951,14 +951,14 @@ namespace Dorrero.InsightII.ConfigurationManager
 
                     // Set which file's info to Read this gives the files indentifier within the BST
                     WriteIndex selectFileCmd = new WriteIndex(
-                        BSTConstants.BST_ID, 4, 2, fileIdBytes);
+                        BSTConstants.BST_ID, BSTConstants.INDEX_SELECT_SPECIFIC_FILE, 2, fileIdBytes);
                     selectFileCmd.OnCmdCompleteEventHandler +=
                         Command_OnCmdCompleteEventHandler;
                     commClient.ExecuteCommand(selectFileCmd);
 
                     // Reset the file info of this file within the BST
                     WriteIndex eraseFileCmd = new WriteIndex(
-                        BSTConstants.BST_ID, 6, 2, fileIdBytes);
+                        BSTConstants.BST_ID, BSTConstants.INDEX_ERASE_SPECIFIC_FILE, 2, fileIdBytes);
                     eraseFileCmd.OnCmdCompleteEventHandler +=
                         Command_OnCmdCompleteEventHandler;
                     commClient.ExecuteCommand(eraseFileCmd);

@@ -71,7 +71,7 @@ namespace Dorrero.InsightII.ConfigurationManager
             #region Read The Details Of All The Individual Mini-BST Logging Packages From The Datalogger
 
             // Read the number of headers
-            ReadIndex readBSTHeaderCountIndex = new ReadIndex(BSTConstants.BST_ID, (byte)1, (byte)2);
+            ReadIndex readBSTHeaderCountIndex = new ReadIndex(BSTConstants.BST_ID, BSTConstants.INDEX_NUMBER_OF_FILES, (byte)2);
             readBSTHeaderCountIndex.OnCmdCompleteEventHandler += new Interfaces.OnCmdComplete(command_OnCmdCompleteEventHandler);
             bluetoothCommunicationClient.ExecuteCommand(readBSTHeaderCountIndex);
             Int16 BSTHeaderCount = CustomBitConverter.ToInt16(readBSTHeaderCountIndex.IndexData, 0);
@@ -81,7 +81,7 @@ namespace Dorrero.InsightII.ConfigurationManager
             }
 
             // Read the details of the config or data logging packages
-            ReadIndex readBSTPackageInfoIndex = new ReadIndex(BSTConstants.BST_ID, (byte)2, (byte)2);
+            ReadIndex readBSTPackageInfoIndex = new ReadIndex(BSTConstants.BST_ID, BSTConstants.INDEX_SELECT_FIRST_FILE, (byte)2);
             readBSTPackageInfoIndex.OnCmdCompleteEventHandler += new Interfaces.OnCmdComplete(command_OnCmdCompleteEventHandler);
             bluetoothCommunicationClient.ExecuteCommand(readBSTPackageInfoIndex);
             for (int indexCounter = 0; indexCounter < BSTHeaderCount; indexCounter++)
@@ -156,7 +156,7 @@ namespace Dorrero.InsightII.ConfigurationManager
 
                 if (indexCounter < (BSTHeaderCount - 1))
                 {
-                    readBSTPackageInfoIndex = new ReadIndex(BSTConstants.BST_ID, (byte)3, (byte)2);
+                    readBSTPackageInfoIndex = new ReadIndex(BSTConstants.BST_ID, BSTConstants.INDEX_SELECT_NEXT_FILE, (byte)2);
                     readBSTPackageInfoIndex.OnCmdCompleteEventHandler += new Interfaces.OnCmdComplete(command_OnCmdCompleteEventHandler);
                     bluetoothCommunicationClient.ExecuteCommand(readBSTPackageInfoIndex);
                 }
@@ -693,7 +693,7 @@ namespace Dorrero.InsightII.ConfigurationManager
             // Read BST id
             try
             {
-                readIndexCommand = new ReadIndex(BSTConstants.BST_ID, (byte)1, (byte)2);
+                readIndexCommand = new ReadIndex(BSTConstants.BST_ID, BSTConstants.INDEX_NUMBER_OF_FILES, (byte)2);
                 readIndexCommand.OnCmdCompleteEventHandler += new Interfaces.OnCmdComplete(command_OnCmdCompleteEventHandler);
                 bluetoothCommunicationClient.ExecuteCommand(readIndexCommand);
                 bstID = CustomBitConverter.ToInt16(readIndexCommand.IndexData, 0);
@@ -947,7 +947,7 @@ namespace Dorrero.InsightII.ConfigurationManager
             byte[] writeData = memoryStream.ToArray();
             if (writeData.Length == 0)
             {//For BST to create the mission file 
-                WriteIndex writeClearIndex = new WriteIndex(BSTConstants.BST_ID, (byte)6, (byte)2, new byte[] { 0xFF, 0xFE });
+                WriteIndex writeClearIndex = new WriteIndex(BSTConstants.BST_ID, BSTConstants.INDEX_ERASE_SPECIFIC_FILE, (byte)2, new byte[] { 0xFF, 0xFE });
                 writeClearIndex.OnCmdCompleteEventHandler += new Interfaces.OnCmdComplete(command_OnCmdCompleteEventHandler);
                 bluetoothCommunicationClient.ExecuteCommand(writeClearIndex);
             }
@@ -1190,7 +1190,7 @@ namespace Dorrero.InsightII.ConfigurationManager
         private void DeleteMissionRelatedFileFromBST(ushort fileID)
         {
             BluetoothCommunicationClient bluetoothCommunicationClient = CommunicationManagerSingleton.Instance.CommunicationClient as BluetoothCommunicationClient;
-            WriteIndex writeFileIDIndex = new WriteIndex(BSTConstants.BST_ID, (byte)6, (byte)2, CustomBitConverter.GetBytes(fileID));
+            WriteIndex writeFileIDIndex = new WriteIndex(BSTConstants.BST_ID, BSTConstants.INDEX_ERASE_SPECIFIC_FILE, (byte)2, CustomBitConverter.GetBytes(fileID));
             writeFileIDIndex.OnCmdCompleteEventHandler += new Interfaces.OnCmdComplete(command_OnCmdCompleteEventHandler);
             bluetoothCommunicationClient.ExecuteCommand(writeFileIDIndex);
         }

@@ -407,7 +407,7 @@ namespace Dorrero.InsightII.ConfigurationManager
                         if (bstFile._bstFileType == BSTFileType.IQ2_CONFIG || bstFile._bstFileType == BSTFileType.IQ2_DATALOG)
                         {
                             byte[] fileId = CustomBitConverter.GetBytes(bstFile._uniqueFileID);
-                            WriteIndex writeIndex = new WriteIndex(BSTConstants.BST_ID, 4, 2, fileId);
+                            WriteIndex writeIndex = new WriteIndex(BSTConstants.BST_ID, BSTConstants.INDEX_SELECT_SPECIFIC_FILE, 2, fileId);
                             // The handler unsubscribes itself and throws on a non-success result,
                             // which surfaces as CommandFailedException here.
                             writeIndex.OnCmdCompleteEventHandler += Command_OnCmdCompleteEventHandler;
@@ -534,12 +534,12 @@ namespace Dorrero.InsightII.ConfigurationManager
                 foreach (BSTFile bstFile in this.BSTFileInfo.BSTFiles)
                 {
                     byte[] fileId = CustomBitConverter.GetBytes(bstFile._uniqueFileID);
-                    WriteIndex writeIndex = new WriteIndex(BSTConstants.BST_ID, 4, 2, fileId);
+                    WriteIndex writeIndex = new WriteIndex(BSTConstants.BST_ID, BSTConstants.INDEX_SELECT_SPECIFIC_FILE, 2, fileId);
 
                     writeIndex.OnCmdCompleteEventHandler += Command_OnCmdCompleteEventHandler;
                     client.ExecuteCommand(writeIndex);
 
-                    writeIndex = new WriteIndex(BSTConstants.BST_ID, 6, 2, fileId);
+                    writeIndex = new WriteIndex(BSTConstants.BST_ID, BSTConstants.INDEX_ERASE_SPECIFIC_FILE, 2, fileId);
 
                     writeIndex.OnCmdCompleteEventHandler += Command_OnCmdCompleteEventHandler;
                     client.ExecuteCommand(writeIndex);
