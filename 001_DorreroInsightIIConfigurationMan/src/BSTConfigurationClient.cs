@@ -334,12 +334,12 @@ namespace Dorrero.InsightII.ConfigurationManager
 
                                 // calculate the time difference between file saving and bootloaderboard connection time in seconds
                                 btSecDiff = bstHeader.uiBTSTFileWriteTimestamp - bstHeader.uiBTSTConnectionTimestamp + bstHeader.uiMainBoardConnectionTimestamp;
-                                // The seconds value is multiplied by 1e7 because one DateTime tick
-                                // is 100 ns. For example, 63,800,000,000 seconds becomes
-                                // 638,000,000,000,000,000 ticks.
+                                // The seconds value is multiplied by TimeSpan.TicksPerSecond (1e7)
+                                // because one DateTime tick is 100 ns. For example, 63,800,000,000
+                                // seconds becomes 638,000,000,000,000,000 ticks.
                                 dataLogProvider = CreateDataLoggerDataProvider
                                     (CustomBitConverter.GetBytes(dataLoggerFileID),
-                                     CustomBitConverter.GetBytes(assetID), btSecDiff, new DateTime((long)(fileWriteSeconds * (1e7))),
+                                     CustomBitConverter.GetBytes(assetID), btSecDiff, new DateTime((long)(fileWriteSeconds * TimeSpan.TicksPerSecond)),
                                      readFileInfo.FileData);
                             }
                             else

@@ -143,7 +143,7 @@ namespace Dorrero.InsightII.ConfigurationManager
                             if (!_dictFilesAtOneMissionTime.ContainsKey(objBSTFileHeader.uiBTSTMissionStartTimestamp))
                             {
                                 double missionStartTimestamp = currentTimeStampInSeconds + (objBSTFileHeader.uiBTSTMissionStartTimestamp / 4u);
-                                DateTime bstActuatorTime = new DateTime((long)(missionStartTimestamp * 10000000));
+                                DateTime bstActuatorTime = new DateTime((long)(missionStartTimestamp * TimeSpan.TicksPerSecond));
                                 BSTFileInfo bstFileInfo = new BSTFileInfo(objBSTFileHeader.ActuatorSerialNum, (BSTPacketType)objBSTFileHeader.bytePacketType, bstActuatorTime.Ticks, configHeader, this[deviceType]);
                                 _dictFilesAtOneMissionTime.Add(objBSTFileHeader.uiBTSTMissionStartTimestamp, bstFileInfo);
                                 this[deviceType].AddBSTFileInfo(bstFileInfo);
