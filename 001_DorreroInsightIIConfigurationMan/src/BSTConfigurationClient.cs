@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Dorrero.InsightII.CommunicationManager;
-using Dorrero.InsightII.CommunicationManager.Bluetooth;
 using Dorrero.InsightII.CommunicationManager.Commands;
 using Dorrero.InsightII.Utilities;
 using System.Collections.ObjectModel;
@@ -125,8 +124,8 @@ namespace Dorrero.InsightII.ConfigurationManager
                     {
 
                         // Get the communication client from CommunicationManagerSingleton
-                        BluetoothCommunicationClient commClient =
-                            CommunicationManagerSingleton.Instance.CommunicationClient as BluetoothCommunicationClient;
+                        CommunicationClient commClient =
+                            CommunicationManagerSingleton.Instance.CommunicationClient;
 
                         #region Read All BST Configuration Files
 
@@ -271,8 +270,8 @@ namespace Dorrero.InsightII.ConfigurationManager
                         try
                         {
                             // Get the communication client from CommunicationManager
-                            BluetoothCommunicationClient commClient =
-                                CommunicationManagerSingleton.Instance.CommunicationClient as BluetoothCommunicationClient;
+                            CommunicationClient commClient =
+                                CommunicationManagerSingleton.Instance.CommunicationClient;
 
                             byte[] fileIdBytes = CustomBitConverter.GetBytes(tmpBSTFile._uniqueFileID);
 
@@ -941,8 +940,8 @@ namespace Dorrero.InsightII.ConfigurationManager
                 LogWriter.Write(LogWriter.Level.Debug, "IN: BSTConfigurationClient - Remove()");
 
                 // Get the communication client from CommunicationManager
-                BluetoothCommunicationClient commClient =
-                    CommunicationManagerSingleton.Instance.CommunicationClient as BluetoothCommunicationClient;
+                CommunicationClient commClient =
+                    CommunicationManagerSingleton.Instance.CommunicationClient;
 
                 // Every file in the BST info is cleared, whatever its type.
                 foreach (BSTFile tmpBSTFile in BSTFileInfo.BSTFiles)

@@ -5,7 +5,6 @@ using System.Text;
 using Dorrero.InsightII.Utilities;
 using System.IO;
 using Dorrero.InsightII.CommunicationManager;
-using Dorrero.InsightII.CommunicationManager.Bluetooth;
 using Dorrero.InsightII.CommunicationManager.Commands;
 using System.Collections.ObjectModel;
 using Dorrero.Resources;
@@ -57,7 +56,7 @@ namespace Dorrero.InsightII.ConfigurationManager
             _dictFilesAtOneMissionTime.Clear();
             _bstMetaDataMap.Clear();
             _bstMetaDataConfigList.Clear();
-            BluetoothCommunicationClient bluetoothCommunicationClient = CommunicationManagerSingleton.Instance.CommunicationClient as BluetoothCommunicationClient;
+            CommunicationClient bluetoothCommunicationClient = CommunicationManagerSingleton.Instance.CommunicationClient;
             // Read the running tick counter. This will be subsequently used to calculate the mission start time stamp of each BST File Package
             ReadIndex tickCounterIndex = new ReadIndex(BSTConstants.DEVICETICK_OBJECTID, (byte)5, 0);
             tickCounterIndex.OnCmdCompleteEventHandler += new Interfaces.OnCmdComplete(command_OnCmdCompleteEventHandler);
@@ -311,7 +310,7 @@ namespace Dorrero.InsightII.ConfigurationManager
         private void ReadMissionFile()
         {
             LogWriter.Write(LogWriter.Level.APPLICATION, "IN: BSTConfigurationHandler - ReadMissionFile");
-            BluetoothCommunicationClient bluetoothCommunicationClient = CommunicationManagerSingleton.Instance.CommunicationClient as BluetoothCommunicationClient;
+            CommunicationClient bluetoothCommunicationClient = CommunicationManagerSingleton.Instance.CommunicationClient;
             ReadFile readMissionFile = new ReadFile(BSTConstants.BST_MISSION_ID, GlobalConstants.REQUESTER_ID, 0);
             readMissionFile.OnCmdCompleteEventHandler += new Interfaces.OnCmdComplete(readMissionCommand_OnCmdCompleteEventHandler);
             bluetoothCommunicationClient.ExecuteCommand(readMissionFile);
@@ -665,7 +664,7 @@ namespace Dorrero.InsightII.ConfigurationManager
             int testTime = -1;
             int mainBoardTime = -1;
 
-            BluetoothCommunicationClient bluetoothCommunicationClient = CommunicationManagerSingleton.Instance.CommunicationClient as BluetoothCommunicationClient;
+            CommunicationClient bluetoothCommunicationClient = CommunicationManagerSingleton.Instance.CommunicationClient;
 
             // Read BST Serial Num
             ReadIndex readIndexCommand = new ReadIndex(BSTConstants.DEVICETICK_OBJECTID, (byte)2, (byte)12);
@@ -863,7 +862,7 @@ namespace Dorrero.InsightII.ConfigurationManager
                 usIdentifier = (ushort)tempNumber.Next(1, 100);
             }
 
-            BluetoothCommunicationClient bluetoothCommunicationClient = CommunicationManagerSingleton.Instance.CommunicationClient as BluetoothCommunicationClient;
+            CommunicationClient bluetoothCommunicationClient = CommunicationManagerSingleton.Instance.CommunicationClient;
 
             //Step 1 : Create the header information for file.
             BSTFileHeader bstFileHeader = new BSTFileHeader();
@@ -910,7 +909,7 @@ namespace Dorrero.InsightII.ConfigurationManager
             configWriter.Close();
             configData.Close();
 
-            BluetoothCommunicationClient bluetoothCommunicationClient = CommunicationManagerSingleton.Instance.CommunicationClient as BluetoothCommunicationClient;
+            CommunicationClient bluetoothCommunicationClient = CommunicationManagerSingleton.Instance.CommunicationClient;
 
             //Step 1 : Create the header information for file.
             BSTFileHeader bstFileHeader = new BSTFileHeader();
@@ -936,7 +935,7 @@ namespace Dorrero.InsightII.ConfigurationManager
         private void WriteMissionFile()
         {
             LogWriter.Write(LogWriter.Level.APPLICATION, "IN: BSTConfiguraionHandler - WriteMissionFile");
-            BluetoothCommunicationClient bluetoothCommunicationClient = CommunicationManagerSingleton.Instance.CommunicationClient as BluetoothCommunicationClient;
+            CommunicationClient bluetoothCommunicationClient = CommunicationManagerSingleton.Instance.CommunicationClient;
 
             MemoryStream memoryStream = new MemoryStream();
             BinaryWriter writer = new BinaryWriter(memoryStream);
@@ -974,7 +973,7 @@ namespace Dorrero.InsightII.ConfigurationManager
             LogWriter.Write(LogWriter.Level.APPLICATION, "IN: BSTConfiguraionHandler - WriteMissionFile (...)");
             if (File.Exists(binaryCustomMissionFilePath))
             {
-                BluetoothCommunicationClient bluetoothCommunicationClient = CommunicationManagerSingleton.Instance.CommunicationClient as BluetoothCommunicationClient;
+                CommunicationClient bluetoothCommunicationClient = CommunicationManagerSingleton.Instance.CommunicationClient;
 
                 byte[] fileToBST = File.ReadAllBytes(binaryCustomMissionFilePath);
                 if (fileToBST.Length > 0)
@@ -1087,7 +1086,7 @@ namespace Dorrero.InsightII.ConfigurationManager
             }
 
             byte[] bytesConfigData = File.ReadAllBytes(strFilePath);
-            BluetoothCommunicationClient bluetoothCommunicationClient = CommunicationManagerSingleton.Instance.CommunicationClient as BluetoothCommunicationClient;
+            CommunicationClient bluetoothCommunicationClient = CommunicationManagerSingleton.Instance.CommunicationClient;
 
             //Step 1 : Create the header information for file.
             BSTFileHeader bstFileHeader = new BSTFileHeader();
@@ -1129,7 +1128,7 @@ namespace Dorrero.InsightII.ConfigurationManager
             }
 
             byte[] bytesConfigData = File.ReadAllBytes(strFilePath);
-            BluetoothCommunicationClient bluetoothCommunicationClient = CommunicationManagerSingleton.Instance.CommunicationClient as BluetoothCommunicationClient;
+            CommunicationClient bluetoothCommunicationClient = CommunicationManagerSingleton.Instance.CommunicationClient;
 
             //Step 1 : Create the header information for file.
             BSTFileHeader bstFileHeader = new BSTFileHeader();
@@ -1165,7 +1164,7 @@ namespace Dorrero.InsightII.ConfigurationManager
             LogWriter.Write(LogWriter.Level.APPLICATION, "IN: BSTConfiguraionHandler - UploadCustomMissionRelatedFirmwareFileToBST (...)");
 
             byte[] bytesConfigData = File.ReadAllBytes(strFilePath);
-            BluetoothCommunicationClient bluetoothCommunicationClient = CommunicationManagerSingleton.Instance.CommunicationClient as BluetoothCommunicationClient;
+            CommunicationClient bluetoothCommunicationClient = CommunicationManagerSingleton.Instance.CommunicationClient;
 
             //Step 1 : Create the header information for file.
             BSTFileHeader bstFileHeader = new BSTFileHeader();
@@ -1189,7 +1188,7 @@ namespace Dorrero.InsightII.ConfigurationManager
 
         private void DeleteMissionRelatedFileFromBST(ushort fileID)
         {
-            BluetoothCommunicationClient bluetoothCommunicationClient = CommunicationManagerSingleton.Instance.CommunicationClient as BluetoothCommunicationClient;
+            CommunicationClient bluetoothCommunicationClient = CommunicationManagerSingleton.Instance.CommunicationClient;
             WriteIndex writeFileIDIndex = new WriteIndex(BSTConstants.BST_ID, BSTConstants.INDEX_ERASE_SPECIFIC_FILE, (byte)2, CustomBitConverter.GetBytes(fileID));
             writeFileIDIndex.OnCmdCompleteEventHandler += new Interfaces.OnCmdComplete(command_OnCmdCompleteEventHandler);
             bluetoothCommunicationClient.ExecuteCommand(writeFileIDIndex);
@@ -1230,7 +1229,7 @@ namespace Dorrero.InsightII.ConfigurationManager
 
         public uint GetBstTimeStamp()
         {
-            BluetoothCommunicationClient bluetoothCommunicationClient = CommunicationManagerSingleton.Instance.CommunicationClient as BluetoothCommunicationClient;
+            CommunicationClient bluetoothCommunicationClient = CommunicationManagerSingleton.Instance.CommunicationClient;
 
             // Read the running tick counter. This will be subsequently used to calculate the mission start time stamp of each BST File Package
             ReadIndex tickCounterIndex = new ReadIndex(BSTConstants.DEVICETICK_OBJECTID, (byte)5, 0);

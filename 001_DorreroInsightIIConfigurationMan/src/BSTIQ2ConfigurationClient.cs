@@ -21,7 +21,6 @@ using INSIGHTII = Dorrero.InsightII.Interfaces;
 using System.Collections.Generic;
 using System.Linq;
 using System;
-using Dorrero.InsightII.CommunicationManager.Bluetooth;
 
 namespace Dorrero.InsightII.ConfigurationManager
 {
@@ -395,9 +394,7 @@ namespace Dorrero.InsightII.ConfigurationManager
             {
                 LogWriter.Write(LogWriter.Level.Trace, "IN: BSTIQ2ConfigurationClient - RawConfigurations");
 
-                // The cast yields null when the active client is not Bluetooth, and that would
-                // then fail at ExecuteCommand.
-                BluetoothCommunicationClient cmClient = CommunicationManagerSingleton.Instance.CommunicationClient as BluetoothCommunicationClient;
+                CommunicationClient cmClient = CommunicationManagerSingleton.Instance.CommunicationClient;
 
 
                 foreach (BSTFile bstFile in this.BSTFileInfo.BSTFiles)
@@ -527,7 +524,7 @@ namespace Dorrero.InsightII.ConfigurationManager
             {
                 LogWriter.Write(LogWriter.Level.Trace, "IN: BSTIQ2ConfigurationClient - Remove()");
 
-                BluetoothCommunicationClient client = CommunicationManagerSingleton.Instance.CommunicationClient as BluetoothCommunicationClient;
+                CommunicationClient client = CommunicationManagerSingleton.Instance.CommunicationClient;
 
                 // Removes every file in this BST entry, not only the selected one. Each file is
                 // selected through index offset 4 and then deleted through offset 6.
