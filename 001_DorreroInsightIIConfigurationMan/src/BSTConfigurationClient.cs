@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Dorrero.InsightII.CommunicationManager;
-using Dorrero.InsightII.CommunicationManager.Bluetooth;
 using Dorrero.InsightII.CommunicationManager.Commands;
 using Dorrero.InsightII.Utilities;
 using System.Collections.ObjectModel;
@@ -125,8 +124,8 @@ namespace Dorrero.InsightII.ConfigurationManager
                     {
 
                         // Get the communication client from CommunicationManagerSingleton
-                        BluetoothCommunicationClient commClient =
-                            CommunicationManagerSingleton.Instance.CommunicationClient as BluetoothCommunicationClient;
+                        CommunicationClient commClient =
+                            CommunicationManagerSingleton.Instance.CommunicationClient;
 
                         #region Read All BST Configuration Files
 
@@ -139,10 +138,10 @@ namespace Dorrero.InsightII.ConfigurationManager
                                 // The unique file ID selects the file within the BST. It is
                                 // written as 2 bytes at index 4 of the BST object, and the reads
                                 // that follow act on whichever file is selected.
-                                byte[] _fileIdBytes = CustomBitConverter.GetBytes(bstFile._uniqueFileID);
+                                byte[] fileIdBytes = CustomBitConverter.GetBytes(bstFile._uniqueFileID);
                                 // Set which file's info to Read this gives the files indentifier within the BST
                                 WriteIndex setBSTFileInfoCmd = new WriteIndex(
-                                    BSTConstants.BST_ID, 4, 2, _fileIdBytes);
+                                    BSTConstants.BST_ID, BSTConstants.INDEX_SELECT_SPECIFIC_FILE, 2, fileIdBytes);
                                 setBSTFileInfoCmd.OnCmdCompleteEventHandler +=
                                     new OnCmdComplete(Command_OnCmdCompleteEventHandler);
                                 commClient.ExecuteCommand(setBSTFileInfoCmd);
@@ -271,14 +270,14 @@ namespace Dorrero.InsightII.ConfigurationManager
                         try
                         {
                             // Get the communication client from CommunicationManager
-                            BluetoothCommunicationClient commClient =
-                                CommunicationManagerSingleton.Instance.CommunicationClient as BluetoothCommunicationClient;
+                            CommunicationClient commClient =
+                                CommunicationManagerSingleton.Instance.CommunicationClient;
 
-                            byte[] _fileIdBytes = CustomBitConverter.GetBytes(tmpBSTFile._uniqueFileID);
+                            byte[] fileIdBytes = CustomBitConverter.GetBytes(tmpBSTFile._uniqueFileID);
 
                             // Set which file's info to Read this gives the files indentifier within the BST
                             WriteIndex setBSTFileInfoCmd = new WriteIndex(
-                                BSTConstants.BST_ID, 4, 2, _fileIdBytes);
+                                BSTConstants.BST_ID, BSTConstants.INDEX_SELECT_SPECIFIC_FILE, 2, fileIdBytes);
                             setBSTFileInfoCmd.OnCmdCompleteEventHandler +=
                                 new OnCmdComplete(Command_OnCmdCompleteEventHandler);
                             commClient.ExecuteCommand(setBSTFileInfoCmd);
@@ -325,21 +324,21 @@ namespace Dorrero.InsightII.ConfigurationManager
                                 // expressed in seconds since DateTime.MinValue. For example,
                                 // deviceTick 4003 gives 1000 seconds subtracted from the PC's
                                 // current seconds.
-                                double timedaysnow = (double)TimeSpan.FromTicks(tickNow).TotalSeconds - (deviceTick / 4);
+                                double deviceZeroSeconds = (double)TimeSpan.FromTicks(tickNow).TotalSeconds - (deviceTick / 4);
                                 // The file-write timestamp is scaled by the same divide-by-4 as
                                 // deviceTick, so both are on the same clock. The integer division
                                 // drops up to three units. For example, a write timestamp of 8002
-                                // adds 2000 seconds to timedaysnow.
-                                double timedaysact = timedaysnow + (bstHeader.uiBTSTFileWriteTimestamp / 4);
+                                // adds 2000 seconds to deviceZeroSeconds.
+                                double fileWriteSeconds = deviceZeroSeconds + (bstHeader.uiBTSTFileWriteTimestamp / 4);
 
                                 // calculate the time difference between file saving and bootloaderboard connection time in seconds
                                 btSecDiff = bstHeader.uiBTSTFileWriteTimestamp - bstHeader.uiBTSTConnectionTimestamp + bstHeader.uiMainBoardConnectionTimestamp;
-                                // The seconds value is multiplied by 1e7 because one DateTime tick
-                                // is 100 ns. For example, 63,800,000,000 seconds becomes
-                                // 638,000,000,000,000,000 ticks.
+                                // The seconds value is multiplied by TimeSpan.TicksPerSecond (1e7)
+                                // because one DateTime tick is 100 ns. For example, 63,800,000,000
+                                // seconds becomes 638,000,000,000,000,000 ticks.
                                 dataLogProvider = CreateDataLoggerDataProvider
                                     (CustomBitConverter.GetBytes(dataLoggerFileID),
-                                     CustomBitConverter.GetBytes(assetID), btSecDiff, new DateTime((long)(timedaysact * (1e7))),
+                                     CustomBitConverter.GetBytes(assetID), btSecDiff, new DateTime((long)(fileWriteSeconds * TimeSpan.TicksPerSecond)),
                                      readFileInfo.FileData);
                             }
                             else
@@ -941,27 +940,27 @@ namespace Dorrero.InsightII.ConfigurationManager
                 LogWriter.Write(LogWriter.Level.Debug, "IN: BSTConfigurationClient - Remove()");
 
                 // Get the communication client from CommunicationManager
-                BluetoothCommunicationClient commClient =
-                    CommunicationManagerSingleton.Instance.CommunicationClient as BluetoothCommunicationClient;
+                CommunicationClient commClient =
+                    CommunicationManagerSingleton.Instance.CommunicationClient;
 
                 // Every file in the BST info is cleared, whatever its type.
                 foreach (BSTFile tmpBSTFile in BSTFileInfo.BSTFiles)
                 {
-                    byte[] _fileIdBytes = CustomBitConverter.GetBytes(tmpBSTFile._uniqueFileID);
+                    byte[] fileIdBytes = CustomBitConverter.GetBytes(tmpBSTFile._uniqueFileID);
 
                     // Set which file's info to Read this gives the files indentifier within the BST
-                    WriteIndex templateIDReset = new WriteIndex(
-                        BSTConstants.BST_ID, 4, 2, _fileIdBytes);
-                    templateIDReset.OnCmdCompleteEventHandler +=
+                    WriteIndex selectFileCmd = new WriteIndex(
+                        BSTConstants.BST_ID, BSTConstants.INDEX_SELECT_SPECIFIC_FILE, 2, fileIdBytes);
+                    selectFileCmd.OnCmdCompleteEventHandler +=
                         Command_OnCmdCompleteEventHandler;
-                    commClient.ExecuteCommand(templateIDReset);
+                    commClient.ExecuteCommand(selectFileCmd);
 
                     // Reset the file info of this file within the BST
-                    WriteIndex bstFileInfoReset = new WriteIndex(
-                        BSTConstants.BST_ID, 6, 2, _fileIdBytes);
-                    bstFileInfoReset.OnCmdCompleteEventHandler +=
+                    WriteIndex eraseFileCmd = new WriteIndex(
+                        BSTConstants.BST_ID, BSTConstants.INDEX_ERASE_SPECIFIC_FILE, 2, fileIdBytes);
+                    eraseFileCmd.OnCmdCompleteEventHandler +=
                         Command_OnCmdCompleteEventHandler;
-                    commClient.ExecuteCommand(bstFileInfoReset);
+                    commClient.ExecuteCommand(eraseFileCmd);
                 }
             }
             catch (BSTFileRemoveException)

@@ -5,7 +5,6 @@ using System.Text;
 using Dorrero.InsightII.Utilities;
 using System.IO;
 using Dorrero.InsightII.CommunicationManager;
-using Dorrero.InsightII.CommunicationManager.Bluetooth;
 using Dorrero.InsightII.CommunicationManager.Commands;
 using System.Collections.ObjectModel;
 using Dorrero.Resources;
@@ -57,7 +56,7 @@ namespace Dorrero.InsightII.ConfigurationManager
             _dictFilesAtOneMissionTime.Clear();
             _bstMetaDataMap.Clear();
             _bstMetaDataConfigList.Clear();
-            BluetoothCommunicationClient bluetoothCommunicationClient = CommunicationManagerSingleton.Instance.CommunicationClient as BluetoothCommunicationClient;
+            CommunicationClient bluetoothCommunicationClient = CommunicationManagerSingleton.Instance.CommunicationClient;
             // Read the running tick counter. This will be subsequently used to calculate the mission start time stamp of each BST File Package
             ReadIndex tickCounterIndex = new ReadIndex(BSTConstants.DEVICETICK_OBJECTID, (byte)5, 0);
             tickCounterIndex.OnCmdCompleteEventHandler += new Interfaces.OnCmdComplete(command_OnCmdCompleteEventHandler);
@@ -71,7 +70,7 @@ namespace Dorrero.InsightII.ConfigurationManager
             #region Read The Details Of All The Individual Mini-BST Logging Packages From The Datalogger
 
             // Read the number of headers
-            ReadIndex readBSTHeaderCountIndex = new ReadIndex(BSTConstants.BST_ID, (byte)1, (byte)2);
+            ReadIndex readBSTHeaderCountIndex = new ReadIndex(BSTConstants.BST_ID, BSTConstants.INDEX_NUMBER_OF_FILES, (byte)2);
             readBSTHeaderCountIndex.OnCmdCompleteEventHandler += new Interfaces.OnCmdComplete(command_OnCmdCompleteEventHandler);
             bluetoothCommunicationClient.ExecuteCommand(readBSTHeaderCountIndex);
             Int16 BSTHeaderCount = CustomBitConverter.ToInt16(readBSTHeaderCountIndex.IndexData, 0);
@@ -81,7 +80,7 @@ namespace Dorrero.InsightII.ConfigurationManager
             }
 
             // Read the details of the config or data logging packages
-            ReadIndex readBSTPackageInfoIndex = new ReadIndex(BSTConstants.BST_ID, (byte)2, (byte)2);
+            ReadIndex readBSTPackageInfoIndex = new ReadIndex(BSTConstants.BST_ID, BSTConstants.INDEX_SELECT_FIRST_FILE, (byte)2);
             readBSTPackageInfoIndex.OnCmdCompleteEventHandler += new Interfaces.OnCmdComplete(command_OnCmdCompleteEventHandler);
             bluetoothCommunicationClient.ExecuteCommand(readBSTPackageInfoIndex);
             for (int indexCounter = 0; indexCounter < BSTHeaderCount; indexCounter++)
@@ -143,7 +142,7 @@ namespace Dorrero.InsightII.ConfigurationManager
                             if (!_dictFilesAtOneMissionTime.ContainsKey(objBSTFileHeader.uiBTSTMissionStartTimestamp))
                             {
                                 double missionStartTimestamp = currentTimeStampInSeconds + (objBSTFileHeader.uiBTSTMissionStartTimestamp / 4u);
-                                DateTime bstActuatorTime = new DateTime((long)(missionStartTimestamp * 10000000));
+                                DateTime bstActuatorTime = new DateTime((long)(missionStartTimestamp * TimeSpan.TicksPerSecond));
                                 BSTFileInfo bstFileInfo = new BSTFileInfo(objBSTFileHeader.ActuatorSerialNum, (BSTPacketType)objBSTFileHeader.bytePacketType, bstActuatorTime.Ticks, configHeader, this[deviceType]);
                                 _dictFilesAtOneMissionTime.Add(objBSTFileHeader.uiBTSTMissionStartTimestamp, bstFileInfo);
                                 this[deviceType].AddBSTFileInfo(bstFileInfo);
@@ -156,7 +155,7 @@ namespace Dorrero.InsightII.ConfigurationManager
 
                 if (indexCounter < (BSTHeaderCount - 1))
                 {
-                    readBSTPackageInfoIndex = new ReadIndex(BSTConstants.BST_ID, (byte)3, (byte)2);
+                    readBSTPackageInfoIndex = new ReadIndex(BSTConstants.BST_ID, BSTConstants.INDEX_SELECT_NEXT_FILE, (byte)2);
                     readBSTPackageInfoIndex.OnCmdCompleteEventHandler += new Interfaces.OnCmdComplete(command_OnCmdCompleteEventHandler);
                     bluetoothCommunicationClient.ExecuteCommand(readBSTPackageInfoIndex);
                 }
@@ -311,7 +310,7 @@ namespace Dorrero.InsightII.ConfigurationManager
         private void ReadMissionFile()
         {
             LogWriter.Write(LogWriter.Level.APPLICATION, "IN: BSTConfigurationHandler - ReadMissionFile");
-            BluetoothCommunicationClient bluetoothCommunicationClient = CommunicationManagerSingleton.Instance.CommunicationClient as BluetoothCommunicationClient;
+            CommunicationClient bluetoothCommunicationClient = CommunicationManagerSingleton.Instance.CommunicationClient;
             ReadFile readMissionFile = new ReadFile(BSTConstants.BST_MISSION_ID, GlobalConstants.REQUESTER_ID, 0);
             readMissionFile.OnCmdCompleteEventHandler += new Interfaces.OnCmdComplete(readMissionCommand_OnCmdCompleteEventHandler);
             bluetoothCommunicationClient.ExecuteCommand(readMissionFile);
@@ -665,21 +664,21 @@ namespace Dorrero.InsightII.ConfigurationManager
             int testTime = -1;
             int mainBoardTime = -1;
 
-            BluetoothCommunicationClient bluetoothCommunicationClient = CommunicationManagerSingleton.Instance.CommunicationClient as BluetoothCommunicationClient;
+            CommunicationClient bluetoothCommunicationClient = CommunicationManagerSingleton.Instance.CommunicationClient;
 
             // Read BST Serial Num
-            ReadIndex readBSTSerialNumIndex = new ReadIndex(BSTConstants.DEVICETICK_OBJECTID, (byte)2, (byte)12);
-            readBSTSerialNumIndex.OnCmdCompleteEventHandler += new Interfaces.OnCmdComplete(command_OnCmdCompleteEventHandler);
-            bluetoothCommunicationClient.ExecuteCommand(readBSTSerialNumIndex);
-            BSTSerialNum = Encoding.ASCII.GetString(readBSTSerialNumIndex.IndexData, 0, 12);
+            ReadIndex readIndexCommand = new ReadIndex(BSTConstants.DEVICETICK_OBJECTID, (byte)2, (byte)12);
+            readIndexCommand.OnCmdCompleteEventHandler += new Interfaces.OnCmdComplete(command_OnCmdCompleteEventHandler);
+            bluetoothCommunicationClient.ExecuteCommand(readIndexCommand);
+            BSTSerialNum = Encoding.ASCII.GetString(readIndexCommand.IndexData, 0, 12);
 
             // Read online device tick
             try
             {
-                readBSTSerialNumIndex = new ReadIndex(BSTConstants.DEVICETICK_OBJECTID, (byte)30, (byte)2);
-                readBSTSerialNumIndex.OnCmdCompleteEventHandler += new Interfaces.OnCmdComplete(command_OnCmdCompleteEventHandler);
-                bluetoothCommunicationClient.ExecuteCommand(readBSTSerialNumIndex);
-                deviceTick = CustomBitConverter.ToInt16(readBSTSerialNumIndex.IndexData, 0);
+                readIndexCommand = new ReadIndex(BSTConstants.DEVICETICK_OBJECTID, (byte)30, (byte)2);
+                readIndexCommand.OnCmdCompleteEventHandler += new Interfaces.OnCmdComplete(command_OnCmdCompleteEventHandler);
+                bluetoothCommunicationClient.ExecuteCommand(readIndexCommand);
+                deviceTick = CustomBitConverter.ToInt16(readIndexCommand.IndexData, 0);
             }
             catch (Interfaces.CommandFailedException ex)
             {
@@ -693,10 +692,10 @@ namespace Dorrero.InsightII.ConfigurationManager
             // Read BST id
             try
             {
-                readBSTSerialNumIndex = new ReadIndex(BSTConstants.BST_ID, (byte)1, (byte)2);
-                readBSTSerialNumIndex.OnCmdCompleteEventHandler += new Interfaces.OnCmdComplete(command_OnCmdCompleteEventHandler);
-                bluetoothCommunicationClient.ExecuteCommand(readBSTSerialNumIndex);
-                bstID = CustomBitConverter.ToInt16(readBSTSerialNumIndex.IndexData, 0);
+                readIndexCommand = new ReadIndex(BSTConstants.BST_ID, BSTConstants.INDEX_NUMBER_OF_FILES, (byte)2);
+                readIndexCommand.OnCmdCompleteEventHandler += new Interfaces.OnCmdComplete(command_OnCmdCompleteEventHandler);
+                bluetoothCommunicationClient.ExecuteCommand(readIndexCommand);
+                bstID = CustomBitConverter.ToInt16(readIndexCommand.IndexData, 0);
             }
             catch (Interfaces.CommandFailedException ex)
             {
@@ -710,10 +709,10 @@ namespace Dorrero.InsightII.ConfigurationManager
             // Read current BST test time
             try
             {
-                readBSTSerialNumIndex = new ReadIndex(BSTConstants.BST_ID, (byte)5, (byte)4);
-                readBSTSerialNumIndex.OnCmdCompleteEventHandler += new Interfaces.OnCmdComplete(command_OnCmdCompleteEventHandler);
-                bluetoothCommunicationClient.ExecuteCommand(readBSTSerialNumIndex);
-                testTime = CustomBitConverter.ToInt32(readBSTSerialNumIndex.IndexData, 0);
+                readIndexCommand = new ReadIndex(BSTConstants.BST_ID, (byte)5, (byte)4);
+                readIndexCommand.OnCmdCompleteEventHandler += new Interfaces.OnCmdComplete(command_OnCmdCompleteEventHandler);
+                bluetoothCommunicationClient.ExecuteCommand(readIndexCommand);
+                testTime = CustomBitConverter.ToInt32(readIndexCommand.IndexData, 0);
             }
             catch (Interfaces.CommandFailedException ex)
             {
@@ -727,10 +726,10 @@ namespace Dorrero.InsightII.ConfigurationManager
             // Read BST mainboard connection time
             try
             {
-                readBSTSerialNumIndex = new ReadIndex(BSTConstants.BST_ID, (byte)0, (byte)4);
-                readBSTSerialNumIndex.OnCmdCompleteEventHandler += new Interfaces.OnCmdComplete(command_OnCmdCompleteEventHandler);
-                bluetoothCommunicationClient.ExecuteCommand(readBSTSerialNumIndex);
-                mainBoardTime = CustomBitConverter.ToInt32(readBSTSerialNumIndex.IndexData, 0);
+                readIndexCommand = new ReadIndex(BSTConstants.BST_ID, (byte)0, (byte)4);
+                readIndexCommand.OnCmdCompleteEventHandler += new Interfaces.OnCmdComplete(command_OnCmdCompleteEventHandler);
+                bluetoothCommunicationClient.ExecuteCommand(readIndexCommand);
+                mainBoardTime = CustomBitConverter.ToInt32(readIndexCommand.IndexData, 0);
             }
             catch (Interfaces.CommandFailedException ex)
             {
@@ -753,21 +752,21 @@ namespace Dorrero.InsightII.ConfigurationManager
             Dictionary<ushort, Dictionary<ushort, List<UInt16>>> readOnly_Dynamic_File_Object_Index,
             String strFilePath, String serialNumber, String strPassword, bool isRemoved)
         {
-            MissionOperation operationMad = DefinedMissions.Instance.GetMissionOperation(usOperationID);
-            List<MissionCommand> missionCommands = operationMad.Commands;
+            MissionOperation missionOperation = DefinedMissions.Instance.GetMissionOperation(usOperationID);
+            List<MissionCommand> missionCommands = missionOperation.Commands;
 
             if (arrActuatorTypes != null)
             {
                 if (_definedMissionIDSerialNumberCombinations.Contains((usOperationID.ToString() + serialNumber + CustomBitConverter.ToString(arrActuatorTypes))))
                 {
-                    throw new BSTOperationAlreadyDefinedException(string.Format(CommonAppResources.MISSION_ALREADY_DEFINED, operationMad.OperationName + serialNumber));
+                    throw new BSTOperationAlreadyDefinedException(string.Format(CommonAppResources.MISSION_ALREADY_DEFINED, missionOperation.OperationName + serialNumber));
                 }
             }
             else
             {
                 if (_definedMissionIDSerialNumberCombinations.Contains((usOperationID.ToString() + serialNumber)))
                 {
-                    throw new BSTOperationAlreadyDefinedException(string.Format(CommonAppResources.MISSION_ALREADY_DEFINED, operationMad.OperationName + serialNumber));
+                    throw new BSTOperationAlreadyDefinedException(string.Format(CommonAppResources.MISSION_ALREADY_DEFINED, missionOperation.OperationName + serialNumber));
                 }
             }
             BSTConfigurationHandlerSingleton.BSTPacketType configFileType, firmwareFileType;
@@ -786,13 +785,13 @@ namespace Dorrero.InsightII.ConfigurationManager
                 {
                     if (!String.IsNullOrEmpty(strFilePath))
                     {
-                        if (operationMad.FileType == BSTFileType.CONFIG)
+                        if (missionOperation.FileType == BSTFileType.CONFIG)
                         {
                             configFileType = BSTConfigurationHandlerSingleton.BSTPacketType.CONFIG;
                             ((MissionCommands.WriteFileToObjectID)command).FileID = UploadMissionRelatedConfigFileToBST(strFilePath, arrActuatorTypes, readOnly_Dynamic_File_Object_Index, configFileType);
                             ((MissionCommands.WriteFileToObjectID)command).FileCRC = CalculateConfigFileCRC(strFilePath);
                         }
-                        else if (operationMad.FileType == BSTFileType.LANGUAGE)
+                        else if (missionOperation.FileType == BSTFileType.LANGUAGE)
                         {
                             firmwareFileType = BSTConfigurationHandlerSingleton.BSTPacketType.FIRMWARE_LANGUAGE;
                             ((MissionCommands.WriteFileToObjectID)command).FileID = UploadMissionRelatedLanguageFileToBST(strFilePath, arrActuatorTypes, firmwareFileType);
@@ -810,11 +809,11 @@ namespace Dorrero.InsightII.ConfigurationManager
 
             if (isRemoved)
             {
-                _lstDefinedMissionOperations.Insert(indexOfMission, operationMad);//Adding the deleted mission to the right location
+                _lstDefinedMissionOperations.Insert(indexOfMission, missionOperation);//Adding the deleted mission to the right location
             }
             else
             {
-                _lstDefinedMissionOperations.Add(operationMad);
+                _lstDefinedMissionOperations.Add(missionOperation);
             }
             WriteMissionFile();
         }
@@ -863,7 +862,7 @@ namespace Dorrero.InsightII.ConfigurationManager
                 usIdentifier = (ushort)tempNumber.Next(1, 100);
             }
 
-            BluetoothCommunicationClient bluetoothCommunicationClient = CommunicationManagerSingleton.Instance.CommunicationClient as BluetoothCommunicationClient;
+            CommunicationClient bluetoothCommunicationClient = CommunicationManagerSingleton.Instance.CommunicationClient;
 
             //Step 1 : Create the header information for file.
             BSTFileHeader bstFileHeader = new BSTFileHeader();
@@ -910,7 +909,7 @@ namespace Dorrero.InsightII.ConfigurationManager
             configWriter.Close();
             configData.Close();
 
-            BluetoothCommunicationClient bluetoothCommunicationClient = CommunicationManagerSingleton.Instance.CommunicationClient as BluetoothCommunicationClient;
+            CommunicationClient bluetoothCommunicationClient = CommunicationManagerSingleton.Instance.CommunicationClient;
 
             //Step 1 : Create the header information for file.
             BSTFileHeader bstFileHeader = new BSTFileHeader();
@@ -936,7 +935,7 @@ namespace Dorrero.InsightII.ConfigurationManager
         private void WriteMissionFile()
         {
             LogWriter.Write(LogWriter.Level.APPLICATION, "IN: BSTConfiguraionHandler - WriteMissionFile");
-            BluetoothCommunicationClient bluetoothCommunicationClient = CommunicationManagerSingleton.Instance.CommunicationClient as BluetoothCommunicationClient;
+            CommunicationClient bluetoothCommunicationClient = CommunicationManagerSingleton.Instance.CommunicationClient;
 
             MemoryStream memoryStream = new MemoryStream();
             BinaryWriter writer = new BinaryWriter(memoryStream);
@@ -947,7 +946,7 @@ namespace Dorrero.InsightII.ConfigurationManager
             byte[] writeData = memoryStream.ToArray();
             if (writeData.Length == 0)
             {//For BST to create the mission file 
-                WriteIndex writeClearIndex = new WriteIndex(BSTConstants.BST_ID, (byte)6, (byte)2, new byte[] { 0xFF, 0xFE });
+                WriteIndex writeClearIndex = new WriteIndex(BSTConstants.BST_ID, BSTConstants.INDEX_ERASE_SPECIFIC_FILE, (byte)2, new byte[] { 0xFF, 0xFE });
                 writeClearIndex.OnCmdCompleteEventHandler += new Interfaces.OnCmdComplete(command_OnCmdCompleteEventHandler);
                 bluetoothCommunicationClient.ExecuteCommand(writeClearIndex);
             }
@@ -974,7 +973,7 @@ namespace Dorrero.InsightII.ConfigurationManager
             LogWriter.Write(LogWriter.Level.APPLICATION, "IN: BSTConfiguraionHandler - WriteMissionFile (...)");
             if (File.Exists(binaryCustomMissionFilePath))
             {
-                BluetoothCommunicationClient bluetoothCommunicationClient = CommunicationManagerSingleton.Instance.CommunicationClient as BluetoothCommunicationClient;
+                CommunicationClient bluetoothCommunicationClient = CommunicationManagerSingleton.Instance.CommunicationClient;
 
                 byte[] fileToBST = File.ReadAllBytes(binaryCustomMissionFilePath);
                 if (fileToBST.Length > 0)
@@ -1026,9 +1025,9 @@ namespace Dorrero.InsightII.ConfigurationManager
         {
             LogWriter.Write(LogWriter.Level.APPLICATION, "IN: BSTConfiguraionHandler - RemoveOperation (...)");
             indexOfMission = 0;
-            foreach (MissionOperation operationMad in _lstDefinedMissionOperations)
+            foreach (MissionOperation definedOperation in _lstDefinedMissionOperations)
             {
-                if (operationMad.Equals(missionOperation))
+                if (definedOperation.Equals(missionOperation))
                 {
                     break;
                 }
@@ -1087,7 +1086,7 @@ namespace Dorrero.InsightII.ConfigurationManager
             }
 
             byte[] bytesConfigData = File.ReadAllBytes(strFilePath);
-            BluetoothCommunicationClient bluetoothCommunicationClient = CommunicationManagerSingleton.Instance.CommunicationClient as BluetoothCommunicationClient;
+            CommunicationClient bluetoothCommunicationClient = CommunicationManagerSingleton.Instance.CommunicationClient;
 
             //Step 1 : Create the header information for file.
             BSTFileHeader bstFileHeader = new BSTFileHeader();
@@ -1129,7 +1128,7 @@ namespace Dorrero.InsightII.ConfigurationManager
             }
 
             byte[] bytesConfigData = File.ReadAllBytes(strFilePath);
-            BluetoothCommunicationClient bluetoothCommunicationClient = CommunicationManagerSingleton.Instance.CommunicationClient as BluetoothCommunicationClient;
+            CommunicationClient bluetoothCommunicationClient = CommunicationManagerSingleton.Instance.CommunicationClient;
 
             //Step 1 : Create the header information for file.
             BSTFileHeader bstFileHeader = new BSTFileHeader();
@@ -1165,7 +1164,7 @@ namespace Dorrero.InsightII.ConfigurationManager
             LogWriter.Write(LogWriter.Level.APPLICATION, "IN: BSTConfiguraionHandler - UploadCustomMissionRelatedFirmwareFileToBST (...)");
 
             byte[] bytesConfigData = File.ReadAllBytes(strFilePath);
-            BluetoothCommunicationClient bluetoothCommunicationClient = CommunicationManagerSingleton.Instance.CommunicationClient as BluetoothCommunicationClient;
+            CommunicationClient bluetoothCommunicationClient = CommunicationManagerSingleton.Instance.CommunicationClient;
 
             //Step 1 : Create the header information for file.
             BSTFileHeader bstFileHeader = new BSTFileHeader();
@@ -1189,8 +1188,8 @@ namespace Dorrero.InsightII.ConfigurationManager
 
         private void DeleteMissionRelatedFileFromBST(ushort fileID)
         {
-            BluetoothCommunicationClient bluetoothCommunicationClient = CommunicationManagerSingleton.Instance.CommunicationClient as BluetoothCommunicationClient;
-            WriteIndex writeFileIDIndex = new WriteIndex(BSTConstants.BST_ID, (byte)6, (byte)2, CustomBitConverter.GetBytes(fileID));
+            CommunicationClient bluetoothCommunicationClient = CommunicationManagerSingleton.Instance.CommunicationClient;
+            WriteIndex writeFileIDIndex = new WriteIndex(BSTConstants.BST_ID, BSTConstants.INDEX_ERASE_SPECIFIC_FILE, (byte)2, CustomBitConverter.GetBytes(fileID));
             writeFileIDIndex.OnCmdCompleteEventHandler += new Interfaces.OnCmdComplete(command_OnCmdCompleteEventHandler);
             bluetoothCommunicationClient.ExecuteCommand(writeFileIDIndex);
         }
@@ -1230,7 +1229,7 @@ namespace Dorrero.InsightII.ConfigurationManager
 
         public uint GetBstTimeStamp()
         {
-            BluetoothCommunicationClient bluetoothCommunicationClient = CommunicationManagerSingleton.Instance.CommunicationClient as BluetoothCommunicationClient;
+            CommunicationClient bluetoothCommunicationClient = CommunicationManagerSingleton.Instance.CommunicationClient;
 
             // Read the running tick counter. This will be subsequently used to calculate the mission start time stamp of each BST File Package
             ReadIndex tickCounterIndex = new ReadIndex(BSTConstants.DEVICETICK_OBJECTID, (byte)5, 0);

@@ -21,7 +21,6 @@ using INSIGHTII = Dorrero.InsightII.Interfaces;
 using System.Collections.Generic;
 using System.Linq;
 using System;
-using Dorrero.InsightII.CommunicationManager.Bluetooth;
 
 namespace Dorrero.InsightII.ConfigurationManager
 {
@@ -104,8 +103,8 @@ namespace Dorrero.InsightII.ConfigurationManager
             {
                 LogWriter.Write(LogWriter.Level.Trace, "IN: BSTConfigurationClient - Command_OnCmdCompleteEventHandler(...)");
                 //Unsubscribe the event handler.
-                CommandBase basesender = (CommandBase)sender;
-                basesender.OnCmdCompleteEventHandler -= Command_OnCmdCompleteEventHandler;
+                CommandBase command = (CommandBase)sender;
+                command.OnCmdCompleteEventHandler -= Command_OnCmdCompleteEventHandler;
 
                 string msg = String.Format("Command completion call. Result : {0}, ErrorCode : {1}.", e.Result, e.ErrorCode);
                 LogWriter.Write(LogWriter.Level.Trace, msg);
@@ -395,9 +394,7 @@ namespace Dorrero.InsightII.ConfigurationManager
             {
                 LogWriter.Write(LogWriter.Level.Trace, "IN: BSTIQ2ConfigurationClient - RawConfigurations");
 
-                // The cast yields null when the active client is not Bluetooth, and that would
-                // then fail at ExecuteCommand.
-                BluetoothCommunicationClient cmClient = CommunicationManagerSingleton.Instance.CommunicationClient as BluetoothCommunicationClient;
+                CommunicationClient cmClient = CommunicationManagerSingleton.Instance.CommunicationClient;
 
 
                 foreach (BSTFile bstFile in this.BSTFileInfo.BSTFiles)
@@ -407,7 +404,7 @@ namespace Dorrero.InsightII.ConfigurationManager
                         if (bstFile._bstFileType == BSTFileType.IQ2_CONFIG || bstFile._bstFileType == BSTFileType.IQ2_DATALOG)
                         {
                             byte[] fileId = CustomBitConverter.GetBytes(bstFile._uniqueFileID);
-                            WriteIndex writeIndex = new WriteIndex(BSTConstants.BST_ID, 4, 2, fileId);
+                            WriteIndex writeIndex = new WriteIndex(BSTConstants.BST_ID, BSTConstants.INDEX_SELECT_SPECIFIC_FILE, 2, fileId);
                             // The handler unsubscribes itself and throws on a non-success result,
                             // which surfaces as CommandFailedException here.
                             writeIndex.OnCmdCompleteEventHandler += Command_OnCmdCompleteEventHandler;
@@ -527,19 +524,19 @@ namespace Dorrero.InsightII.ConfigurationManager
             {
                 LogWriter.Write(LogWriter.Level.Trace, "IN: BSTIQ2ConfigurationClient - Remove()");
 
-                BluetoothCommunicationClient client = CommunicationManagerSingleton.Instance.CommunicationClient as BluetoothCommunicationClient;
+                CommunicationClient client = CommunicationManagerSingleton.Instance.CommunicationClient;
 
                 // Removes every file in this BST entry, not only the selected one. Each file is
                 // selected through index offset 4 and then deleted through offset 6.
                 foreach (BSTFile bstFile in this.BSTFileInfo.BSTFiles)
                 {
                     byte[] fileId = CustomBitConverter.GetBytes(bstFile._uniqueFileID);
-                    WriteIndex writeIndex = new WriteIndex(BSTConstants.BST_ID, 4, 2, fileId);
+                    WriteIndex writeIndex = new WriteIndex(BSTConstants.BST_ID, BSTConstants.INDEX_SELECT_SPECIFIC_FILE, 2, fileId);
 
                     writeIndex.OnCmdCompleteEventHandler += Command_OnCmdCompleteEventHandler;
                     client.ExecuteCommand(writeIndex);
 
-                    writeIndex = new WriteIndex(BSTConstants.BST_ID, 6, 2, fileId);
+                    writeIndex = new WriteIndex(BSTConstants.BST_ID, BSTConstants.INDEX_ERASE_SPECIFIC_FILE, 2, fileId);
 
                     writeIndex.OnCmdCompleteEventHandler += Command_OnCmdCompleteEventHandler;
                     client.ExecuteCommand(writeIndex);
