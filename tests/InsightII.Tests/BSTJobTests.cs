@@ -21,7 +21,7 @@ namespace InsightII.Tests
 {
     /// <summary>
     /// The BST jobs of the main window against the simulated BST, through the classes MainForm's
-    /// handlers and wait forms join (015 UIControllerSingleton / DeviceManagement, 001 BST handler);
+    /// handlers and wait forms join (UIControllerSingleton / DeviceManagement, the BST handler);
     /// the BST's firmware upload through MainForm's own menus.
     /// </summary>
     [Collection("Devices")]

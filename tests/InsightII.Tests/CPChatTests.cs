@@ -8,7 +8,7 @@ using Xunit;
 namespace InsightII.Tests
 {
     /// <summary>
-    /// The CP chat console (002) against the simulated actuator.
+    /// The CP chat console against the simulated actuator.
     /// </summary>
     [Collection("Devices")]
     public class CPChatTests

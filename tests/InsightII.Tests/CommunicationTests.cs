@@ -8,7 +8,7 @@ using Xunit;
 namespace InsightII.Tests
 {
     /// <summary>
-    /// The communication layer (021) against the simulated radio and devices.
+    /// The communication layer (CommunicationManager) against the simulated radio and devices.
     /// </summary>
     [Collection("Devices")]
     public class CommunicationTests

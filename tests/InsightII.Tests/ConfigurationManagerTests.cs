@@ -10,7 +10,7 @@ using Xunit;
 namespace InsightII.Tests
 {
     /// <summary>
-    /// The configuration manager (001): offline ACF and online actuator clients.
+    /// The configuration manager: offline ACF and online actuator clients.
     /// </summary>
     [Collection("Devices")]
     public class ConfigurationManagerTests

@@ -18,8 +18,9 @@ using Xunit;
 namespace InsightII.Tests
 {
     /// <summary>
-    /// Data-log viewers of the connected actuator as MainForm opens them from its tree (015, 014,
-    /// 004, 009, 011, 013) and the event log commands of its menu (ExportCSV).
+    /// Data-log viewers of the connected actuator as MainForm opens them from its tree (UIController,
+    /// UIBuilder, EventLogControls and the three log viewer controls) and the event log commands of its
+    /// menu (ExportCSV).
     /// </summary>
     [Collection("Devices")]
     public class DataLogViewerTests : IDisposable

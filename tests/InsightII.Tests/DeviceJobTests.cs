@@ -21,7 +21,7 @@ namespace InsightII.Tests
 {
     /// <summary>
     /// Work with a connected device as MainForm does it: device management and online configuration
-    /// (015), live values (008), firmware (010).
+    /// (UIController), live values (SubscriptionManager), firmware (FirmwareManager).
     /// </summary>
     [Collection("Devices")]
     public class DeviceJobTests : IDisposable

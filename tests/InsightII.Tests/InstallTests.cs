@@ -15,8 +15,8 @@ using Xunit;
 namespace InsightII.Tests
 {
     /// <summary>
-    /// Installing the ADF store: Tools > Install Actuator Devices (006's InstallADF_Form) and the
-    /// installer step (005's UserDigestAccess), each given a store zip made with the program's password.
+    /// Installing the ADF store: Tools > Install Actuator Devices (InstallADF_Form) and the
+    /// installer step (CustomActions.UserDigestAccess), each given a store zip made with the program's password.
     /// </summary>
     [Collection("Devices")]
     public class InstallTests : IDisposable

@@ -24,7 +24,7 @@ namespace InsightII.Tests
 {
     /// <summary>
     /// Offline configuration files through the UI controller as MainForm opens them: the data
-    /// client's model (003) and the parameter view built for it (014).
+    /// client's model (DataClient) and the parameter view built for it (UIBuilder).
     /// </summary>
     [Collection("Devices")]
     public class OfflineConfigurationTests : IDisposable

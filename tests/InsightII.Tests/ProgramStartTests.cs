@@ -18,7 +18,7 @@ using Xunit;
 namespace InsightII.Tests
 {
     /// <summary>
-    /// The program's start and its offline job (006): the main window as Program.Main builds it
+    /// The program's start and its offline job (InsightIIApp): the main window as Program.Main builds it
     /// after the login, opening a configuration file as a double-clicked .icf is opened.
     /// </summary>
     [Collection("Devices")]

@@ -7,7 +7,7 @@ using Xunit;
 namespace InsightII.Tests
 {
     /// <summary>
-    /// Application users (016) from the shipped UserDigest.xml.
+    /// Application users from the shipped UserDigest.xml.
     /// </summary>
     public class UserManagementTests
     {
