@@ -303,8 +303,7 @@ namespace Dorrero.InsightII.PresentationLayer.InsightIIApp
                                     // configuration under its serial number; otherwise this
                                     // indexer throws KeyNotFoundException.
                                     _currActiveConfigHierarchy = _currentlyOpenedOnlineActuatorConfigurations[onlineActuator.SerialNo];
-                                    Control serProtocol = UIControllerSingleton.Instance.GetOnlineConfigControl(onlineActuator.SerialNo, level, onlineActuator.SerialNo);
-                                    nodeControl = serProtocol;
+                                    nodeControl = UIControllerSingleton.Instance.GetOnlineConfigControl(onlineActuator.SerialNo, level, onlineActuator.SerialNo);
                                     if (onlineActuator.IsConnected)
                                     {
                                         _subscripMngr.SetCurrentView(UIControllerSingleton.Instance.CurrentView);
