@@ -427,6 +427,15 @@ namespace Dorrero.InsightII.PresentationLayer.InsightIIApp
         }
 
         /// <summary>
+        /// The device a privilege menu applies to: the selected online actuator, or else the
+        /// selected device node's device.
+        /// </summary>
+        private BlueToothDevice GetPrivilegeMenuDevice(OnlineActuatorConfigNodeIdentifier onlineDeviceId)
+        {
+            return onlineDeviceId != null ? _availableBTDevices[onlineDeviceId.OnlineActuator.Name] : _availableBTDevices[((BTDeviceNodeIdentifier)modeTreeView.SelectedNode.Tag).Device.Name];
+        }
+
+        /// <summary>
         /// Viewers the tool strip menu item_ click.
         /// </summary>
         /// <param name="sender">The sender.</param>
@@ -440,7 +449,7 @@ namespace Dorrero.InsightII.PresentationLayer.InsightIIApp
             }
             // The device dictionary is keyed by device name, so the actuator is looked up by its
             // Name.
-            var btDevice = onlineDeviceId != null ? _availableBTDevices[onlineDeviceId.OnlineActuator.Name] : _availableBTDevices[((BTDeviceNodeIdentifier)modeTreeView.SelectedNode.Tag).Device.Name];
+            var btDevice = GetPrivilegeMenuDevice(onlineDeviceId);
             ChangeLoginLevel(btDevice, LoginLevel.VIEWER);
         }
 
@@ -456,7 +465,7 @@ namespace Dorrero.InsightII.PresentationLayer.InsightIIApp
             {
                 onlineDeviceId = modeTreeView.SelectedNode.Tag as OnlineActuatorConfigNodeIdentifier;
             }
-            var btDevice = onlineDeviceId != null ? _availableBTDevices[onlineDeviceId.OnlineActuator.Name] : _availableBTDevices[((BTDeviceNodeIdentifier)modeTreeView.SelectedNode.Tag).Device.Name];
+            var btDevice = GetPrivilegeMenuDevice(onlineDeviceId);
             ChangeLoginLevel(btDevice, LoginLevel.USER);
         }
 
@@ -472,7 +481,7 @@ namespace Dorrero.InsightII.PresentationLayer.InsightIIApp
             {
                 onlineDeviceId = modeTreeView.SelectedNode.Tag as OnlineActuatorConfigNodeIdentifier;
             }
-            var btDevice = onlineDeviceId != null ? _availableBTDevices[onlineDeviceId.OnlineActuator.Name] : _availableBTDevices[((BTDeviceNodeIdentifier)modeTreeView.SelectedNode.Tag).Device.Name];
+            var btDevice = GetPrivilegeMenuDevice(onlineDeviceId);
             ChangeLoginLevel(btDevice, LoginLevel.SERVICE_ENGINEER);
         }
 
@@ -488,7 +497,7 @@ namespace Dorrero.InsightII.PresentationLayer.InsightIIApp
             {
                 onlineDeviceId = modeTreeView.SelectedNode.Tag as OnlineActuatorConfigNodeIdentifier;
             }
-            var btDevice = onlineDeviceId != null ? _availableBTDevices[onlineDeviceId.OnlineActuator.Name] : _availableBTDevices[((BTDeviceNodeIdentifier)modeTreeView.SelectedNode.Tag).Device.Name];
+            var btDevice = GetPrivilegeMenuDevice(onlineDeviceId);
             ChangeLoginLevel(btDevice, LoginLevel.DORRERO_ENGINEER);
         }
 
