@@ -250,6 +250,21 @@ namespace Dorrero.InsightII.UIBuilder.ExtraDisplayObjects
         }
 
 
+        /// <summary>
+        /// The position as the slider holds it: divided by the slider factor when one applies.
+        /// </summary>
+        private static int GetSliderValue(Parameter positionParameter)
+        {
+            long minValue;
+            long maxValue;
+            float? factorValue;
+            if (IntegerParameterUtility.GetIntegerRangeForSlider(positionParameter, out minValue, out maxValue, out factorValue))
+            {
+                return Convert.ToInt32(Convert.ToSingle(positionParameter.Value) / factorValue.Value);
+            }
+            return Convert.ToInt32(positionParameter.Value);
+        }
+
         #region IIndexDataObserver Members
 
         /// <summary>
@@ -266,23 +281,11 @@ namespace Dorrero.InsightII.UIBuilder.ExtraDisplayObjects
                 }
                 else if (indexName == _openingPositionParameter.IndexReference.Name)
                 {
-                    long minValue = 0;
-                    long maxValue = 0;
-                    float? factorValue = null;
-                    if (IntegerParameterUtility.GetIntegerRangeForSlider(_openingPositionParameter, out minValue, out maxValue, out factorValue))
-                        _openingValue = Convert.ToInt32(Convert.ToSingle(_openingPositionParameter.Value) / factorValue.Value);
-                    else
-                        _openingValue = Convert.ToInt32(_openingPositionParameter.Value);
+                    _openingValue = GetSliderValue(_openingPositionParameter);
                 }
                 else if (indexName == _closingPositionParameter.IndexReference.Name)
                 {
-                    long minValue = 0;
-                    long maxValue = 0;
-                    float? factorValue = null;
-                    if (IntegerParameterUtility.GetIntegerRangeForSlider(_closingPositionParameter, out minValue, out maxValue, out factorValue))
-                        _closingValue = Convert.ToInt32(Convert.ToSingle(_closingPositionParameter.Value) / factorValue.Value);
-                    else
-                        _closingValue = Convert.ToInt32(_closingPositionParameter.Value);
+                    _closingValue = GetSliderValue(_closingPositionParameter);
                 }
             }
         }
