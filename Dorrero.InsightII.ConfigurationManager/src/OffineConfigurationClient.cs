@@ -60,8 +60,8 @@ namespace Dorrero.InsightII.ConfigurationManager
 
         #region Private Methods
         /// <summary>
-        /// Picks the DLF whose name starts with the ACF base name and has the largest tick count
-        /// inside braces. For example, "cfg{500}.dlf" beats "cfg{200}.dlf" next to "cfg.acf".
+        /// Picks the DLF named after the ACF base name with the largest tick count inside braces.
+        /// For example, "cfg_{500}.dlf" beats "cfg_{200}.dlf" next to "cfg.acf".
         /// </summary>
         private void CreateDataLoggerFileName()
         {
@@ -77,9 +77,9 @@ namespace Dorrero.InsightII.ConfigurationManager
                 throw new DataLogProviderCreationFailedException(string.Format(CommonAppResources.DATA_LOG_CREATION_FAILED, strInvalidSourcePath));
             }
             //search all data logger file in configuration file directory.
-            string strFilePattern = string.Format("{0}*.dlf", Path.GetFileNameWithoutExtension(acfFileInfo.Name));
-            // The pattern is "<acf base name>*.dlf". Any file matching it must contain both
-            // braces, or the Substring call below throws.
+            string strFilePattern = string.Format("{0}_{{*}}.dlf", Path.GetFileNameWithoutExtension(acfFileInfo.Name));
+            // The pattern is "<acf base name>_{*}.dlf", the name ConfigClient saves a log under, so
+            // another configuration's logs do not match.
             FileInfo[] files = acfFileDirectory.GetFiles(strFilePattern);
             //search latest data logger file
             long dateTime = DateTime.MinValue.Ticks;
@@ -88,9 +88,8 @@ namespace Dorrero.InsightII.ConfigurationManager
                 //get the ticks present in file name
                 int iStartIndex = fileTmp.Name.IndexOf('{');
                 int iEndIndex = fileTmp.Name.IndexOf('}');
-                // For "cfg{500}.dlf", the start index is 3 and the end index is 7, so the
-                // substring has length 3 and gives "500". A name without braces yields bad indices
-                // and throws.
+                // For "cfg_{500}.dlf", the start index is 4 and the end index is 8, so the
+                // substring has length 3 and gives "500".
                 string strTicks = fileTmp.Name.Substring((iStartIndex + 1), (iEndIndex - iStartIndex - 1));
                 // Non-numeric or overflowing text between the braces makes Parse throw, and this
                 // aborts the whole search.

@@ -148,6 +148,27 @@ namespace InsightII.Tests
             Assert.Equal(TimeSpan.FromSeconds(2500), times[3] - times[2]);
         }
 
+        [Fact]
+        public void SavedConfigurationShowsItsOwnLogsOffline()
+        {
+            string icf = Path.ChangeExtension(_csv, ".icf");
+            _ui.GetOnlineDataLogControl(_root, Section, "EVT_LOG");
+            _ui.SaveAsConfiguration(icf, _hierarchy);
+            // Another configuration whose name starts with this one's keeps a newer log beside it.
+            File.WriteAllText(Path.ChangeExtension(_csv, null) + "B_{" + DateTime.MaxValue.Ticks + "}.dlf", "");
+            try
+            {
+                _ui.OpenOfflineConfigurations(icf);
+                Assert.Equal(4, Assert.IsType<EventLogHost>(_ui.GetOfflineDataLogControl(icf, Section, "EVT_LOG")).DataSourceMainLength);
+            }
+            finally
+            {
+                _ui.ClearOfflineConfigurations(icf);
+                foreach (string file in Directory.GetFiles(Path.GetTempPath(), Path.GetFileNameWithoutExtension(_csv) + "*"))
+                    File.Delete(file);
+            }
+        }
+
         /// <summary>"record event state" of each row of the event list, as the grid shows it.</summary>
         private static string[] ListRows(Control events)
         {
