@@ -57,6 +57,10 @@ namespace InsightII.Tests
                 .Where(m => m.DataLogEntry.LogType != DataLoggerType.MiscData).Select(m => m.DataLogEntry.DataLoggerID)
                 .ToDictionary(id => id, id => _ui.GetOnlineDataLogControl(_root, Section, id));
             Assert.Equal(new[] { "EVT_LOG", "TORQUE_PROFILE_LOG", "SETTINGS_LOG", "BLUETOOTH_LOG" }, viewers.Keys);
+            // Its model still finds each parameter group by the group's ADF ID.
+            var misc = (Dorrero.InsightII.DataClient.Models.DataLoggers.MiscAndMaintenanceDataLoggerBaseModel)section.GetDefinedDataLoggerModels()
+                .Single(m => m.DataLogEntry.LogType == DataLoggerType.MiscData);
+            Assert.Equal("Service", misc.ParamGroups["MNT_GRP_SERVICE"].DisplayName);
 
             EventLogHost events = Assert.IsType<EventLogHost>(viewers["EVT_LOG"]);
             Assert.Equal(4, events.DataSourceMainLength);

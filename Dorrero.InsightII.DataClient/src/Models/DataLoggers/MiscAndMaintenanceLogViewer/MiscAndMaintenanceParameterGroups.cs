@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
+using System.Runtime.Serialization;
 using Dorrero.InsightII.Utilities;
 
 namespace Dorrero.InsightII.DataClient.Models.DataLoggers.MiscAndMaintenanceLogViewer
@@ -10,7 +11,7 @@ namespace Dorrero.InsightII.DataClient.Models.DataLoggers.MiscAndMaintenanceLogV
     /// Represents a collecion of <see cref="MiscAndMaintenanceParameterGroup"/>
     /// </summary>
     [Serializable]
-    public class MiscAndMaintenanceParameterGroups : IEnumerable<MiscAndMaintenanceParameterGroup>
+    public class MiscAndMaintenanceParameterGroups : IEnumerable<MiscAndMaintenanceParameterGroup>, IDeserializationCallback
     {
         #region Instance Fields
 
@@ -18,7 +19,7 @@ namespace Dorrero.InsightII.DataClient.Models.DataLoggers.MiscAndMaintenanceLogV
 
         /// <summary>
         /// Only this collection is serialized. The two dictionaries below are NonSerialized, and
-        /// their initializers do not run on deserialization.
+        /// their initializers do not run on deserialization, so OnDeserialization rebuilds the ID map.
         /// </summary>
         private ReadOnlyCollection<MiscAndMaintenanceParameterGroup> _miscAndMaintenanceParameterGroups;
         [NonSerialized]
@@ -39,8 +40,8 @@ namespace Dorrero.InsightII.DataClient.Models.DataLoggers.MiscAndMaintenanceLogV
         internal MiscAndMaintenanceParameterGroups(ICollection<MiscAndMaintenanceParameterGroup> miscAndMaintenanceParameterGroups)
         {
             // Copies into a new list, so later changes to the source collection do not show in the
-            // read-only view.
-            _miscAndMaintenanceParameterGroups = new ReadOnlyCollection<MiscAndMaintenanceParameterGroup>(new List<MiscAndMaintenanceParameterGroup>(miscAndMaintenanceParameterGroups));
+            // read-only view. The setter fills the ID map.
+            MiscAndMaintenanceParameterGroupCollection = new ReadOnlyCollection<MiscAndMaintenanceParameterGroup>(new List<MiscAndMaintenanceParameterGroup>(miscAndMaintenanceParameterGroups));
         }
 
         #endregion Constructor
@@ -82,6 +83,10 @@ namespace Dorrero.InsightII.DataClient.Models.DataLoggers.MiscAndMaintenanceLogV
             internal set
             {
                 _miscAndMaintenanceParameterGroups = value;
+                foreach (var paramGroup in _miscAndMaintenanceParameterGroups)
+                {
+                    _miscAndMaintenanceParameterGroupIDMap[paramGroup.ParameterGroupID] = paramGroup;
+                }
             }
         }
 
@@ -111,5 +116,15 @@ namespace Dorrero.InsightII.DataClient.Models.DataLoggers.MiscAndMaintenanceLogV
         }
 
         #endregion IEnumerable Members
+
+        #region IDeserializationCallback Members
+
+        void IDeserializationCallback.OnDeserialization(object sender)
+        {
+            _miscAndMaintenanceParameterGroupIDMap = new Dictionary<string, MiscAndMaintenanceParameterGroup>();
+            MiscAndMaintenanceParameterGroupCollection = _miscAndMaintenanceParameterGroups;
+        }
+
+        #endregion
     }
 }
