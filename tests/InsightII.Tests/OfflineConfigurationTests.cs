@@ -86,6 +86,8 @@ namespace InsightII.Tests
             closeTorque.Value = 60;
             Assert.Equal(60, Convert.ToInt32(closeTorque.Value));
             Assert.True(closeTorque.IsDirty);
+            // The valve tag may be left empty.
+            Assert.Equal("", model.GetUIModel().GetConfigurationNode().ConfigNode.ParameterGroupsView.GetParameter("PRM_VALVE_TAG").Constraint.Validate(null));
 
             Parameter temperature = Advanced(model).ParameterGroupsView.GetParameter("PRM_TEMPERATURE_LIMIT");
             Parameter stroke = Basic(model).ParameterGroupsView.GetParameter("PRM_STROKE_LENGTH");

@@ -53,12 +53,17 @@ namespace Dorrero.InsightII.DataClient.ParamDefinition
         #region Methods
 
         /// <summary>
-        /// Returns the input unchanged when every rule passes. Null throws ArgumentNullException, a
-        /// non-string throws DataTypeMismatchException, and a broken rule throws
-        /// ConstraintFailedException.
+        /// Returns the input unchanged when every rule passes. Null becomes an empty string where the
+        /// constraint allows null and otherwise throws ArgumentNullException, a non-string throws
+        /// DataTypeMismatchException, and a broken rule throws ConstraintFailedException.
         /// </summary>
         public override object Validate(object valueToValidate)
         {
+            if (_stringConstraint.IsNullAllowed && valueToValidate == null)
+            {
+                valueToValidate = String.Empty;
+            }
+
             if (valueToValidate == null)
             {
                 throw new ArgumentNullException("valueToValidate", "Value cannot be null for an index.");
@@ -99,11 +104,6 @@ namespace Dorrero.InsightII.DataClient.ParamDefinition
             if (invalidDataReceived)
             {
                 throw new ConstraintFailedException(ConstraintName, validationMessage);
-            }
-
-            if (_stringConstraint.IsNullAllowed && valueToValidate == null)
-            {
-                valueToValidate = String.Empty;
             }
 
             return valueToValidate;
