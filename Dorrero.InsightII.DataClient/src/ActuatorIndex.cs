@@ -57,7 +57,7 @@ namespace Dorrero.InsightII.DataClient
         /// so Value is set from the start.
         /// </summary>
         internal ActuatorIndex(string indexName, byte id, ushort objectID, int length, bool isDynamic,
-                                bool isReadOnly, DataTypeDefinition dataType, byte[] indexValue)
+                                bool isReadOnly, DataTypeDefinition dataType, byte[] indexValue, IIndexConstraint baseDataTypeConstraint)
         {
             if (string.IsNullOrEmpty(indexName))
             {
@@ -76,6 +76,7 @@ namespace Dorrero.InsightII.DataClient
             IsDynamic = isDynamic;
             IsReadOnly = isReadOnly;
             IndexDataType = dataType;
+            BaseDataTypeConstraint = baseDataTypeConstraint;
             _rawDataValue = indexValue;
             // This runs after IndexDataType is set, because decoding switches on the data type.
             // Boolean indexes also read BaseDataTypeConstraint here.

@@ -46,7 +46,7 @@ namespace Dorrero.InsightII.DataClient.Models.DataLoggers.MiscAndMaintenanceLogV
         /// <summary>
         /// The name must be non-empty and the raw value must be non-null and non-empty.
         /// </summary>
-        internal DataLogField(string dataFieldName, byte id, ushort moduleID, int length, DataTypeDefinition dataType, byte[] DataFieldValue)
+        internal DataLogField(string dataFieldName, byte id, ushort moduleID, int length, DataTypeDefinition dataType, byte[] DataFieldValue, IIndexConstraint baseDataTypeConstraint)
         {
             if (String.IsNullOrEmpty(dataFieldName))
             {
@@ -63,9 +63,10 @@ namespace Dorrero.InsightII.DataClient.Models.DataLoggers.MiscAndMaintenanceLogV
             this.ModuleID = moduleID;
             this.Length = length;
             this.FieldDataType = dataType;
+            this.BaseDataTypeConstraint = baseDataTypeConstraint;
 
-            // Name, Length and FieldDataType must be assigned first, because decoding switches on
-            // FieldDataType and the Boolean case indexes by Length.
+            // Name, Length, FieldDataType and the constraint must be assigned first, because decoding
+            // switches on FieldDataType and the Boolean case reads the constraint and indexes by Length.
             _rawDataValue = DataFieldValue;
             // The array is held by reference, not copied. Later writes to it by the caller change
             // the stored bytes, and a Boolean encode writes into it in place.
