@@ -940,9 +940,8 @@ namespace Dorrero.InsightII.PresentationLayer.UIController
             torqueShift = newTorqueShift;
             CalibGainIdx = newCalibGainIdx;
 
-            // In C#, ^ is a bitwise XOR, not a power. With torqueShift 9, 2 ^ 9 is 11, so denom is
-            // 1100.
-            UInt16 denom = (UInt16)(100 * (2 ^ torqueShift));
+            // 100 times 2 to the power of the shift: with torqueShift 9, denom is 51200.
+            UInt16 denom = (UInt16)(100 * (1 << torqueShift));
 
             UInt16 CalibOldOpenValue = (UInt16)(((denom / savedClosedTorqueScale) + savedClosedTorqueOffset));
             CalibOldOpenValue = (UInt16)(CalibOldOpenValue / (CalibGainIdx + 1) * 5 / 1024);
@@ -992,11 +991,11 @@ namespace Dorrero.InsightII.PresentationLayer.UIController
 
             do
             {
-                // Because of operator precedence, this is 200 XOR (torqueShift / difference). The
+                // 200 times 2 to the power of the shift, over the open-close difference. The
                 // division uses integers, and equal open and close values throw
                 // DivideByZeroException.
-                tempScale = (UInt16)(200 ^ torqueShift / (CalibOldOpenValue - CalibOldCloseValue));
-                scaleValue = (UInt16)(200 ^ torqueShift / (CalibNewOpenValue - CalibNewCloseValue));
+                tempScale = (UInt16)((200 << torqueShift) / (CalibOldOpenValue - CalibOldCloseValue));
+                scaleValue = (UInt16)((200 << torqueShift) / (CalibNewOpenValue - CalibNewCloseValue));
 
                 if (scaleValue >= (UInt16)256 || tempScale >= (UInt16)256)
                 {
@@ -1005,7 +1004,7 @@ namespace Dorrero.InsightII.PresentationLayer.UIController
                 else
                     break;
 
-            } while (torqueShift < 0);
+            } while (torqueShift > 0);
 
             newTorqueShift = torqueShift;
 
