@@ -239,11 +239,15 @@ namespace Dorrero.InsightII.SubscriptionManager
                 if (_isConnectionAlive == false)
                 {
                     _isConnectionAlive = true;
-                    // BeginInvoke returns at once and runs subscribers on a thread-pool thread, so
-                    // handlers run neither on the poll thread nor on the UI thread.
+                    // BeginInvoke takes one target, so each subscriber is started on its own. It
+                    // returns at once and runs the subscriber on a thread-pool thread, so handlers
+                    // run neither on the poll thread nor on the UI thread.
                     if (OnConnectionStatusUpdated != null)
                     {
-                        OnConnectionStatusUpdated.BeginInvoke(this, new ConnectionStatusEventArgs(ConnectionStatus.Connected), null, null);
+                        foreach (EventHandler<ConnectionStatusEventArgs> handler in OnConnectionStatusUpdated.GetInvocationList())
+                        {
+                            handler.BeginInvoke(this, new ConnectionStatusEventArgs(ConnectionStatus.Connected), handler.EndInvoke, null);
+                        }
                     }
                 }
             }
@@ -254,7 +258,10 @@ namespace Dorrero.InsightII.SubscriptionManager
                 _isConnectionAlive = false;
                 if (OnConnectionStatusUpdated != null)
                 {
-                    OnConnectionStatusUpdated.BeginInvoke(this, new ConnectionStatusEventArgs(ConnectionStatus.Disconnected), null, null);
+                    foreach (EventHandler<ConnectionStatusEventArgs> handler in OnConnectionStatusUpdated.GetInvocationList())
+                    {
+                        handler.BeginInvoke(this, new ConnectionStatusEventArgs(ConnectionStatus.Disconnected), handler.EndInvoke, null);
+                    }
                 }
             }
             else
@@ -266,7 +273,10 @@ namespace Dorrero.InsightII.SubscriptionManager
                     _isConnectionAlive = true;
                     if (OnConnectionStatusUpdated != null)
                     {
-                        OnConnectionStatusUpdated.BeginInvoke(this, new ConnectionStatusEventArgs(ConnectionStatus.Connected), null, null);
+                        foreach (EventHandler<ConnectionStatusEventArgs> handler in OnConnectionStatusUpdated.GetInvocationList())
+                        {
+                            handler.BeginInvoke(this, new ConnectionStatusEventArgs(ConnectionStatus.Connected), handler.EndInvoke, null);
+                        }
                     }
                 }
             }                 
