@@ -221,7 +221,7 @@ namespace Dorrero.InsightII.UIBuilder
                 Identifier = level1Node.ConfigNodeID.GetHashCode() ^ nodeLevel.GetHashCode() ^ configNodeID.GetHashCode();
 
                 // The diagram form is created only when the node defines an extra display.
-                if (_configurationNode.IsExtraDisplayPresent)
+                if (_configurationNode != null && _configurationNode.IsExtraDisplayPresent)
                 {
                     if (UIBuilderConstants.SYNC_INVOKER != null && UIBuilderConstants.SYNC_INVOKER.InvokeRequired)
                         UIBuilderConstants.SYNC_INVOKER.Invoke(new MethodInvoker(() => { CreateExtraDisplayForm(out _extraDisplayForm); }), null);
