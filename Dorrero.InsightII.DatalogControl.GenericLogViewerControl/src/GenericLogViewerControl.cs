@@ -508,17 +508,17 @@ namespace Dorrero.InsightII.DatalogControl.GenericLogViewerControl
 
                             // IsXTimestamp only stays true when it was already true. A per-field
                             // timestamp X never switches it on. When the X field is not a
-                            // timestamp and the axis is a timestamp axis, the shared axis data is
-                            // used instead.
+                            // timestamp and the axis is a timestamp axis, a copy of the shared
+                            // axis data is used instead.
                             if (DataLoggerConstants.TIMESTAMP_FIELDS.Contains(field.X_FieldReferenceID) && IsXTimestamp == true)
                                 IsXTimestamp = true;
                             else if (IsXTimestamp)
-                                lstXAxisData = _xAxis;
+                                lstXAxisData = new List<double>(_xAxis);
                             else
                                 IsXTimestamp = false;
 
                             // X and Y are trimmed to the shorter length so that the index loops
-                            // below stay in range. Trimming changes the list in place.
+                            // below stay in range. Trimming changes this field's lists only.
                             if (lstXAxisData.Count != lstSeriesData.Count)
                             {
 
@@ -530,9 +530,9 @@ namespace Dorrero.InsightII.DatalogControl.GenericLogViewerControl
                         }
                         else
                         {
-                            // This is the shared _xAxis list, so trimming here shortens it for
-                            // every later field and for the skip indices.
-                            lstXAxisData = _xAxis;
+                            // A copy of the shared _xAxis list, so trimming here leaves it whole
+                            // for every later field; the skip indices still match its first rows.
+                            lstXAxisData = new List<double>(_xAxis);
                             if (lstXAxisData.Count != lstSeriesData.Count)
                             {
                                 if (lstXAxisData.Count > lstSeriesData.Count)

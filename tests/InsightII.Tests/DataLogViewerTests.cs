@@ -8,7 +8,10 @@ using System.Reflection;
 using System.Reflection.Emit;
 using System.Windows.Forms;
 using System.Windows.Forms.DataVisualization.Charting;
+using Dorrero.InsightII.BaseDataLogControls;
 using Dorrero.InsightII.DataClient.Models;
+using Dorrero.InsightII.DataClient.Models.DataLoggers;
+using Dorrero.InsightII.DatalogControl.GenericLogViewerControl;
 using Dorrero.InsightII.EventLogControls;
 using Dorrero.InsightII.Interfaces;
 using Dorrero.InsightII.PresentationLayer.InsightIIApp;
@@ -90,6 +93,20 @@ namespace InsightII.Tests
             Assert.Same(events, _ui.GetOnlineDataLogControl(_root, Section, "EVT_LOG"));
             _ui.ClearOnlineConfigurations(_root);
             Assert.All(viewers.Values, v => Assert.True(v.IsDisposed));
+        }
+
+        [Fact]
+        public void EachTorqueFieldKeepsItsOwnRecordsAgainstTheSharedXAxis()
+        {
+            GenericDataLoggerBaseModel model = (GenericDataLoggerBaseModel)((DataLogControl)_ui.GetOnlineDataLogControl(_root, Section, "TORQUE_PROFILE_LOG")).DataLoggerModel;
+            // The closing torque (module 2, field 4) holds a sixth record the opening torque before it lacks.
+            model.FieldDataProvider.GetFieldData(2, 4).Add(new byte[] { 30 });
+            GenericLogViewerControl viewer = new GenericLogViewerControl(model);
+            viewer.ConstructView();
+            Chart torque = Find<Chart>(viewer).Single(c => c.Titles[0].Text == "Torque against position");
+            Assert.Equal(new[] { "0:20", "1:35", "2:50", "3:45", "4:30" }, torque.Series[0].Points.Select(p => p.XValue + ":" + p.YValues[0]));
+            Assert.Equal(new[] { "0:25", "1:40", "2:55", "3:50", "4:35", "5:30" }, torque.Series[1].Points.Select(p => p.XValue + ":" + p.YValues[0]));
+            viewer.Dispose();
         }
 
         [Fact]
