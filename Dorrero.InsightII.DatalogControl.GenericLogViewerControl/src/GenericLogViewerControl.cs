@@ -76,8 +76,8 @@ namespace Dorrero.InsightII.DatalogControl.GenericLogViewerControl
 
         /// <summary>
         /// Recovers from an OverflowException thrown by over-zooming. Graph 1 is rebuilt and its
-        /// older saved view is restored. Only chart 1 is handled, and this needs at least one
-        /// recorded view.
+        /// older saved view is restored when one was recorded (a single-series chart 1 records
+        /// none). Only chart 1 is handled.
         /// </summary>
         void Application_ThreadException(object sender, System.Threading.ThreadExceptionEventArgs e)
         {
@@ -89,8 +89,11 @@ namespace Dorrero.InsightII.DatalogControl.GenericLogViewerControl
                     // ConstructGraph re-adds chart-2 series and increments the active-series
                     // counters again, because those counters are never reset.
                     ConstructGraph();
-                    _chartControl1.ChartAreas[0].AxisX.ScaleView.Zoom(scaleXStartPosition[0], scaleXSize[0], DateTimeIntervalType.Auto, true);
-                    _chartControl1.ChartAreas[0].AxisY.ScaleView.Zoom(scaleYStartPosition[0], scaleYSize[0], DateTimeIntervalType.Auto, true);
+                    if (scaleXStartPosition.Count > 0)
+                    {
+                        _chartControl1.ChartAreas[0].AxisX.ScaleView.Zoom(scaleXStartPosition[0], scaleXSize[0], DateTimeIntervalType.Auto, true);
+                        _chartControl1.ChartAreas[0].AxisY.ScaleView.Zoom(scaleYStartPosition[0], scaleYSize[0], DateTimeIntervalType.Auto, true);
+                    }
                     _chartControl1.Invalidate(true);
                     MessageBox.Show(CommonAppResources.ZOOM_LIMIT_REACHED, AppResources.INSIGHT_II, MessageBoxButtons.OK, MessageBoxIcon.Information);
                 }

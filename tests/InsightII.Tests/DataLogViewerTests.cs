@@ -6,6 +6,7 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Reflection.Emit;
+using System.Threading;
 using System.Windows.Forms;
 using System.Windows.Forms.DataVisualization.Charting;
 using Dorrero.InsightII.BaseDataLogControls;
@@ -16,6 +17,7 @@ using Dorrero.InsightII.EventLogControls;
 using Dorrero.InsightII.Interfaces;
 using Dorrero.InsightII.PresentationLayer.InsightIIApp;
 using Dorrero.InsightII.PresentationLayer.UIController;
+using Dorrero.Resources;
 using Xunit;
 
 namespace InsightII.Tests
@@ -107,6 +109,23 @@ namespace InsightII.Tests
             Assert.Equal(new[] { "0:20", "1:35", "2:50", "3:45", "4:30" }, torque.Series[0].Points.Select(p => p.XValue + ":" + p.YValues[0]));
             Assert.Equal(new[] { "0:25", "1:40", "2:55", "3:50", "4:35", "5:30" }, torque.Series[1].Points.Select(p => p.XValue + ":" + p.YValues[0]));
             viewer.Dispose();
+        }
+
+        [Fact]
+        public void AnOverflowBeforeAnyZoomRebuildsTheTorqueViewer()
+        {
+            GenericLogViewerControl viewer = (GenericLogViewerControl)_ui.GetOnlineDataLogControl(_root, Section, "TORQUE_PROFILE_LOG");
+            List<string> messages = new List<string>();
+            // Over-zooming throws OverflowException on the UI thread, which Application.ThreadException hands the
+            // viewer; here no mouse-down has recorded a view yet.
+            using (TestRig.AnswerMessageBoxes(messages))
+            {
+                typeof(GenericLogViewerControl).GetMethod("Application_ThreadException", BindingFlags.NonPublic | BindingFlags.Instance)
+                    .Invoke(viewer, new object[] { null, new ThreadExceptionEventArgs(new OverflowException()) });
+            }
+            Assert.Equal(new[] { CommonAppResources.ZOOM_LIMIT_REACHED }, messages);
+            Chart torque = Find<Chart>(viewer).Single(c => c.Titles[0].Text == "Torque against position");
+            Assert.Equal(new[] { "Opening torque", "Closing torque" }, torque.Series.Select(s => s.Name));
         }
 
         [Fact]
