@@ -55,8 +55,9 @@ namespace Dorrero.InsightII.DatalogControl.GenericLogViewerControl
             : base(genericDataloggerBaseModel)
         {
             InitializeComponent();
-            // This is a static, application-wide event. VisibleChanged removes and re-adds the
-            // handler so that only a visible control reacts to it.
+            // This is a static, application-wide event. A new control is visible, so it subscribes
+            // here; VisibleChanged removes the handler while the control is hidden and adds it back
+            // once when shown again, and Dispose removes it.
             Application.ThreadException += new System.Threading.ThreadExceptionEventHandler(Application_ThreadException);
             this.VisibleChanged += new EventHandler(GenericLogViewerControl_VisibleChanged);
             _datalogViewerModel = genericDataloggerBaseModel;
@@ -70,6 +71,9 @@ namespace Dorrero.InsightII.DatalogControl.GenericLogViewerControl
             }
             else
             {
+                // Removed first, because VisibleChanged also reports a still-visible control (Mono
+                // raises it when the control is taken off its panel) and the handler must not stack.
+                Application.ThreadException -= new System.Threading.ThreadExceptionEventHandler(Application_ThreadException);
                 Application.ThreadException += new System.Threading.ThreadExceptionEventHandler(Application_ThreadException);
             }
         }
@@ -911,6 +915,19 @@ namespace Dorrero.InsightII.DatalogControl.GenericLogViewerControl
                     break;
             }
             return style;
+        }
+
+        /// <summary>
+        /// Removes the ThreadException handler, which stays subscribed when the control is disposed
+        /// while visible, so the static event no longer keeps the control alive.
+        /// </summary>
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+            {
+                Application.ThreadException -= new System.Threading.ThreadExceptionEventHandler(Application_ThreadException);
+            }
+            base.Dispose(disposing);
         }
 
         private void InitializeComponent()

@@ -129,6 +129,27 @@ namespace InsightII.Tests
         }
 
         [Fact]
+        public void TheTorqueViewerHandlesThreadExceptionsOnceUntilDisposed()
+        {
+            Control viewer = _ui.GetOnlineDataLogControl(_root, Section, "TORQUE_PROFILE_LOG");
+            using (Form form = new Form())
+            {
+                // As MainForm's panel shows it: cleared and given the viewer again on each tree selection.
+                form.Show();
+                form.Controls.Add(viewer);
+                form.Controls.Clear();
+                form.Controls.Add(viewer);
+                Assert.Equal(1, ThreadExceptionHandlers(viewer));
+                viewer.Hide();
+                Assert.Equal(0, ThreadExceptionHandlers(viewer));
+                viewer.Show();
+                Assert.Equal(1, ThreadExceptionHandlers(viewer));
+            }
+            Assert.True(viewer.IsDisposed);
+            Assert.Equal(0, ThreadExceptionHandlers(viewer));
+        }
+
+        [Fact]
         public void ChangedEventsModeListsEachSetAndClearOnce()
         {
             EventLogHost events = (EventLogHost)_ui.GetOnlineDataLogControl(_root, Section, "EVT_LOG");
@@ -189,6 +210,13 @@ namespace InsightII.Tests
         {
             DataGridView grid = Find<DataGridView>(events).Single(g => g.Name == "_eventGrid");
             return grid.Rows.Cast<DataGridViewRow>().Select(r => r.Cells[0].Value + " " + r.Cells[3].Value + " " + r.Cells[4].Value).ToArray();
+        }
+
+        /// <summary>Handlers of the static Application.ThreadException (Mono's field) that belong to target.</summary>
+        private static int ThreadExceptionHandlers(object target)
+        {
+            Delegate handlers = (Delegate)typeof(Application).GetField("ThreadException", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+            return handlers == null ? 0 : handlers.GetInvocationList().Count(d => d.Target == target);
         }
 
         private static IEnumerable<Control> FindAll(Control control)
