@@ -1118,16 +1118,17 @@ namespace Dorrero.InsightII.DatalogControl.GenericLogViewerControl
         }
 
         /// <summary>
-        /// Sets the cursor axis of the last clicked chart. Nothing happens until a chart has been
-        /// clicked.
+        /// Sets the cursor axis of the chart the context menu was opened on (its source control,
+        /// as for Save As Image), which need not be the last clicked chart.
         /// </summary>
         private void SetZoomableAxis()
         {
+            Chart sourceChart = contextMenuGraph.SourceControl as Chart;
             if (toolStripPrimary_Y_AxisMenuItem.Checked)
             {
-                if (_currSelectedChart != null)
+                if (sourceChart != null)
                 {
-                    foreach (var area in _currSelectedChart.ChartAreas)
+                    foreach (var area in sourceChart.ChartAreas)
                     {
                         area.CursorY.AxisType = AxisType.Primary;
                     }
@@ -1135,9 +1136,9 @@ namespace Dorrero.InsightII.DatalogControl.GenericLogViewerControl
             }
             else
             {
-                if (_currSelectedChart != null)
+                if (sourceChart != null)
                 {
-                    foreach (var area in _currSelectedChart.ChartAreas)
+                    foreach (var area in sourceChart.ChartAreas)
                     {
                         area.CursorY.AxisType = AxisType.Secondary;
                     }

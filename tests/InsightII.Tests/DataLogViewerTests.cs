@@ -150,6 +150,30 @@ namespace InsightII.Tests
         }
 
         [Fact]
+        public void TheZoomableAxisMenuSetsTheChartItWasOpenedOn()
+        {
+            using (Form form = new Form())
+            {
+                form.Controls.Add(_ui.GetOnlineDataLogControl(_root, Section, "TORQUE_PROFILE_LOG"));
+                form.Show();
+                Chart torque = Find<Chart>(form).Single(c => c.Titles[0].Text == "Torque against position");
+                Chart starts = Find<Chart>(form).Single(c => c.Titles[0].Text == "Current and temperature per start");
+                // A click on chart 1, then the menu asked for on chart 2 from the keyboard (WM_CONTEXTMENU, as Windows
+                // sends it for the menu key), and "Secondary Y axis" chosen.
+                typeof(Control).GetMethod("OnMouseUp", BindingFlags.NonPublic | BindingFlags.Instance)
+                    .Invoke(torque, new object[] { new MouseEventArgs(MouseButtons.Left, 1, 5, 5, 0) });
+                System.Drawing.Point at = starts.PointToScreen(new System.Drawing.Point(10, 10));
+                typeof(Control).GetMethod("WndProc", BindingFlags.NonPublic | BindingFlags.Instance)
+                    .Invoke(starts, new object[] { Message.Create(starts.Handle, 0x7B, starts.Handle, (IntPtr)(at.X + (at.Y << 16))) });
+                ToolStripMenuItem zoomable = (ToolStripMenuItem)starts.ContextMenuStrip.Items.Cast<ToolStripItem>().Single(i => i.Text == "Zoomable Y axis");
+                zoomable.DropDownItems.Cast<ToolStripItem>().Single(i => i.Text == "Secondary Y axis").PerformClick();
+                starts.ContextMenuStrip.Close();
+                Assert.Equal(AxisType.Secondary, starts.ChartAreas[0].CursorY.AxisType);
+                Assert.Equal(AxisType.Primary, torque.ChartAreas[0].CursorY.AxisType);
+            }
+        }
+
+        [Fact]
         public void ChangedEventsModeListsEachSetAndClearOnce()
         {
             EventLogHost events = (EventLogHost)_ui.GetOnlineDataLogControl(_root, Section, "EVT_LOG");
