@@ -55,8 +55,9 @@ namespace Dorrero.InsightII.DatalogControl.GenericLogViewerControl
             : base(genericDataloggerBaseModel)
         {
             InitializeComponent();
-            // This is a static, application-wide event. VisibleChanged removes and re-adds the
-            // handler so that only a visible control reacts to it.
+            // This is a static, application-wide event. A new control is visible, so it subscribes
+            // here; VisibleChanged removes the handler while the control is hidden and adds it back
+            // once when shown again, and Dispose removes it.
             Application.ThreadException += new System.Threading.ThreadExceptionEventHandler(Application_ThreadException);
             this.VisibleChanged += new EventHandler(GenericLogViewerControl_VisibleChanged);
             _datalogViewerModel = genericDataloggerBaseModel;
@@ -70,14 +71,17 @@ namespace Dorrero.InsightII.DatalogControl.GenericLogViewerControl
             }
             else
             {
+                // Removed first, because VisibleChanged also reports a still-visible control (Mono
+                // raises it when the control is taken off its panel) and the handler must not stack.
+                Application.ThreadException -= new System.Threading.ThreadExceptionEventHandler(Application_ThreadException);
                 Application.ThreadException += new System.Threading.ThreadExceptionEventHandler(Application_ThreadException);
             }
         }
 
         /// <summary>
         /// Recovers from an OverflowException thrown by over-zooming. Graph 1 is rebuilt and its
-        /// older saved view is restored. Only chart 1 is handled, and this needs at least one
-        /// recorded view.
+        /// older saved view is restored when one was recorded (a single-series chart 1 records
+        /// none). Only chart 1 is handled.
         /// </summary>
         void Application_ThreadException(object sender, System.Threading.ThreadExceptionEventArgs e)
         {
@@ -89,8 +93,11 @@ namespace Dorrero.InsightII.DatalogControl.GenericLogViewerControl
                     // ConstructGraph re-adds chart-2 series and increments the active-series
                     // counters again, because those counters are never reset.
                     ConstructGraph();
-                    _chartControl1.ChartAreas[0].AxisX.ScaleView.Zoom(scaleXStartPosition[0], scaleXSize[0], DateTimeIntervalType.Auto, true);
-                    _chartControl1.ChartAreas[0].AxisY.ScaleView.Zoom(scaleYStartPosition[0], scaleYSize[0], DateTimeIntervalType.Auto, true);
+                    if (scaleXStartPosition.Count > 0)
+                    {
+                        _chartControl1.ChartAreas[0].AxisX.ScaleView.Zoom(scaleXStartPosition[0], scaleXSize[0], DateTimeIntervalType.Auto, true);
+                        _chartControl1.ChartAreas[0].AxisY.ScaleView.Zoom(scaleYStartPosition[0], scaleYSize[0], DateTimeIntervalType.Auto, true);
+                    }
                     _chartControl1.Invalidate(true);
                     MessageBox.Show(CommonAppResources.ZOOM_LIMIT_REACHED, AppResources.INSIGHT_II, MessageBoxButtons.OK, MessageBoxIcon.Information);
                 }
@@ -508,17 +515,17 @@ namespace Dorrero.InsightII.DatalogControl.GenericLogViewerControl
 
                             // IsXTimestamp only stays true when it was already true. A per-field
                             // timestamp X never switches it on. When the X field is not a
-                            // timestamp and the axis is a timestamp axis, the shared axis data is
-                            // used instead.
+                            // timestamp and the axis is a timestamp axis, a copy of the shared
+                            // axis data is used instead.
                             if (DataLoggerConstants.TIMESTAMP_FIELDS.Contains(field.X_FieldReferenceID) && IsXTimestamp == true)
                                 IsXTimestamp = true;
                             else if (IsXTimestamp)
-                                lstXAxisData = _xAxis;
+                                lstXAxisData = new List<double>(_xAxis);
                             else
                                 IsXTimestamp = false;
 
                             // X and Y are trimmed to the shorter length so that the index loops
-                            // below stay in range. Trimming changes the list in place.
+                            // below stay in range. Trimming changes this field's lists only.
                             if (lstXAxisData.Count != lstSeriesData.Count)
                             {
 
@@ -530,9 +537,9 @@ namespace Dorrero.InsightII.DatalogControl.GenericLogViewerControl
                         }
                         else
                         {
-                            // This is the shared _xAxis list, so trimming here shortens it for
-                            // every later field and for the skip indices.
-                            lstXAxisData = _xAxis;
+                            // A copy of the shared _xAxis list, so trimming here leaves it whole
+                            // for every later field; the skip indices still match its first rows.
+                            lstXAxisData = new List<double>(_xAxis);
                             if (lstXAxisData.Count != lstSeriesData.Count)
                             {
                                 if (lstXAxisData.Count > lstSeriesData.Count)
@@ -910,6 +917,19 @@ namespace Dorrero.InsightII.DatalogControl.GenericLogViewerControl
             return style;
         }
 
+        /// <summary>
+        /// Removes the ThreadException handler, which stays subscribed when the control is disposed
+        /// while visible, so the static event no longer keeps the control alive.
+        /// </summary>
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+            {
+                Application.ThreadException -= new System.Threading.ThreadExceptionEventHandler(Application_ThreadException);
+            }
+            base.Dispose(disposing);
+        }
+
         private void InitializeComponent()
         {
             this.components = new System.ComponentModel.Container();
@@ -1098,16 +1118,17 @@ namespace Dorrero.InsightII.DatalogControl.GenericLogViewerControl
         }
 
         /// <summary>
-        /// Sets the cursor axis of the last clicked chart. Nothing happens until a chart has been
-        /// clicked.
+        /// Sets the cursor axis of the chart the context menu was opened on (its source control,
+        /// as for Save As Image), which need not be the last clicked chart.
         /// </summary>
         private void SetZoomableAxis()
         {
+            Chart sourceChart = contextMenuGraph.SourceControl as Chart;
             if (toolStripPrimary_Y_AxisMenuItem.Checked)
             {
-                if (_currSelectedChart != null)
+                if (sourceChart != null)
                 {
-                    foreach (var area in _currSelectedChart.ChartAreas)
+                    foreach (var area in sourceChart.ChartAreas)
                     {
                         area.CursorY.AxisType = AxisType.Primary;
                     }
@@ -1115,9 +1136,9 @@ namespace Dorrero.InsightII.DatalogControl.GenericLogViewerControl
             }
             else
             {
-                if (_currSelectedChart != null)
+                if (sourceChart != null)
                 {
-                    foreach (var area in _currSelectedChart.ChartAreas)
+                    foreach (var area in sourceChart.ChartAreas)
                     {
                         area.CursorY.AxisType = AxisType.Secondary;
                     }

@@ -6,13 +6,18 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Reflection.Emit;
+using System.Threading;
 using System.Windows.Forms;
 using System.Windows.Forms.DataVisualization.Charting;
+using Dorrero.InsightII.BaseDataLogControls;
 using Dorrero.InsightII.DataClient.Models;
+using Dorrero.InsightII.DataClient.Models.DataLoggers;
+using Dorrero.InsightII.DatalogControl.GenericLogViewerControl;
 using Dorrero.InsightII.EventLogControls;
 using Dorrero.InsightII.Interfaces;
 using Dorrero.InsightII.PresentationLayer.InsightIIApp;
 using Dorrero.InsightII.PresentationLayer.UIController;
+using Dorrero.Resources;
 using Xunit;
 
 namespace InsightII.Tests
@@ -97,6 +102,82 @@ namespace InsightII.Tests
         }
 
         [Fact]
+        public void EachTorqueFieldKeepsItsOwnRecordsAgainstTheSharedXAxis()
+        {
+            GenericDataLoggerBaseModel model = (GenericDataLoggerBaseModel)((DataLogControl)_ui.GetOnlineDataLogControl(_root, Section, "TORQUE_PROFILE_LOG")).DataLoggerModel;
+            // The closing torque (module 2, field 4) holds a sixth record the opening torque before it lacks.
+            model.FieldDataProvider.GetFieldData(2, 4).Add(new byte[] { 30 });
+            GenericLogViewerControl viewer = new GenericLogViewerControl(model);
+            viewer.ConstructView();
+            Chart torque = Find<Chart>(viewer).Single(c => c.Titles[0].Text == "Torque against position");
+            Assert.Equal(new[] { "0:20", "1:35", "2:50", "3:45", "4:30" }, torque.Series[0].Points.Select(p => p.XValue + ":" + p.YValues[0]));
+            Assert.Equal(new[] { "0:25", "1:40", "2:55", "3:50", "4:35", "5:30" }, torque.Series[1].Points.Select(p => p.XValue + ":" + p.YValues[0]));
+            viewer.Dispose();
+        }
+
+        [Fact]
+        public void AnOverflowBeforeAnyZoomRebuildsTheTorqueViewer()
+        {
+            GenericLogViewerControl viewer = (GenericLogViewerControl)_ui.GetOnlineDataLogControl(_root, Section, "TORQUE_PROFILE_LOG");
+            List<string> messages = new List<string>();
+            // Over-zooming throws OverflowException on the UI thread, which Application.ThreadException hands the
+            // viewer; here no mouse-down has recorded a view yet.
+            using (TestRig.AnswerMessageBoxes(messages))
+            {
+                typeof(GenericLogViewerControl).GetMethod("Application_ThreadException", BindingFlags.NonPublic | BindingFlags.Instance)
+                    .Invoke(viewer, new object[] { null, new ThreadExceptionEventArgs(new OverflowException()) });
+            }
+            Assert.Equal(new[] { CommonAppResources.ZOOM_LIMIT_REACHED }, messages);
+            Chart torque = Find<Chart>(viewer).Single(c => c.Titles[0].Text == "Torque against position");
+            Assert.Equal(new[] { "Opening torque", "Closing torque" }, torque.Series.Select(s => s.Name));
+        }
+
+        [Fact]
+        public void TheTorqueViewerHandlesThreadExceptionsOnceUntilDisposed()
+        {
+            Control viewer = _ui.GetOnlineDataLogControl(_root, Section, "TORQUE_PROFILE_LOG");
+            using (Form form = new Form())
+            {
+                // As MainForm's panel shows it: cleared and given the viewer again on each tree selection.
+                form.Show();
+                form.Controls.Add(viewer);
+                form.Controls.Clear();
+                form.Controls.Add(viewer);
+                Assert.Equal(1, ThreadExceptionHandlers(viewer));
+                viewer.Hide();
+                Assert.Equal(0, ThreadExceptionHandlers(viewer));
+                viewer.Show();
+                Assert.Equal(1, ThreadExceptionHandlers(viewer));
+            }
+            Assert.True(viewer.IsDisposed);
+            Assert.Equal(0, ThreadExceptionHandlers(viewer));
+        }
+
+        [Fact]
+        public void TheZoomableAxisMenuSetsTheChartItWasOpenedOn()
+        {
+            using (Form form = new Form())
+            {
+                form.Controls.Add(_ui.GetOnlineDataLogControl(_root, Section, "TORQUE_PROFILE_LOG"));
+                form.Show();
+                Chart torque = Find<Chart>(form).Single(c => c.Titles[0].Text == "Torque against position");
+                Chart starts = Find<Chart>(form).Single(c => c.Titles[0].Text == "Current and temperature per start");
+                // A click on chart 1, then the menu asked for on chart 2 from the keyboard (WM_CONTEXTMENU, as Windows
+                // sends it for the menu key), and "Secondary Y axis" chosen.
+                typeof(Control).GetMethod("OnMouseUp", BindingFlags.NonPublic | BindingFlags.Instance)
+                    .Invoke(torque, new object[] { new MouseEventArgs(MouseButtons.Left, 1, 5, 5, 0) });
+                System.Drawing.Point at = starts.PointToScreen(new System.Drawing.Point(10, 10));
+                typeof(Control).GetMethod("WndProc", BindingFlags.NonPublic | BindingFlags.Instance)
+                    .Invoke(starts, new object[] { Message.Create(starts.Handle, 0x7B, starts.Handle, (IntPtr)(at.X + (at.Y << 16))) });
+                ToolStripMenuItem zoomable = (ToolStripMenuItem)starts.ContextMenuStrip.Items.Cast<ToolStripItem>().Single(i => i.Text == "Zoomable Y axis");
+                zoomable.DropDownItems.Cast<ToolStripItem>().Single(i => i.Text == "Secondary Y axis").PerformClick();
+                starts.ContextMenuStrip.Close();
+                Assert.Equal(AxisType.Secondary, starts.ChartAreas[0].CursorY.AxisType);
+                Assert.Equal(AxisType.Primary, torque.ChartAreas[0].CursorY.AxisType);
+            }
+        }
+
+        [Fact]
         public void ChangedEventsModeListsEachSetAndClearOnce()
         {
             EventLogHost events = (EventLogHost)_ui.GetOnlineDataLogControl(_root, Section, "EVT_LOG");
@@ -178,6 +259,13 @@ namespace InsightII.Tests
         {
             DataGridView grid = Find<DataGridView>(events).Single(g => g.Name == "_eventGrid");
             return grid.Rows.Cast<DataGridViewRow>().Select(r => r.Cells[0].Value + " " + r.Cells[3].Value + " " + r.Cells[4].Value).ToArray();
+        }
+
+        /// <summary>Handlers of the static Application.ThreadException (Mono's field) that belong to target.</summary>
+        private static int ThreadExceptionHandlers(object target)
+        {
+            Delegate handlers = (Delegate)typeof(Application).GetField("ThreadException", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+            return handlers == null ? 0 : handlers.GetInvocationList().Count(d => d.Target == target);
         }
 
         private static IEnumerable<Control> FindAll(Control control)
