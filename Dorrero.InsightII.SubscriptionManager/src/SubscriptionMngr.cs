@@ -239,15 +239,9 @@ namespace Dorrero.InsightII.SubscriptionManager
                 if (_isConnectionAlive == false)
                 {
                     _isConnectionAlive = true;
-                    // BeginInvoke takes one target, so each subscriber is started on its own. It
-                    // returns at once and runs the subscriber on a thread-pool thread, so handlers
-                    // run neither on the poll thread nor on the UI thread.
                     if (OnConnectionStatusUpdated != null)
                     {
-                        foreach (EventHandler<ConnectionStatusEventArgs> handler in OnConnectionStatusUpdated.GetInvocationList())
-                        {
-                            handler.BeginInvoke(this, new ConnectionStatusEventArgs(ConnectionStatus.Connected), handler.EndInvoke, null);
-                        }
+                        RaiseConnectionStatusUpdated(ConnectionStatus.Connected);
                     }
                 }
             }
@@ -258,10 +252,7 @@ namespace Dorrero.InsightII.SubscriptionManager
                 _isConnectionAlive = false;
                 if (OnConnectionStatusUpdated != null)
                 {
-                    foreach (EventHandler<ConnectionStatusEventArgs> handler in OnConnectionStatusUpdated.GetInvocationList())
-                    {
-                        handler.BeginInvoke(this, new ConnectionStatusEventArgs(ConnectionStatus.Disconnected), handler.EndInvoke, null);
-                    }
+                    RaiseConnectionStatusUpdated(ConnectionStatus.Disconnected);
                 }
             }
             else
@@ -273,13 +264,23 @@ namespace Dorrero.InsightII.SubscriptionManager
                     _isConnectionAlive = true;
                     if (OnConnectionStatusUpdated != null)
                     {
-                        foreach (EventHandler<ConnectionStatusEventArgs> handler in OnConnectionStatusUpdated.GetInvocationList())
-                        {
-                            handler.BeginInvoke(this, new ConnectionStatusEventArgs(ConnectionStatus.Connected), handler.EndInvoke, null);
-                        }
+                        RaiseConnectionStatusUpdated(ConnectionStatus.Connected);
                     }
                 }
             }                 
+        }
+
+        /// <summary>
+        /// BeginInvoke takes one target, so each subscriber is started on its own. It returns at once
+        /// and runs the subscriber on a thread-pool thread, so handlers run neither on the poll thread
+        /// nor on the UI thread.
+        /// </summary>
+        private void RaiseConnectionStatusUpdated(ConnectionStatus status)
+        {
+            foreach (EventHandler<ConnectionStatusEventArgs> handler in OnConnectionStatusUpdated.GetInvocationList())
+            {
+                handler.BeginInvoke(this, new ConnectionStatusEventArgs(status), handler.EndInvoke, null);
+            }
         }
 
         #endregion Event Handlers
