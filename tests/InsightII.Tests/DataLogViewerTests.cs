@@ -63,7 +63,7 @@ namespace InsightII.Tests
                 .ToDictionary(id => id, id => _ui.GetOnlineDataLogControl(_root, Section, id));
             Assert.Equal(new[] { "EVT_LOG", "TORQUE_PROFILE_LOG", "SETTINGS_LOG", "BLUETOOTH_LOG" }, viewers.Keys);
             // Its model still finds each parameter group by the group's ADF ID.
-            var misc = (Dorrero.InsightII.DataClient.Models.DataLoggers.MiscAndMaintenanceDataLoggerBaseModel)section.GetDefinedDataLoggerModels()
+            var misc = (MiscAndMaintenanceDataLoggerBaseModel)section.GetDefinedDataLoggerModels()
                 .Single(m => m.DataLogEntry.LogType == DataLoggerType.MiscData);
             Assert.Equal("Service", misc.ParamGroups["MNT_GRP_SERVICE"].DisplayName);
 
